@@ -1,0 +1,9 @@
+namespace JalriVex.Common {
+	/// <summary>
+	/// Implementers raise eStatusBarMessage from eMessage; the signature mirrors HandlerMessage.
+	/// </summary>
+	interface IEMessage {
+		void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0);
+		event HandlerMessage eStatusBarMessage;
+	}
+}

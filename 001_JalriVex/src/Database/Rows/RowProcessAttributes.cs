@@ -1,0 +1,71 @@
+using JalriVex.Common;
+using System.ComponentModel;
+
+namespace JalriVex.Database.Rows
+{
+    /// <summary>
+    /// Minimum and maximum of one PROCESS column within a single process.
+    /// </summary>
+    public class RowProcessStatistics : RoBase
+    {
+        [Description("Jmeno sloupce")]
+        public string ColumnName { get; set; }
+        [Description("Počet záznamů pro daný proces")]
+        public double CountRows { get; set; }
+        [Description("Minimalni hodnota v sloupci pro dany proces")]
+        public double MinValue { get; set; }
+        [Description("Maximalni hodnota v sloupci pro dany proces")]
+        public double MaxValue { get; set; }
+
+        /// <summary>
+        /// Exact double equality, so any difference at all makes the column non-constant.
+        /// </summary>
+        [Description("Jsou data konstatni")]
+        public bool IsConstant
+        {
+            get
+            {
+                return MinValue == MaxValue;
+            }
+        }
+
+        /// <summary>
+        /// Reads MinValue, so it is meaningful only when IsConstant is true.
+        /// </summary>
+        public string GetConstantValue()
+        {
+            return Utilities.getRounded(MinValue).ToString();
+        }
+    }
+
+    /// <summary>
+    /// One PROCESSATTRIBUTES row. In the view a stored Volume of 0 is not NULL, so it replaces
+    /// PCD.KUBATURA and the per-volume columns become NULL.
+    /// </summary>
+    public class RowProcessAttributes : RoBase
+    {
+        [Description("Druhy fází v procesu")]
+        public long PhasesBits { get; set; }
+        [Description("Indicate excluding this process from the summery/filtering table")]
+        public bool SummaryExclude { get; set; }
+        [Description("Processed volume of wood material")]
+        public double Volume { get; set; }
+        [Description("Poznámka")]
+        public string Note { get; set; }
+        [Description("Hodnocení")]
+        public int Category { get; set; }
+
+
+        public RowProcessAttributes()
+            : base()
+        {
+            PhasesBits = 0;
+            SummaryExclude = false;
+            Volume = 0;
+            Note = string.Empty;
+            Category = 0;
+        }
+
+
+    }
+}

@@ -1,0 +1,79 @@
+using JalriVex.Database.Rows;
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+
+namespace JalriVex.Database.TablesViews {
+	/// <summary>
+	/// Maps PLC numbers to chambers. Both columns are unique, so the mapping is one-to-one.
+	/// </summary>
+	internal class TblPlcChamber : TbBase<RowPlcChamber> {
+		internal TblPlcChamber() : base("PLCCHAMBER") {
+			check(string.Format(MsSql.CREATE_TABLE_PATERN, TableName,
+				"[PLC] INTEGER NOT NULL, [CHAMBER] INTEGER NOT NULL, [NAME] VARCHAR(500), " +
+				"CONSTRAINT " + TableName + "_UQ1 UNIQUE (PLC), " +
+				"CONSTRAINT " + TableName + "_UQ2 UNIQUE (CHAMBER)"));
+		}
+
+		internal override RowPlcChamber getRow(DbDataReader dataReader) {
+			RowPlcChamber res = new RowPlcChamber();
+			try {
+				fillBaseRow(dataReader, res);
+				res.Plc = dataReader["PLC"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["PLC"]);
+				res.Chamber = dataReader["CHAMBER"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["CHAMBER"]);
+			} catch {
+			}
+			return res;
+		}
+
+		/// <summary>
+		/// Once the table is empty, the max chamber is 0, so each PLC gets a chamber equal to its
+		/// own number.
+		/// </summary>
+		internal void resetPlcChamberAssigmentsOneToOne() {
+			deleteAllAssigments();
+			checkMissingPlcChambersAssigments();
+		}
+
+		internal void checkMissingPlcChambersAssigments() {
+			// New chambers are numbered above the current maximum. For example, with a max of 5,
+			// missing PLC 2 gets chamber 7.
+			var maxChambers = (int)MsSql.execScalar("select isnull(max(CHAMBER),0) from PLCCHAMBER");
+			foreach(var plc in getMissingPlcChambersAssigments()) {
+				insertAssigments(plc, maxChambers + plc);
+			}
+		}
+
+		/// <summary>
+		/// Lists PLCs found in FOLDERS that have no chamber yet. Folders without a CHAM prefix
+		/// carry PLC 0 and are included.
+		/// </summary>
+		List<int> getMissingPlcChambersAssigments() {
+			List<int> res = new List<int>();
+			MsSql.execDataReader(
+				@"select 
+                f.PLC
+            from
+                (select distinct PLC from FOLDERS) f
+                left outer join PLCCHAMBER ch on ch.PLC=f.PLC 
+            where 
+                ch.CHAMBER is null",
+				(r) => {
+					res.Add(FennoBex.CommonUtilities.toInt(r[0]));
+				});
+			return res;
+		}
+
+		internal void deleteAllAssigments() {
+			MsSql.execNonQuery("delete from PLCCHAMBER");
+		}
+
+		internal void insertAssigments(int plc, int cham) {
+			MsSql.execNonQuery(string.Format("insert into PLCCHAMBER (PLC, CHAMBER) values ({0}, {1})",
+				plc,
+				cham));
+		}
+
+		private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+	}
+}

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using JalriVex.Cfg;
+using JalriVex.Enums;
+using JalriVex.Extentions;
+using log4net;
+
+namespace JalriVex.Redas
+{
+    class RepositoryFile
+    {
+        internal string Name { get; set; }
+        internal string OnlyName { get; set; }
+        internal string FullName { get; set; }
+        internal string FileType { get; set; }
+        internal string DirectoryName { get; set; }
+        internal DateTime CreationTime { get; set; }
+        internal long FileSize { get; set; }
+
+        internal FileStatus Status{ get; set; }
+        internal string SubdirectoryName
+        {
+            get
+            {
+                // Yields the directory path after the repository root, e.g. root "c:\repo" and
+                // directory "c:\repo\docs" give "\docs". A directory outside the root logs an
+                // error and yields an empty string.
+                if (DirectoryName.StartsWith(CfgCache.GetParameter(Settings.keyRepositoryFolder)))
+                    return DirectoryName.Substring(CfgCache.GetParameter(Settings.keyRepositoryFolder).Length);
+                log.Error("Directory " + DirectoryName + " is not part for repository " + CfgCache.GetParameter(Settings.keyRepositoryFolder));
+                return "";
+            }
+        }
+        internal RepositoryFile(FileInfo fInfo)
+        {
+        	Status = FileStatus.Unknown;
+        	Name = fInfo.Name.ToLower();
+            FileType = fInfo.Extension.ToUpper();
+            // With no extension the whole name is kept; otherwise the extension is stripped, e.g.
+            // "Report.PDF" gives "report".
+            OnlyName = FileType.Length == 0 ? Name : Name.ToUpper().Replace(FileType, "").ToLower();
+            DirectoryName = fInfo.DirectoryName.ToLower();
+            FullName = fInfo.FullName.ToLower();
+            CreationTime = fInfo.CreationTime;
+            FileSize = fInfo.Length;
+        }
+        private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+    }
+}

@@ -1,0 +1,71 @@
+using JalriVex.Cfg;
+using JalriVex.Common;
+using JalriVex.UI.Config;
+using FennoBex;
+using System;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+namespace JalriVex.UI.Prompt
+{
+    public class PromptConfig<T> where T : UserControl, IConfigElement, new()
+    {
+        private BaseForm prompt = null;
+
+        public bool Show(IWin32Window owner, SettingsBlock setingsBlock, double ratioToScreen)
+        {
+            bool r = false;
+            // The controls are built and filled before the form exists, so the dialog opens
+            // already populated.
+            ConfigControlBase<T> configControl = new(setingsBlock);
+            configControl.createAndFillControls();
+            prompt = new BaseForm
+            {
+                StartPosition = FormStartPosition.CenterParent,
+                AutoSize = false,
+                AutoScroll = true,
+
+                Text = setingsBlock.GetDescription(),
+                Icon = Properties.Resources.altavan_logo_icon,
+                Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width * ratioToScreen),
+                Height = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height * ratioToScreen)
+            };
+            prompt.Controls.Add(configControl);
+            configControl.Dock = DockStyle.Fill;
+            configControl.AutoScroll = true;
+            prompt.ActiveControl = configControl;
+            prompt.AcceptButton = configControl.AcceptButton;
+            prompt.CancelButton = configControl.CancelButton;
+            configControl.OnCloseRequested += new EventHandler((sender, e) =>
+            {
+                if (configControl.IsValidAndConfirmed)
+                {
+                    prompt.Hide();
+                    // The save runs on a pool task after the form is hidden, so the UI thread is
+                    // not held by it. The continuation is registered before Start, so it cannot
+                    // miss completion.
+                    Task[] tasks = new[]
+                    {
+                        new Task(() => configControl.save())
+                    };
+                    Task.Factory.ContinueWhenAll(tasks, saveFinished);
+                    tasks[0].Start();
+                }
+                else
+                {
+                    prompt.Close();
+                }
+            });
+            prompt.eMessage(prompt.Text);
+            prompt.ShowDialog(owner);
+            return r;
+        }
+
+        private void saveFinished(Task[] obj)
+        {
+            // The continuation runs off the UI thread, so the close is marshalled to the form's
+            // thread.
+            Utilities.InvokeIfRequired(prompt, () => { prompt.Close(); });
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using JalriVex.Cfg;
+using JalriVex.Lang;
+using System.Windows.Forms;
+
+namespace JalriVex.UI.Prompt
+{
+    internal static class RepositoryFolderSelection
+    {
+        internal static bool SelectFolder(bool showWarnings, out string selectedFolder)
+        {
+            string repoFolder = CfgCache.GetParameter(Settings.keyRepositoryFolder);
+            // Preset to the stored folder so that every false return leaves the caller the current
+            // value.
+            selectedFolder = repoFolder;
+
+            FolderBrowserDialog fd = new FolderBrowserDialog
+            {
+                Description = LangExtentions.getTranslation("selectPathToRedasArchives"),
+                SelectedPath = repoFolder
+            };
+            // A blank or whitespace-only selection is treated like a cancel.
+            if (fd.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(fd.SelectedPath))
+            {
+                if (showWarnings)
+                {
+                    if (!areYouSure()) return false;
+                }
+
+                // Normalised to lower case with a trailing backslash, e.g. "D:\Data" becomes
+                // "d:\data\".
+                repoFolder = fd.SelectedPath.ToLower();
+                if (!repoFolder.EndsWith(@"\")) { repoFolder += @"\"; }
+                selectedFolder = repoFolder;
+                return true;
+            }
+            return false;
+        }
+
+        private static bool areYouSure()
+        {
+            // Cancel is the default button, so pressing Enter keeps the old path.
+            return MessageBox.Show(LangExtentions.getTranslation("newRepositoryPathSetting") + " " + LangExtentions.getTranslation("continue") + " ?", LangExtentions.getTranslation("warning"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) == DialogResult.OK;
+        }
+    }
+}
