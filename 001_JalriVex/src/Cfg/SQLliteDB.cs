@@ -216,6 +216,17 @@ namespace JalriVex.Cfg
         static bool cacheIsReady = false;
         List<ConfigRow> parameters;
 
+        static readonly HashSet<string> runtimeFlags = new HashSet<string>();
+
+        /// <summary>
+        /// True only the first time a flag is registered in this process.
+        /// </summary>
+        internal static bool RegisterRuntimeFlag(string flag)
+        {
+            lock (runtimeFlags)
+                return runtimeFlags.Add(flag);
+        }
+
         internal static void Reset()
         {
             configDbReady = false;

@@ -10,7 +10,6 @@ using FennoBex;
 using static JalriVex.Cfg.Settings;
 using System.Security.Principal;
 using System.Management;
-using static JalriVex.Cfg.CfgUtil;
 
 namespace JalriVex.Common
 {

@@ -4,6 +4,7 @@ using JalriVex.Database.TablesViews;
 using JalriVex.Enums;
 using JalriVex.Lang;
 using JalriVex.Properties;
+using Settings = JalriVex.Cfg.Settings;
 using JalriVex.UI.Browse;
 using log4net;
 using PdfSharp;

@@ -31,7 +31,7 @@ namespace JalriVex.Database
         {
             MyEnums = new[]
             {
-                "Alarm", "AlarmEvent", "ColumnFormat", "Commodity", "Event", "EventGroup", "EventVariable",
+                "Alarm", "AlarmEvent", "ColumnFormat", "Commodity", "EventNum", "EventGroup", "EventVariable",
                 "FileStatus", "HumidificationType", "HumidityMeasuring", "ChamberType", "CheckResult",
                 "JakOchlaz", "JeEgaliz", "JeProhrev", "JeZlahod", "LogType", "Phase", "ProcessType",
                 "RecipeType", "Species", "SpeciesClass", "TypRadu", "YesNo"

@@ -1,4 +1,3 @@
-using JalriVex.Database.RecordView;
 
 namespace JalriVex.Database
 {

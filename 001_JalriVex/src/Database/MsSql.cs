@@ -1,6 +1,5 @@
 using JalriVex.Cfg;
 using JalriVex.Common;
-using JalriVex.Database.RecordView;
 using FennoBex;
 using System;
 using System.Collections.Generic;

@@ -17,3 +17,11 @@ namespace JalriVex.Enums {
 
 	}
 }
+
+namespace JalriVex.Enums {
+	internal static class CommodityExt {
+		internal static System.Drawing.Color GetColor(this Commodity commodity) {
+			return Common.Utilities.getColorOfParameter($"{Cfg.Settings.ColorsCommodityPrefix}{commodity}");
+		}
+	}
+}

@@ -7,16 +7,6 @@ using System.Resources;
 
 namespace JalriVex.Lang
 {
-    public static class LangExtentions
-    {
-        public static string getTranslation(this object key, string subFolder = "UI", string name = "UI")
-        {
-            // ToString lets enums and other objects serve as keys. The language comes from
-            // CfgCache.
-            return LanguageManager.GetString(key.ToString(), CfgCache.Language, subFolder: subFolder, resFileName: name);
-        }
-    }
-
     /// <summary>
     /// Langueag specific unpredifined  descriptions or captions aka euphemism.
     /// </summary>

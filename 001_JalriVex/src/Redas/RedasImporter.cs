@@ -77,7 +77,7 @@ namespace JalriVex.Redas
         /// <summary>
         /// Is demo mode limiting import of repository process aquired
         /// </summary>
-        private bool isDemo { get => CfgCache.GetLicGranted() == FennoBex.LicenseValueClient.DemoLicense; }
+        private bool isDemo { get => CfgCache.GetLicGranted() == FennoBex.LicenseValueClient.Demo; }
 
 
         /// <summary>
@@ -311,9 +311,9 @@ namespace JalriVex.Redas
                     case "DBF":
                         lock (lockageDBF)
                         {
-                            // True maps to Imported and false to ImportDenied. The upper-cased
+                            // True maps to ImportedOK and false to ImportingError. The upper-cased
                             // base name picks the DBF import.
-                            status = DB.Instance.redasImportDBFfactory.importDBF(row.OnlyName.ToUpper(), row.FullName, row.FolderId) ? FileStatus.Imported : FileStatus.ImportDenied;
+                            status = DB.Instance.redasImportDBFfactory.importDBF(row.OnlyName.ToUpper(), row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
                         }
                         break;
                     case "DAT":
@@ -323,24 +323,24 @@ namespace JalriVex.Redas
                             case "RECIPE":
                                 lock (lockageRECIPE)
                                 {
-                                    status = DB.Instance.Recipe.integrate(row.FullName, row.FolderId) ? FileStatus.Imported : FileStatus.ImportDenied;
+                                    status = DB.Instance.Recipe.integrate(row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
                                 } break;
                             case "PARAM":
                                 lock (lockagePARAM)
                                 {
-                                    status = DB.Instance.Param.integrate(row.FullName, row.FolderId) ? FileStatus.Imported : FileStatus.ImportDenied;
+                                    status = DB.Instance.Param.integrate(row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
                                 } break;
                             case "PROCESS":
                                 lock (lockagePROCESS)
                                 {
-                                    status = DB.Instance.ProcessDat.integrate(row.FullName, row.FolderId) ? FileStatus.Imported : FileStatus.ImportDenied;
+                                    status = DB.Instance.ProcessDat.integrate(row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
                                 } break;
                             case "HTRUN":
                                 // HTRUN uses the same lock as PROCESS, so these two imports never
                                 // run at the same time.
                                 lock (lockagePROCESS)
                                 {
-                                    status = DB.Instance.Htrun.integrate(row.FullName, row.FolderId) ? FileStatus.Imported : FileStatus.ImportDenied;
+                                    status = DB.Instance.Htrun.integrate(row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
                                 } break;
                             // Unknown DAT names are only logged at Info level and marked
                             // NotSuported.

@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using JalriVex.Cfg;
 using JalriVex.Enums;
-using JalriVex.Extentions;
 using log4net;
 
 namespace JalriVex.Redas

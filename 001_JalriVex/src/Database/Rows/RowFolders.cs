@@ -1,4 +1,3 @@
-using JalriVex.Application;
 using JalriVex.Enums;
 using System.ComponentModel;
 

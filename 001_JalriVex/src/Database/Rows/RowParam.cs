@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
-using JalriVex.Common.Utils;
 using JalriVex.Common;
 using log4net;
 

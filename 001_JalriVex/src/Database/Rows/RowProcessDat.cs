@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using log4net;
 
-using JalriVex.ExceptionTypes;
 using JalriVex.Common;
 
 namespace JalriVex.Database.Rows

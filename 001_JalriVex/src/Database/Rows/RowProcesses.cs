@@ -1,8 +1,6 @@
 using JalriVex.Common;
-using JalriVex.Common.Utils;
 using log4net;
 using System;
-using JalriVex.Common.DB.Red;
 
 namespace JalriVex.Database.Rows {
 	public class RowProcesses : RoBase {

@@ -100,7 +100,7 @@ namespace JalriVex.Database.TablesViews {
             get {
                 if(problematicFolders == null) {
                     problematicFolders = getRows(string.Format("where ROWID in " +
-                        " (select FOLDERID from FILES where isnull(STATUS, -1) not in ({0}, {1}))", ((int)FileStatus.UnknownFormat), ((int)FileStatus.FileCorrupted)));
+                        " (select FOLDERID from FILES where isnull(STATUS, -1) not in ({0}, {1}))", ((int)FileStatus.ImportedOK), ((int)FileStatus.NotSuported)));
                 }
                 return problematicFolders;
             }

@@ -20,19 +20,25 @@ namespace JalriVex.Database.TablesViews {
             check(txt);
         }
 
+        internal override Rows.RowProcess getRow(DbDataReader dataReader) {
+            Rows.RowProcess row = new Rows.RowProcess();
+            fillBaseRow(dataReader, row);
+            return row;
+        }
+
         internal List<string> getAllColumns() {
             return MsSql.getColumns(TableName);
         }
 
         internal static DataTable GetDataTable(int folderId) {
-            return MsSql.getDataTable($"select * from {TABLE_NAME} where FOLDERID={folderId} order by {nameof(Rows.RowProcess.DATETIMECONVERTED)}");
+            return MsSql.getDataTable($"select * from {TABLE_NAME} where FOLDERID={folderId} order by {Cfg.Settings.DATETIMECONVERTED}");
         }
 
         internal static List<PhaseRange> getPhaseRanges(int folderId) {
             List<PhaseRange> res= new List<PhaseRange>();
             // PHASE is BIGINT, so PHASE/10 is integer division: a stored 23 is reported as phase
             // 2. The CAST to INT makes column 0 arrive as an int.
-            MsSql.execDataReader($"select CAST(PHASE/10 as INT) PHASE, min({nameof(Rows.RowProcess.DATETIMECONVERTED)}) ZACATEK, max({nameof(Rows.RowProcess.DATETIMECONVERTED)}) KONEC from {TABLE_NAME} where FOLDERID={folderId} group by PHASE order by PHASE ",
+            MsSql.execDataReader($"select CAST(PHASE/10 as INT) PHASE, min({Cfg.Settings.DATETIMECONVERTED}) ZACATEK, max({Cfg.Settings.DATETIMECONVERTED}) KONEC from {TABLE_NAME} where FOLDERID={folderId} group by PHASE order by PHASE ",
                                  (DbDataReader dataReader) => {
                                      // Columns are read by position. Unboxing with (int) needs the
                                      // INT from the query, and the DateTime casts need each group

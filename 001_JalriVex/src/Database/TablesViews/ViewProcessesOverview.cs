@@ -17,6 +17,13 @@ namespace JalriVex.Database.TablesViews
         {
 
         }
+        internal override RowProcesses getRow(DbDataReader dataReader)
+        {
+            RowProcesses record = new RowProcesses();
+            fillBaseRow(dataReader, record);
+            return record;
+        }
+
         internal static string CreateCommand
         {
             get

@@ -63,7 +63,7 @@ namespace JalriVex.UI.Nastaveni
                 double number = 0d;
                 // The candidate is the current text with the typed digit appended. Bounds are
                 // exclusive, so a digit that reaches MinValue or MaxValue exactly is rejected.
-                if (CommonUtilities.tryToDouble(Text + e.KeyChar.ToString(), ref number) && number < MaxValue && number > MinValue)
+                if (CommonUtilities.tryToDouble(Text + e.KeyChar.ToString(), out number) && number < MaxValue && number > MinValue)
                 {
                     textValue = Utilities.getRounded(number, DecimalPlaces);
                 }

@@ -2,11 +2,8 @@ using System;
 using log4net;
 using System.Reflection;
 using JalriVex.UI.Nastaveni;
-using JalriVex.UI.MachineLearning.DataProcessing;
-using JalriVex.UI.Ampari;
 using System.Data.SqlClient;
 using System.Windows.Forms;
-using JalriVex.UI.Main;
 using JalriVex.Cfg;
 
 
