@@ -1,4 +1,8 @@
 using JalriVex.Cfg;
+using Xunit;
+
+// The program's state (config cache, database) is process-wide, as in the program itself.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace JalriVex.Tests
 {
