@@ -81,14 +81,22 @@ namespace JalriVex.UI
         partial void databaseReady(bool ready);
 
         /// <summary>
+        /// Raised on the UI thread when what the tabs show must be loaded again.
+        /// </summary>
+        internal event EventHandler ReloadRequested;
+
+        /// <summary>
         /// Reloads what the tabs show, after an import, a settings change or a database change.
         /// </summary>
         internal void reloadAll()
         {
-            reloadParts();
+            if (InvokeRequired)
+            {
+                BeginInvoke((MethodInvoker)reloadAll);
+                return;
+            }
+            ReloadRequested?.Invoke(this, EventArgs.Empty);
         }
-
-        partial void reloadParts();
 
         private async void Form1_Load(object sender, EventArgs e)
         {
@@ -104,6 +112,8 @@ namespace JalriVex.UI
                 log.Error(ex);
                 statusBarMessage(ex.Message);
             }
+            if (ready)
+                reloadAll();
             databaseReady(ready);
         }
 
