@@ -486,7 +486,7 @@ namespace JalriVex.Common
 
         internal static void WriteCSV(BrowseTable[] dataTables, string filePath)
         {
-            // Only the first table is written here; the inactive table that the PDF shows is not.
+            // The first table is written, then a summary table given second (as the PDF shows it).
             // Encoding.Default is the system ANSI code page, so characters outside it are not
             // kept. The caller guarantees at least one table.
             using (var writer = new StreamWriter(filePath, false, System.Text.Encoding.Default))
@@ -545,6 +545,7 @@ namespace JalriVex.Common
                         writer.WriteLine(String.Join(Settings.CSVdelimiter, cells));
                     }
                 }
+                (dataTables.Length > 1 ? dataTables[1] as SummaryTable : null)?.WriteData(writer);
             }
         }
 

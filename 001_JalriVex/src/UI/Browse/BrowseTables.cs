@@ -140,6 +140,20 @@ namespace JalriVex.UI.Browse
                 { "WATER_KUBATURA_MONEY", true }
             };
 
+            // Money display hides the absolute-value columns, and absolute display hides the
+            // money columns. Chosen before the first fill, which hides them.
+            if (!WasFormated)
+            {
+                if(CfgCache.CommodityValuesAsMoney)
+                {
+                    this.HideColumns = ViewProcesses.HideColumnsAbsolute;
+                }
+                else
+                {
+                    this.HideColumns = ViewProcesses.HideColumnsMoney;
+                }
+            }
+
             base.fill(dataTable);
 
             // Formatting runs only on the first fill; later fills refresh the data only.
@@ -153,17 +167,6 @@ namespace JalriVex.UI.Browse
                 {
                     fixHaderRow();
                     allignCenter();                    
-
-                    // Money display hides the absolute-value columns, and absolute display hides
-                    // the money columns.
-                    if(CfgCache.CommodityValuesAsMoney)
-                    {
-                        this.HideColumns = ViewProcesses.HideColumnsAbsolute;
-                    }
-                    else
-                    {
-                        this.HideColumns = ViewProcesses.HideColumnsMoney;
-                    }
 
                     // This column is added after the data columns and holds no database value. Its
                     // state is restored from SUMMARYEXCLUDE by SetCheckBoxesAsync.
