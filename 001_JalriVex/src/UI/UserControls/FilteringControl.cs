@@ -230,6 +230,12 @@ namespace JalriVex.UI.UserControls
             });
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            FilteringFactory.NewResultsReady -= newResultsReady;
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Sets the volume of every process of the ticked chambers, species and dimensions.
         /// </summary>

@@ -1,0 +1,160 @@
+using JalriVex.Analyse;
+using JalriVex.Common;
+using JalriVex.Database;
+using JalriVex.Redas;
+using JalriVex.UI.Browse;
+using JalriVex.UI.UserControls;
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace JalriVex.Tests
+{
+    /// <summary>
+    /// Filtering, summary and export on the sample repository tests/data/redas (CHAM1\P0042 spruce
+    /// 32 mm, CHAM1\P0043 beech 50 mm with steaming, CHAM2\P0107 pine 25 mm).
+    /// </summary>
+    public class BrowseTests
+    {
+        private static readonly string SampleRepository = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas");
+
+        public BrowseTests()
+        {
+            ProgramStart.Ensure();
+        }
+
+        private static void importSample()
+        {
+            Assert.True(DB.checkTables(true));
+            new RedasImporter().setRepositoryFolderAsync(Path.GetFullPath(SampleRepository) + @"\", true).Wait();
+        }
+
+        /// <summary>
+        /// Waits with the messages pumped, as results come to the window's thread through Invoke.
+        /// </summary>
+        private static void waitFor(Func<bool> condition)
+        {
+            var stopwatch = Stopwatch.StartNew();
+            while (!condition() && stopwatch.Elapsed.TotalSeconds < 30)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Assert.True(condition());
+        }
+
+        private static string[] select(Action setFilters)
+        {
+            bool done = false;
+            EventHandler resultsReady = (s, e) => done = true;
+            FilteringFactory.NewResultsReady += resultsReady;
+            FilteringFactory.Enabled = false;
+            setFilters();
+            FilteringFactory.Enabled = true;
+            waitFor(() => done);
+            FilteringFactory.NewResultsReady -= resultsReady;
+            return FilteringFactory.Result.Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()).ToArray();
+        }
+
+        [Fact]
+        public void FilterSelectsTheProcessesOfItsListsPhasesAndDates()
+        {
+            importSample();
+            var phases = FilteringFactory.getPhases().Cast<PhaseTypeItem>().ToArray();
+            Assert.Equal(new[] { @"CHAM1\P0042", @"CHAM1\P0043", @"CHAM2\P0107" }, select(() =>
+            {
+                FilteringFactory.Chambers = FilteringFactory.getChambers();
+                FilteringFactory.Species = FilteringFactory.getSpecies();
+                FilteringFactory.Dimensions = FilteringFactory.getDimensions();
+                FilteringFactory.Categories = FilteringFactory.getCategories();
+                FilteringFactory.Phases = phases;
+                FilteringFactory.PhasesExclude = false;
+                FilteringFactory.DateOD = FilteringFactory.getMinDate();
+                FilteringFactory.DateDO = FilteringFactory.getMaxDate();
+                FilteringFactory.DateEmpty = false;
+            }));
+
+            // Steaming excluded: the beech run has it.
+            Assert.Equal(new[] { @"CHAM1\P0042", @"CHAM2\P0107" }, select(() =>
+            {
+                FilteringFactory.Phases = phases.Where(p => p.Phase == Enums.Phase.Steaming).ToArray();
+                FilteringFactory.PhasesExclude = true;
+            }));
+
+            // Up to the day the first process started.
+            Assert.Equal(new[] { @"CHAM1\P0042" }, select(() =>
+            {
+                FilteringFactory.PhasesExclude = false;
+                FilteringFactory.Phases = phases;
+                FilteringFactory.DateDO = FilteringFactory.getMinDate().AddDays(1);
+            }));
+
+            Assert.Empty(select(() => FilteringFactory.Species = new string[0]));
+        }
+
+        /// <summary>
+        /// The filtering tab on a window, filled with every process, with the beech run unticked
+        /// as a click on its check box does.
+        /// </summary>
+        private static FilteringControl showFilteringWithBeechUnticked(Form form)
+        {
+            var control = new FilteringControl { Dock = DockStyle.Fill };
+            form.Controls.Add(control);
+            form.Show();
+            control.reload();
+            var grid = control.browseTableFiltering;
+            waitFor(() => grid.Rows.Count == 3 && grid.Rows[2].Cells[grid.CheckboxColumnName].Value != null);
+
+            int row = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["DESCRIPTION"].Value.ToString() == @"CHAM1\P0043").Index;
+            typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[grid.CheckboxColumnName].Index, row) });
+            Assert.True(grid.Rows[row].DefaultCellStyle.Font.Strikeout);
+            return control;
+        }
+
+        [Fact]
+        public void SummaryCountsTheTickedProcessesOnlyAndTheUntickIsStored()
+        {
+            importSample();
+            using (var form = new Form())
+            {
+                var control = showFilteringWithBeechUnticked(form);
+
+                int dimension = control.summaryTable.Columns["DIMENSION"].Index;
+                // Count, sum, average and median of 32 and 25 mm.
+                Assert.Equal(new object[] { 2, 57.0, 28.5, 28.5 },
+                    control.summaryTable.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[dimension].Value));
+
+                long beech = DB.Instance.Folders.getRowId(@"CHAM1\P0043");
+                waitFor(() => DB.Instance.ProcessAttributes.getRowByFolderId(beech).SummaryExclude);
+            }
+        }
+
+        [Fact]
+        public void CsvExportHoldsTheTickedRowsThenTheSummary()
+        {
+            importSample();
+            using (var form = new Form())
+            {
+                var control = showFilteringWithBeechUnticked(form);
+                string file = Path.GetTempFileName();
+
+                DataExport.WriteCSV(new BrowseTable[] { control.browseTableFiltering, control.summaryTable }, file);
+
+                string[] lines = File.ReadAllLines(file);
+                Assert.Equal(1 + 2 + 1 + 4, lines.Length);
+                Assert.StartsWith("\"SPECIEANY\";\"CHAMBER\";\"DIMENSION\";", lines[0]);
+                Assert.Contains(";32;", lines[1]);
+                Assert.Contains(";25;", lines[2]);
+                Assert.StartsWith("\"-\";", lines[3]);
+                Assert.StartsWith("\"COUNT\";", lines[4]);
+            }
+        }
+    }
+}
