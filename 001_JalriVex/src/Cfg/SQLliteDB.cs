@@ -371,7 +371,7 @@ namespace JalriVex.Cfg
             }
         }
 
-        public static string AdminPassword { get { return GetParameter(Settings.AdminModusPassword); } }
+        public static string AdminPassword { get { return Settings.AdminModusPassword; } }
         public static bool NoAutoCheckRep { get { return CommonUtilities.toBooleanForce(GetParameter(Settings.keyNoAutoCheckRep)); } }
 
         /// <summary>
