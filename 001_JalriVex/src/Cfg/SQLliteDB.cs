@@ -455,6 +455,17 @@ namespace JalriVex.Cfg
         }
     }
 
+    /// <summary>
+    /// The cache seen through one settings block, as the settings dialogs edit it.
+    /// </summary>
+    sealed class CfgCacheBlock : CfgCache
+    {
+        internal CfgCacheBlock(SettingsBlock settingsBlock)
+        {
+            assignBlock(settingsBlock.GetBlockOfSettings());
+        }
+    }
+
     public class ConfigRow
     {
         internal long RowId { get; set; }

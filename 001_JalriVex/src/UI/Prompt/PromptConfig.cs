@@ -40,10 +40,12 @@ namespace JalriVex.UI.Prompt
             {
                 if (configControl.IsValidAndConfirmed)
                 {
-                    prompt.Hide();
-                    // The save runs on a pool task after the form is hidden, so the UI thread is
-                    // not held by it. The continuation is registered before Start, so it cannot
-                    // miss completion.
+                    r = true;
+                    configControl.Enabled = false;
+                    // The save runs on a pool task while the form stays shown but disabled, so the
+                    // UI thread is not held by it and Show returns once it is done (a hidden modal
+                    // form ends ShowDialog at once on .NET and ignores Close on Mono). The
+                    // continuation is registered before Start, so it cannot miss completion.
                     Task[] tasks = new[]
                     {
                         new Task(() => configControl.save())

@@ -1,0 +1,119 @@
+using JalriVex.Cfg;
+using JalriVex.UI.Config;
+using JalriVex.UI.Nastaveni;
+using JalriVex.UI.Prompt;
+using System;
+using Xunit;
+
+namespace JalriVex.Tests
+{
+    public class SettingsTests
+    {
+        private static readonly string elektroColor = Settings.ColorsCommodityPrefix + Enums.Commodity.Elektricity;
+        private static readonly string graphLine = Settings.ColorsGraphPrefix + "DG_ACT";
+
+        public SettingsTests()
+        {
+            ProgramStart.Ensure();
+        }
+
+        /// <summary>
+        /// As the program stores a setting: read first, so the cache writes to the database.
+        /// </summary>
+        private static void store(string key, string value)
+        {
+            CfgCache.GetParameter(key);
+            CfgCache.SetParameter(key, value);
+        }
+
+        /// <summary>
+        /// Shows the dialog as the menu does and acts in it once it is shown.
+        /// </summary>
+        private static bool showAppSettings(Action<AppSettingsControl> act)
+        {
+            var prompt = new PromptAppSettings(null);
+            Exception error = null;
+            prompt.PromptForm.Shown += (s, e) =>
+            {
+                try { act((AppSettingsControl)prompt.PromptControl); }
+                catch (Exception ex) { error = ex; }
+                if (prompt.PromptForm.Visible)
+                    prompt.PromptForm.Close();
+            };
+            bool confirmed = prompt.Show();
+            Assert.Null(error);
+            return confirmed;
+        }
+
+        [Fact]
+        public void ColourElementsSaveWhatTheCacheThenReturns()
+        {
+            store(elektroColor, "000000");
+            store(graphLine, "true|000000");
+
+            var colors = new ConfigControlBase<ConfigElementColor>(SettingsBlock.ColorsCommodity);
+            colors.createAndFillControls();
+            Assert.Equal("000000", colors.elements[0].Value);
+            colors.elements[0].Value = "12AB56";
+            colors.save();
+            var graph = new ConfigControlBase<ConfigElementCheckedColor>(SettingsBlock.ColorsGraph);
+            graph.createAndFillControls();
+            Assert.Equal("true|000000", graph.elements[0].Value);
+            graph.elements[0].Value = "false|ABCDEF";
+            graph.save();
+
+            CfgCache.Reset();
+            Assert.Equal("12AB56", CfgCache.GetParameter(elektroColor));
+            Assert.False(CfgCache.GetParameterChecked(graphLine));
+            Assert.Equal(System.Drawing.Color.FromArgb(0xAB, 0xCD, 0xEF).ToArgb(), CfgCache.GetParameterCheckedColor(graphLine).ToArgb());
+        }
+
+        [Fact]
+        public void AppSettingsRefuseAnInvalidValueThenSaveOnOkAndAskForReload()
+        {
+            store(Settings.keyCurrency, "CZK");
+            string currencyAfterRefusal = null;
+            bool confirmedAfterRefusal = true;
+            int reloads = 0;
+            EventHandler onReload = (s, e) => reloads++;
+            PromptBase.OnReloadRequest += onReload;
+
+            bool confirmed = showAppSettings(control =>
+            {
+                Assert.Equal("CZK", control.editors[Settings.keyCurrency].Text);
+                control.editors[Settings.keyCurrency].Text = "EUR";
+                control.editors[Settings.keyNumericDisplayScale].Text = "16";
+                control.AcceptButton.PerformClick();
+                currencyAfterRefusal = CfgCache.GetParameter(Settings.keyCurrency);
+                confirmedAfterRefusal = control.IsValidAndConfirmed;
+                control.editors[Settings.keyNumericDisplayScale].Text = "3";
+                control.AcceptButton.PerformClick();
+            });
+            PromptBase.OnReloadRequest -= onReload;
+
+            Assert.Equal("CZK", currencyAfterRefusal);
+            Assert.False(confirmedAfterRefusal);
+            Assert.True(confirmed);
+            Assert.Equal(1, reloads);
+            CfgCache.Reset();
+            Assert.Equal("EUR", CfgCache.GetParameter(Settings.keyCurrency));
+            Assert.Equal("3", CfgCache.GetParameter(Settings.keyNumericDisplayScale));
+        }
+
+        [Fact]
+        public void AppSettingsCancelWritesNothing()
+        {
+            store(Settings.keyCurrency, "CZK");
+
+            bool confirmed = showAppSettings(control =>
+            {
+                control.editors[Settings.keyCurrency].Text = "EUR";
+                control.CancelButton.PerformClick();
+            });
+
+            Assert.False(confirmed);
+            CfgCache.Reset();
+            Assert.Equal("CZK", CfgCache.GetParameter(Settings.keyCurrency));
+        }
+    }
+}
