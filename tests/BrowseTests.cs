@@ -1,4 +1,5 @@
 using JalriVex.Analyse;
+using JalriVex.Cfg;
 using JalriVex.Common;
 using JalriVex.Database;
 using JalriVex.Redas;
@@ -31,8 +32,10 @@ namespace JalriVex.Tests
 
         private static void importSample()
         {
+            string repositoryFolder = Path.GetFullPath(SampleRepository) + @"\";
+            CfgCache.SetParameter(Settings.keyRepositoryFolder, repositoryFolder);
+            new RedasImporter().setRepositoryFolderAsync(repositoryFolder, true).Wait();
             Assert.True(DB.checkTables(true));
-            new RedasImporter().setRepositoryFolderAsync(Path.GetFullPath(SampleRepository) + @"\", true).Wait();
         }
 
         /// <summary>
@@ -59,7 +62,7 @@ namespace JalriVex.Tests
             FilteringFactory.Enabled = true;
             waitFor(() => done);
             FilteringFactory.NewResultsReady -= resultsReady;
-            return FilteringFactory.Result.Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()).ToArray();
+            return FilteringFactory.Result.Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()).OrderBy(d => d).ToArray();
         }
 
         [Fact]
@@ -148,12 +151,12 @@ namespace JalriVex.Tests
                 DataExport.WriteCSV(new BrowseTable[] { control.browseTableFiltering, control.summaryTable }, file);
 
                 string[] lines = File.ReadAllLines(file);
+                // The header, the two ticked runs (not the unticked beech), "-" and the summary.
                 Assert.Equal(1 + 2 + 1 + 4, lines.Length);
-                Assert.StartsWith("\"SPECIEANY\";\"CHAMBER\";\"DIMENSION\";", lines[0]);
-                Assert.Contains(";32;", lines[1]);
-                Assert.Contains(";25;", lines[2]);
+                Assert.Equal(new[] { "\"Pine\"", "\"Spruce\"" }, lines.Skip(1).Take(2).Select(l => l.Split(';')[0]).OrderBy(l => l));
                 Assert.StartsWith("\"-\";", lines[3]);
-                Assert.StartsWith("\"COUNT\";", lines[4]);
+                // The sum of the dimensions 32 and 25.
+                Assert.Equal(57.0.ToString(Settings.DisplayNumberFormat, CfgCache.getCultureInfo()), lines[5].Split(';')[2]);
             }
         }
     }

@@ -115,9 +115,25 @@ namespace JalriVex.UI.Browse
 
         public override void fill(DataTable dataTable)
         {
+            // Money display hides the absolute-value columns, and absolute display hides the
+            // money columns. Chosen before the first fill, which hides them.
+            if (!WasFormated)
+            {
+                if(CfgCache.CommodityValuesAsMoney)
+                {
+                    this.HideColumns = ViewProcesses.HideColumnsAbsolute;
+                }
+                else
+                {
+                    this.HideColumns = ViewProcesses.HideColumnsMoney;
+                }
+            }
+
+            base.fill(dataTable);
+
             // Only the keys matter. SummaryTable.calculate computes statistics only for columns
             // listed here, so a new numeric column needs an entry or it stays blank in the
-            // summary.
+            // summary. Set after the base fill, whose first fill clears this cache.
             SortedAsNumeric = new Dictionary<string, bool>()
             {
                 { "CHAMBER", true },
@@ -140,22 +156,6 @@ namespace JalriVex.UI.Browse
                 { "WATER_KUBATURA_MONEY", true }
             };
 
-            // Money display hides the absolute-value columns, and absolute display hides the
-            // money columns. Chosen before the first fill, which hides them.
-            if (!WasFormated)
-            {
-                if(CfgCache.CommodityValuesAsMoney)
-                {
-                    this.HideColumns = ViewProcesses.HideColumnsAbsolute;
-                }
-                else
-                {
-                    this.HideColumns = ViewProcesses.HideColumnsMoney;
-                }
-            }
-
-            base.fill(dataTable);
-
             // Formatting runs only on the first fill; later fills refresh the data only.
             if (!WasFormated)
             {
@@ -171,6 +171,9 @@ namespace JalriVex.UI.Browse
                     // This column is added after the data columns and holds no database value. Its
                     // state is restored from SUMMARYEXCLUDE by SetCheckBoxesAsync.
                     addCheckBoxColumn(CheckboxColumnName, LanguageManager.GetString(CheckboxColumnName, CfgCache.Language, "UI", "UI"));
+                    // The restore the base fill started may have looked for this column before it
+                    // was added.
+                    _ = SetCheckBoxesAsync(null);
 
                     this.ActionColumn = "ACTIONCOLUMN";
                     addImageColumn(Resources.arrow_gray_right, this.ActionColumn, LanguageManager.GetString("toDetail", CfgCache.Language, "UI", "UI"));
@@ -371,6 +374,8 @@ namespace JalriVex.UI.Browse
                 for (int i = 0; i < muster.Columns.Count; i++)
                 {
                     var newColumn = (DataGridViewColumn)muster.Columns[i].Clone();
+                    // A style of its own, as .NET's Clone gives (Mono's shares muster's).
+                    newColumn.DefaultCellStyle = new DataGridViewCellStyle(muster.Columns[i].DefaultCellStyle);
                     // Every cloned column is frozen and has fixed width, so the summary columns do
                     // not scroll or auto-size independently of muster.
                     newColumn.Frozen = true;
@@ -382,8 +387,8 @@ namespace JalriVex.UI.Browse
                 }
 
                 // The first visible column holds the row labels; statistics start one column to
-                // its right.
-                this.firstColIdx = Columns.GetFirstColumn(DataGridViewElementStates.Visible).Index;
+                // its right. (Mono's Columns.GetFirstColumn(Visible) finds none.)
+                this.firstColIdx = Columns.Cast<DataGridViewColumn>().First(column => column.Visible).Index;
 
                 // Order matters: arrange creates the four rows that calculate fills, and both need
                 // the columns added above.
