@@ -295,6 +295,10 @@ namespace JalriVex.UI.Browse
             {
                 if (!WasFormated)
                 {
+                    // A grid that gets its handle later (on a tab not shown yet) makes its columns
+                    // again then, without the formats set here, so the handle comes first.
+                    if (!IsHandleCreated)
+                        CreateHandle();
                     // Full rebuild: old columns are dropped, and the numeric cache is reset
                     // because the columns may differ.
                     clear();
@@ -317,7 +321,9 @@ namespace JalriVex.UI.Browse
                 else
                 {
                     this.dataTable = dataTable;
-                    this.DataSource = new BindingSource() { DataSource = this.dataTable };
+                    // The bound source stays: a new one makes Mono's grid build its columns again,
+                    // without their formats and after the added columns.
+                    ((BindingSource)this.DataSource).DataSource = this.dataTable;
                 }
                 // Applied on both paths, so a changed HideColumns list takes effect on the next
                 // fill.

@@ -362,13 +362,15 @@ namespace JalriVex.UI.Browse
         internal void arrangeAndCalculate(BrowseTableFiltering muster)
         {
             this.Rows.Clear();
-            this.Columns.Clear();
 
             this.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             this.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
 
             if (muster.Rows.Count > 0)
             {
+                // Cleared only to be made again here: Mono paints a grid left with no columns
+                // from its old column list, and throws.
+                this.Columns.Clear();
                 this.Width = muster.Width;
 
                 for (int i = 0; i < muster.Columns.Count; i++)
@@ -414,7 +416,9 @@ namespace JalriVex.UI.Browse
                 foreach (DataGridViewRow row in this.Rows)
                 {
                     // Overrides row colours that may come with the template row, such as the
-                    // excluded-row fore colour.
+                    // excluded-row fore colour. A style of its own: Mono's row Clone shares the
+                    // template's (its struck-through font too).
+                    row.DefaultCellStyle = new DataGridViewCellStyle();
                     row.DefaultCellStyle.BackColor = this.DefaultCellStyle.BackColor;
                     row.DefaultCellStyle.SelectionBackColor = this.DefaultCellStyle.BackColor;
                     row.DefaultCellStyle.ForeColor = this.DefaultCellStyle.ForeColor;

@@ -175,6 +175,10 @@ namespace JalriVex.UI.UserControls
         /// </summary>
         internal void reload()
         {
+            // The results come on a pool thread and go to the window's thread through this
+            // control, which needs a handle for that even on a tab not shown yet.
+            if (!IsHandleCreated)
+                CreateHandle();
             setFilters(() =>
             {
                 if (!ready)
