@@ -115,7 +115,9 @@ namespace NDbfReader
                         return null;
                     return "TtYy".IndexOf(value[0]) >= 0;
                 default:
-                    return text.TrimEnd();
+                    // A blank (space or NUL filled) text is an empty value, as in NDbfReader.
+                    value = text.TrimEnd(' ', '\0');
+                    return value.Length == 0 ? null : value;
             }
         }
 

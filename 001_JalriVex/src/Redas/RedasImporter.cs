@@ -127,7 +127,7 @@ namespace JalriVex.Redas
             {
                 // In demo mode, folders over the limit are skipped but not recorded. They stay
                 // outside the database and are found as new again on the next scan.
-                if (isDemo == false || importedCount <= 20)
+                if (isDemo == false || importedCount < Settings.MaxCountFolderDemoVersion)
                 {
                     Application.DoEvents();
                     integrateFolder(folder);
@@ -138,9 +138,13 @@ namespace JalriVex.Redas
                     new Task(() => DB.Instance.ProcessAttributes.updatePhasesBits(folder)).RunSynchronously();
                     new Task(() => DB.Instance.ProcessStatistics.InsertStatistics(folder)).RunSynchronously();
                     new Task(() => DB.Instance.Htrun.EvaluateHtRunTime(folder)).RunSynchronously();
+                    // The import of the folder has ended: the PROCESSES view lists it from now on.
+                    DB.Instance.Folders.setStatus(DB.Instance.Folders.getRowId(folder, false), FileStatus.ImportedOK);
                 }
             }
-            if (isDemo && importedCount >= 20)
+            // Every PLC the import met gets a chamber (the PROCESSES view joins PLCCHAMBER).
+            DB.Instance.PlcChamber.checkMissingPlcChambersAssigments();
+            if (isDemo && importedCount >= Settings.MaxCountFolderDemoVersion)
             {
                 eMessage(String.Format("DEMO-version  - only first {0} processes are imported.", importedCount));
             }

@@ -24,9 +24,11 @@ namespace JalriVex.Redas
             {
                 // Yields the directory path after the repository root, e.g. root "c:\repo" and
                 // directory "c:\repo\docs" give "\docs". A directory outside the root logs an
-                // error and yields an empty string.
-                if (DirectoryName.StartsWith(CfgCache.GetParameter(Settings.keyRepositoryFolder)))
-                    return DirectoryName.Substring(CfgCache.GetParameter(Settings.keyRepositoryFolder).Length);
+                // error and yields an empty string. A root written with '/' (Mono) is compared
+                // as written with '\', as DirectoryName is.
+                string repositoryFolder = CfgCache.GetParameter(Settings.keyRepositoryFolder).Replace('/', '\\');
+                if (DirectoryName.StartsWith(repositoryFolder))
+                    return DirectoryName.Substring(repositoryFolder.Length);
                 log.Error("Directory " + DirectoryName + " is not part for repository " + CfgCache.GetParameter(Settings.keyRepositoryFolder));
                 return "";
             }
@@ -39,7 +41,10 @@ namespace JalriVex.Redas
             // With no extension the whole name is kept; otherwise the extension is stripped, e.g.
             // "Report.PDF" gives "report".
             OnlyName = FileType.Length == 0 ? Name : Name.ToUpper().Replace(FileType, "").ToLower();
-            DirectoryName = fInfo.DirectoryName.ToLower();
+            // Lower case where paths are case-insensitive (Windows). Elsewhere (Mono with
+            // MONO_IOMAP) directories are found only in their own case, so it is kept, and '/' is
+            // written as '\' as on Windows.
+            DirectoryName = (Path.DirectorySeparatorChar == '\\' ? fInfo.DirectoryName.ToLower() : fInfo.DirectoryName).Replace('/', '\\');
             FullName = fInfo.FullName.ToLower();
             CreationTime = fInfo.CreationTime;
             FileSize = fInfo.Length;

@@ -1,5 +1,6 @@
 using JalriVex.Cfg;
 using JalriVex.Lang;
+using System.IO;
 using System.Windows.Forms;
 
 namespace JalriVex.UI.Prompt
@@ -27,8 +28,8 @@ namespace JalriVex.UI.Prompt
                 }
 
                 // Normalised to lower case with a trailing backslash, e.g. "D:\Data" becomes
-                // "d:\data\".
-                repoFolder = fd.SelectedPath.ToLower();
+                // "d:\data\". Where paths are case-sensitive (Mono) the case is kept.
+                repoFolder = Path.DirectorySeparatorChar == '\\' ? fd.SelectedPath.ToLower() : fd.SelectedPath;
                 if (!repoFolder.EndsWith(@"\")) { repoFolder += @"\"; }
                 selectedFolder = repoFolder;
                 return true;

@@ -1,0 +1,109 @@
+using JalriVex.Cfg;
+using JalriVex.Database;
+using JalriVex.Database.TablesViews;
+using JalriVex.Redas;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace JalriVex.Tests
+{
+    /// <summary>
+    /// The import of a copy of tests/data/redas (CHAM1\P0042, CHAM1\P0043, CHAM2\P0107) through
+    /// RedasImporter, as the main window runs it.
+    /// </summary>
+    public class ImportTests
+    {
+        private static readonly string SampleRepository = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas");
+
+        public ImportTests()
+        {
+            ProgramStart.Ensure();
+        }
+
+        /// <summary>
+        /// Copies the sample repository to a new temporary folder and stores that folder as the
+        /// repository, as the folder selection does (with a trailing '\').
+        /// </summary>
+        private static string copySampleRepository()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "JalriVex-redas-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(SampleRepository, "*", SearchOption.AllDirectories))
+            {
+                string copy = target + file.Substring(Path.GetFullPath(SampleRepository).Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            string repositoryFolder = target + @"\";
+            CfgCache.SetParameter(Settings.keyRepositoryFolder, repositoryFolder);
+            return repositoryFolder;
+        }
+
+        [Fact]
+        public async Task ImportOfRepositoryListsItsProcessesAndASecondImportAddsNothing()
+        {
+            string repositoryFolder = copySampleRepository();
+            var importer = new RedasImporter();
+            // A new repository: its data replace what the database held.
+            await importer.setRepositoryFolderAsync(repositoryFolder, true);
+            Assert.True(DB.checkTables(true));
+
+            foreach (string table in new[] { "FOLDERS", "FILES", "PROCESS", "ALERT", "INTERVENC", "STACKS", "RECIPE", "FAZE",
+                         "PARAM", "PROCESSDAT", "HTRUN", "PROCESSATTRIBUTES", "PROCESSSTATISTICS" })
+                Assert.True(MsSql.getRowsCount(table) > 0, table + " is empty");
+            // TREND.DAT in CHAM2\P0107 is no REDAS file the importer knows: not imported.
+            Assert.Equal(24, MsSql.getRowsCount("FILES"));
+
+            DataTable processes = new ViewProcesses().getDataTable("order by DESCRIPTION");
+            Assert.Equal(new[] { @"CHAM1\P0042", @"CHAM1\P0043", @"CHAM2\P0107" },
+                processes.Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()));
+            DataRow spruce = processes.Rows[0];
+            Assert.Equal(1, Convert.ToInt32(spruce["CHAMBER"]));
+            Assert.Equal(32, Convert.ToInt32(spruce["DIMENSION"]));
+            Assert.Equal(5, Convert.ToInt32(spruce["COUNTFAZE"]));
+            Assert.Equal(39m, Convert.ToDecimal(spruce["SUMDOBAFAZE"]));
+            Assert.Equal(2.30m, Convert.ToDecimal(spruce["ELEKTRO_CONS"]));
+            Assert.Equal(new[] { 1, 1, 2 }, processes.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["CHAMBER"])));
+            Assert.Equal(new[] { 32, 50, 25 }, processes.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["DIMENSION"])));
+            Assert.Equal(3, processes.Rows.Cast<DataRow>().Select(r => r["SPECIEANY"].ToString()).Distinct().Count());
+
+            long processRows = MsSql.getRowsCount("PROCESS");
+            await importer.setRepositoryFolderAsync(repositoryFolder);
+            Assert.Equal(3, MsSql.getRowsCount("FOLDERS"));
+            Assert.Equal(processRows, MsSql.getRowsCount("PROCESS"));
+        }
+
+        [Fact]
+        public void DbfWithAnInvalidColumnNameIsRefused()
+        {
+            string file = Path.GetTempFileName();
+            byte[] dbf = File.ReadAllBytes(Path.Combine(SampleRepository, "CHAM1", "P0042", "ALERT.DBF"));
+            // The third field descriptor names ALARM: it becomes ALA-M.
+            dbf[32 + 2 * 32 + 3] = (byte)'-';
+            File.WriteAllBytes(file, dbf);
+
+            Assert.False(DB.Instance.redasImportDBFfactory.importDBF("ALERT", file, 1));
+        }
+
+        [Fact]
+        public async Task WithNoLicenceTheImportStopsAtTheDemoLimit()
+        {
+            var importer = new RedasImporter();
+            var messages = new List<string>();
+            importer.eStatusBarMessage += (message, increment, init) => messages.Add(message);
+            // The database holds 19 processes of an earlier repository.
+            Assert.True(DB.Instance.deleteRepositoryData());
+            for (int i = 0; i < Settings.MaxCountFolderDemoVersion - 1; i++)
+                DB.Instance.Folders.getRowId($@"CHAM9\P{i:D4}");
+
+            await importer.setRepositoryFolderAsync(copySampleRepository());
+
+            Assert.Equal(Settings.MaxCountFolderDemoVersion, MsSql.getRowsCount("FOLDERS"));
+            Assert.StartsWith("DEMO-version", messages.Last());
+        }
+    }
+}
