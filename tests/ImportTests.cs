@@ -18,7 +18,7 @@ namespace JalriVex.Tests
     /// </summary>
     public class ImportTests
     {
-        private static readonly string SampleRepository = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas");
+        private static readonly string SampleRepository = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas"));
 
         public ImportTests()
         {
@@ -34,7 +34,7 @@ namespace JalriVex.Tests
             string target = Path.Combine(Path.GetTempPath(), "JalriVex-redas-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(SampleRepository, "*", SearchOption.AllDirectories))
             {
-                string copy = target + file.Substring(Path.GetFullPath(SampleRepository).Length);
+                string copy = target + file.Substring(SampleRepository.Length);
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }

@@ -37,9 +37,14 @@ namespace JalriVex.UI
             redasImporter.OnReloadRequest += async (s, e) =>
             {
                 // With no data yet the check at start left the views out: the first import
-                // completes the database before the tabs load again.
+                // completes the database before the tabs load again. The import's last message
+                // (e.g. the demo limit) stays in the status strip.
                 if (!DB.IsReady)
+                {
+                    string importMessage = statusLabel.Text;
                     await Task.Run(() => DB.checkTables(true));
+                    statusBarMessage(importMessage);
+                }
                 reloadAll();
             };
         }
