@@ -1,0 +1,97 @@
+using JalriVex.Cfg;
+using JalriVex.Database.Rows;
+using JalriVex.UI.Nastaveni;
+using log4net;
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace JalriVex.UI.Prompt
+{
+    /// <summary>
+    /// Edits one price: valid-from date, price and enabled. OK refuses a date that another price of
+    /// the same commodity already has, otherwise saves the row and asks the prompt to close.
+    /// </summary>
+    public class PriceDetailControl : BaseControl, IPromptControl
+    {
+        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        private readonly RowPriceList rowPriceList;
+
+        private readonly Label labelValidFrom = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
+        private readonly DateTimePicker dateTimePickerValidFrom = new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = Settings.DisplayDateFormatShort };
+        private readonly Label labelPrice = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
+        private readonly TextBoxNumeric textBoxPrice = new TextBoxNumeric { DecimalPlaces = 2 * Settings.NumericInternalScale };
+        private readonly CheckBox checkBoxEnabled = new CheckBox { AutoSize = true };
+        private readonly Button buttonOk = new Button();
+        private readonly Button buttonCancel = new Button();
+
+        public event EventHandler OnCloseRequested;
+
+        public Button AcceptButton => buttonOk;
+
+        public Button CancelButton => buttonCancel;
+
+        public bool IsValidAndConfirmed { get; private set; }
+
+        internal PriceDetailControl(RowPriceList rowPriceList) : base("UI")
+        {
+            this.rowPriceList = rowPriceList;
+
+            var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Fill, AutoSize = true };
+            buttons.Controls.AddRange(new Control[] { buttonCancel, buttonOk });
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 4, Padding = new Padding(10) };
+            table.Controls.Add(labelValidFrom, 0, 0);
+            table.Controls.Add(dateTimePickerValidFrom, 1, 0);
+            table.Controls.Add(labelPrice, 0, 1);
+            table.Controls.Add(textBoxPrice, 1, 1);
+            table.Controls.Add(checkBoxEnabled, 1, 2);
+            table.Controls.Add(buttons, 0, 3);
+            table.SetColumnSpan(buttons, 2);
+            Controls.Add(table);
+
+            buttonOk.Click += buttonOk_Click;
+            buttonCancel.Click += (sender, e) => OnCloseRequested?.Invoke(this, EventArgs.Empty);
+            translations();
+        }
+
+        internal override void translations()
+        {
+            labelValidFrom.Text = translation("validFrom");
+            labelPrice.Text = translation("price");
+            checkBoxEnabled.Text = translation("enabled");
+            buttonOk.Text = translation("ok");
+            buttonCancel.Text = translation("cancel");
+        }
+
+        public void getReady()
+        {
+            dateTimePickerValidFrom.Value = rowPriceList.getValidFromDate();
+            textBoxPrice.Value = rowPriceList.Price;
+            checkBoxEnabled.Checked = rowPriceList.Enabled;
+        }
+
+        private void buttonOk_Click(object sender, EventArgs e)
+        {
+            DateTime validFrom = dateTimePickerValidFrom.Value.Date;
+            // The unique key allows one price per commodity and day.
+            if (!rowPriceList.checkValidFrom(validFrom))
+            {
+                string message = $"{translation("priceValidFromExists")}: {validFrom.ToString(Settings.DisplayDateFormatShort)}";
+                log.Warn(message);
+                MessageBox.Show(this, message, translation("warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            rowPriceList.ValidFrom = validFrom;
+            rowPriceList.Price = textBoxPrice.Value;
+            rowPriceList.Enabled = checkBoxEnabled.Checked;
+            IsValidAndConfirmed = rowPriceList.InsertOrUpdate();
+            OnCloseRequested?.Invoke(this, EventArgs.Empty);
+        }
+
+        internal RowPriceList getData()
+        {
+            return rowPriceList;
+        }
+    }
+}
