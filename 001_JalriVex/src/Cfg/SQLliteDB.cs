@@ -371,7 +371,7 @@ namespace JalriVex.Cfg
             }
         }
 
-        public static string AdminPassword { get { return GetParameter(Settings.AdminModusPassword); } }
+        public static string AdminPassword { get { return Settings.AdminModusPassword; } }
         public static bool NoAutoCheckRep { get { return CommonUtilities.toBooleanForce(GetParameter(Settings.keyNoAutoCheckRep)); } }
 
         /// <summary>
@@ -452,6 +452,17 @@ namespace JalriVex.Cfg
         internal static void SetParameterEncrypted(string pName, string value)
         {
             SetParameter(pName, decoder.Encrypt(value));
+        }
+    }
+
+    /// <summary>
+    /// The cache seen through one settings block, as the settings dialogs edit it.
+    /// </summary>
+    sealed class CfgCacheBlock : CfgCache
+    {
+        internal CfgCacheBlock(SettingsBlock settingsBlock)
+        {
+            assignBlock(settingsBlock.GetBlockOfSettings());
         }
     }
 
