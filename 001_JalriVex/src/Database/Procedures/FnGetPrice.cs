@@ -58,7 +58,7 @@ namespace JalriVex.Database.Procedures
                  });
 
             // A missing price becomes 0, so callers cannot tell it from a real zero price.
-            if (o == null)
+            if (o == null || o == DBNull.Value)
             {
                 return 0;
             }
