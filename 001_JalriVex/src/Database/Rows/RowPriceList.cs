@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.ComponentModel;
 
@@ -35,6 +37,15 @@ namespace JalriVex.Database.Rows
 
         [Description("Zahrnout v kalkulacích")]
         internal bool Enabled { get; set; }
+
+        /// <summary>
+        /// Column name (the property name in upper case) : caption. The properties are internal, so
+        /// RoBase.GetPropertiesDescription, which reads public ones, does not see them.
+        /// </summary>
+        internal static Dictionary<string, string> PropertiesDescription { get; } = typeof(RowPriceList)
+            .GetProperties(BindingFlags.Instance | BindingFlags.NonPublic)
+            .Where(p => p.IsDefined(typeof(DescriptionAttribute)))
+            .ToDictionary(p => p.Name.ToUpper(), p => p.GetCustomAttribute<DescriptionAttribute>().Description);
 
         internal RowPriceList()
         {

@@ -58,13 +58,19 @@ namespace JalriVex.UI.PriceList
             var box = new GroupBox { Text = commodity.GetDescription(), BackColor = commodity.GetColor(), Dock = DockStyle.Fill };
             box.Controls.Add(grid);
             box.Controls.Add(buttons);
-            fill(grid, commodity);
+            // The grid makes its columns only once it is on a loaded form.
+            Load += (sender, e) => fill(grid, commodity);
             return box;
         }
 
         private void fill(BrowseTable grid, Commodity commodity)
         {
             grid.fill(TblPriceList.getPriceTable(commodity));
+            foreach (DataGridViewColumn column in grid.Columns)
+            {
+                if (RowPriceList.PropertiesDescription.TryGetValue(column.Name, out string caption))
+                    column.HeaderText = caption;
+            }
             if (grid.Columns.Contains("VALIDFROM"))
             {
                 grid.Columns["VALIDFROM"].DefaultCellStyle.Format = Settings.DisplayDateFormatShort;

@@ -57,11 +57,11 @@ namespace JalriVex.UI.Prompt
 
         internal override void translations()
         {
-            labelValidFrom.Text = translation("validFrom");
-            labelPrice.Text = translation("price");
-            checkBoxEnabled.Text = translation("enabled");
-            buttonOk.Text = translation("ok");
-            buttonCancel.Text = translation("cancel");
+            labelValidFrom.Text = RowPriceList.PropertiesDescription["VALIDFROM"];
+            labelPrice.Text = RowPriceList.PropertiesDescription["PRICE"];
+            checkBoxEnabled.Text = RowPriceList.PropertiesDescription["ENABLED"];
+            buttonOk.Text = translation("OK");
+            buttonCancel.Text = translation("Cancel");
         }
 
         public void getReady()
@@ -77,9 +77,9 @@ namespace JalriVex.UI.Prompt
             // The unique key allows one price per commodity and day.
             if (!rowPriceList.checkValidFrom(validFrom))
             {
-                string message = $"{translation("priceValidFromExists")}: {validFrom.ToString(Settings.DisplayDateFormatShort)}";
+                string message = $"Cena platná od {validFrom.ToString(Settings.DisplayDateFormatShort)} už existuje.";
                 log.Warn(message);
-                MessageBox.Show(this, message, translation("warning"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, message, ParentForm?.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
             rowPriceList.ValidFrom = validFrom;
