@@ -18,35 +18,15 @@ namespace JalriVex.Tests
     /// </summary>
     public class ImportTests
     {
-        private static readonly string SampleRepository = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas"));
-
         public ImportTests()
         {
             ProgramStart.Ensure();
         }
 
-        /// <summary>
-        /// Copies the sample repository to a new temporary folder and stores that folder as the
-        /// repository, as the folder selection does (with a trailing '\').
-        /// </summary>
-        private static string copySampleRepository()
-        {
-            string target = Path.Combine(Path.GetTempPath(), "JalriVex-redas-" + Guid.NewGuid().ToString("N"));
-            foreach (string file in Directory.GetFiles(SampleRepository, "*", SearchOption.AllDirectories))
-            {
-                string copy = target + file.Substring(SampleRepository.Length);
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            string repositoryFolder = target + @"\";
-            CfgCache.SetParameter(Settings.keyRepositoryFolder, repositoryFolder);
-            return repositoryFolder;
-        }
-
         [Fact]
         public async Task ImportOfRepositoryListsItsProcessesAndASecondImportAddsNothing()
         {
-            string repositoryFolder = copySampleRepository();
+            string repositoryFolder = ProgramStart.CopySampleRepository();
             var importer = new RedasImporter();
             // A new repository: its data replace what the database held.
             await importer.setRepositoryFolderAsync(repositoryFolder, true);
@@ -81,7 +61,7 @@ namespace JalriVex.Tests
         public void DbfWithAnInvalidColumnNameIsRefused()
         {
             string file = Path.GetTempFileName();
-            byte[] dbf = File.ReadAllBytes(Path.Combine(SampleRepository, "CHAM1", "P0042", "ALERT.DBF"));
+            byte[] dbf = File.ReadAllBytes(Path.Combine(ProgramStart.SampleRepository, "CHAM1", "P0042", "ALERT.DBF"));
             // The third field descriptor names ALARM: it becomes ALA-M.
             dbf[32 + 2 * 32 + 3] = (byte)'-';
             File.WriteAllBytes(file, dbf);
@@ -100,7 +80,7 @@ namespace JalriVex.Tests
             for (int i = 0; i < Settings.MaxCountFolderDemoVersion - 1; i++)
                 DB.Instance.Folders.getRowId($@"CHAM9\P{i:D4}");
 
-            await importer.setRepositoryFolderAsync(copySampleRepository());
+            await importer.setRepositoryFolderAsync(ProgramStart.CopySampleRepository());
 
             Assert.Equal(Settings.MaxCountFolderDemoVersion, MsSql.getRowsCount("FOLDERS"));
             Assert.StartsWith("DEMO-version", messages.Last());

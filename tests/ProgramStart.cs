@@ -1,4 +1,6 @@
 using JalriVex.Cfg;
+using System;
+using System.IO;
 using Xunit;
 
 // The program's state (config cache, database) is process-wide, as in the program itself.
@@ -25,6 +27,26 @@ namespace JalriVex.Tests
                 SQLliteDB.CheckAndInitDatabase();
                 started = true;
             }
+        }
+
+        internal static readonly string SampleRepository = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas"));
+
+        /// <summary>
+        /// Copies the sample repository tests/data/redas to a new temporary folder and stores that
+        /// folder as the repository, as the folder selection does (with a trailing '\').
+        /// </summary>
+        internal static string CopySampleRepository()
+        {
+            string target = Path.Combine(Path.GetTempPath(), "JalriVex-redas-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(SampleRepository, "*", SearchOption.AllDirectories))
+            {
+                string copy = target + file.Substring(SampleRepository.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            string repositoryFolder = target + @"\";
+            CfgCache.SetParameter(Settings.keyRepositoryFolder, repositoryFolder);
+            return repositoryFolder;
         }
     }
 }

@@ -28,34 +28,10 @@ namespace JalriVex.UI
             menuTools.DropDownItems.Add(new ToolStripMenuItem("Administrátorský režim", null, (s, e) => askAdminModus()));
             menuTools.DropDownItems.Add(menuAdmin);
 
-            addAdminItem("Reset databáze", "Smazat všechna data a objekty databáze?", () =>
-            {
-                bool rc = DB.databaseReset();
-                DB.checkTables(true);
-                return rc;
-            });
-            addAdminItem("Smazat SQL databázi", $"Smazat SQL databázi {MsSql.DBname}?", () =>
-            {
-                bool rc = MsSql.dropDatabase();
-                DB.InstanceDispose();
-                DB.checkTables(true);
-                return rc;
-            });
-            addAdminItem("Reset lokální konfigurace", "Vrátit všechna nastavení na výchozí hodnoty?", () =>
-            {
-                bool rc = SQLliteDB.dropDatabase();
-                CfgCache.Reset();
-                SQLliteDB.CheckAndInitDatabase();
-                return rc;
-            });
-            addAdminItem("Smazat problematické složky", "Smazat z databáze složky, jejichž soubory nebyly importovány?", () =>
-            {
-                var folders = DB.Instance.Folders;
-                folders.ProblematicFolders = null;
-                folders.deleteFolders(folders.ProblematicFolders.Select(f => f.RowId).ToList());
-                folders.ProblematicFolders = null;
-                return true;
-            });
+            addAdminItem("Reset databáze", "Smazat všechna data a objekty databáze?", resetDatabase);
+            addAdminItem("Smazat SQL databázi", $"Smazat SQL databázi {MsSql.DBname}?", dropSqlDatabase);
+            addAdminItem("Reset lokální konfigurace", "Vrátit všechna nastavení na výchozí hodnoty?", resetConfiguration);
+            addAdminItem("Smazat problematické složky", "Smazat z databáze složky, jejichž soubory nebyly importovány?", deleteProblematicFolders);
             addAdminItem("Reset přiřazení PLC -> komora 1:1", "Přiřadit každému PLC komoru se stejným číslem?", () =>
             {
                 DB.Instance.PlcChamber.resetPlcChamberAssigmentsOneToOne();
@@ -73,6 +49,44 @@ namespace JalriVex.UI
             Settings.IsAdminModus = !string.IsNullOrEmpty(password)
                 && (password == CfgCache.AdminPassword || password == Settings.SupervisorPassword);
             return Settings.IsAdminModus;
+        }
+
+        /// <summary>
+        /// Drops the data and objects of the database, then builds it again empty.
+        /// </summary>
+        internal static bool resetDatabase()
+        {
+            bool rc = DB.databaseReset();
+            DB.checkTables(true);
+            return rc;
+        }
+
+        internal static bool dropSqlDatabase()
+        {
+            bool rc = MsSql.dropDatabase();
+            DB.InstanceDispose();
+            DB.checkTables(true);
+            return rc;
+        }
+
+        internal static bool resetConfiguration()
+        {
+            bool rc = SQLliteDB.dropDatabase();
+            CfgCache.Reset();
+            SQLliteDB.CheckAndInitDatabase();
+            return rc;
+        }
+
+        /// <summary>
+        /// Deletes the folders with a file that was not imported; they are imported again as new.
+        /// </summary>
+        internal static bool deleteProblematicFolders()
+        {
+            var folders = DB.Instance.Folders;
+            folders.ProblematicFolders = null;
+            folders.deleteFolders(folders.ProblematicFolders.Select(f => f.RowId).ToList());
+            folders.ProblematicFolders = null;
+            return true;
         }
 
         private void askAdminModus()
