@@ -118,7 +118,7 @@ namespace JalriVex.UI
                 + "<h>Cache</h>" + CfgCache.GetDescription()
                 + "<h>App.config</h>" + Settings.AppSettingsDescription();
             // The descriptions are HTML tables: shown as text, a row a line, a tab between cells.
-            string text = Regex.Replace(html, "</tr>|</table>|<h>", Environment.NewLine);
+            string text = Regex.Replace(html, "</tr>|</table>|</?h>", Environment.NewLine);
             text = Regex.Replace(text, "</td>", "\t");
             text = Regex.Replace(text, "<[^>]*>", "");
             var form = new BaseForm
@@ -128,16 +128,16 @@ namespace JalriVex.UI
                 StartPosition = FormStartPosition.CenterParent,
                 Size = new Size(900, 600)
             };
-            form.Controls.Add(new TextBox
+            // A list of lines: Mono's TextBox is too slow for the size of these descriptions.
+            var lines = new ListBox
             {
-                Multiline = true,
-                ReadOnly = true,
-                ScrollBars = ScrollBars.Both,
-                WordWrap = false,
                 Dock = DockStyle.Fill,
-                Font = new Font(FontFamily.GenericMonospace, 9f),
-                Text = text
-            });
+                HorizontalScrollbar = true,
+                UseTabStops = true,
+                Font = new Font(FontFamily.GenericMonospace, 9f)
+            };
+            lines.Items.AddRange(text.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+            form.Controls.Add(lines);
             form.ShowDialog(this);
         }
     }
