@@ -81,7 +81,7 @@ namespace JalriVex.UI.Browse
                         
                     }));
                     // Applied after the invoke so the date column already exists.
-                    setColumnFormat("DATEOCCURRED", ColumnFormat.DateTime);
+                    setColumnFormat("DATETIMECONVERTED", ColumnFormat.DateTime);
                 }
             }
         }

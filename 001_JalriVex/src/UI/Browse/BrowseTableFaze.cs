@@ -1,5 +1,6 @@
 using JalriVex.Cfg;
 using JalriVex.Common;
+using JalriVex.Database.TablesViews;
 using JalriVex.Enums;
 using JalriVex.Lang;
 using FennoBex;
@@ -25,6 +26,7 @@ namespace JalriVex.UI.Browse
         {
             this.Sortable = false;
             this.Selectable = false;
+            this.HideColumns = SelectFazeValues.HideColumns;
             this.RowPrePaint += BrowseTableFaze_RowPrePaint;
         }
         public override void fill(DataTable dataTable)

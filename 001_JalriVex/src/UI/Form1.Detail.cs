@@ -1,0 +1,36 @@
+using JalriVex.UI.UserControls;
+using System.Windows.Forms;
+
+namespace JalriVex.UI
+{
+    /// <summary>
+    /// The detail tab: one process with its header, recipe and phases, alarms, interventions,
+    /// graph and energy balance.
+    /// </summary>
+    public partial class Form1
+    {
+        /// <summary>
+        /// Created with the form, so the other parts can subscribe to it (UserAttributesChange)
+        /// whatever order they join in.
+        /// </summary>
+        internal readonly DetailControl detailControl = new DetailControl { Dock = DockStyle.Fill };
+        private readonly TabPage tabPageDetail = new TabPage("Detail");
+
+        partial void initDetail()
+        {
+            tabPageDetail.Controls.Add(detailControl);
+            tabControl.TabPages.Add(tabPageDetail);
+            detailControl.eStatusBarMessage += statusBarMessage;
+            ReloadRequested += (s, e) => detailControl.getReady(true);
+        }
+
+        /// <summary>
+        /// Shows the process on the detail tab (a HandlerDetail, for the grids' "to detail" action).
+        /// </summary>
+        internal void showDetail(object sender, int folderId)
+        {
+            tabControl.SelectedTab = tabPageDetail;
+            detailControl.setDetailData(folderId);
+        }
+    }
+}
