@@ -253,6 +253,7 @@ namespace JalriVex.UI.Detail
             // buttonSave
             // 
             this.buttonSave.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.buttonSave.Enabled = false;
             this.buttonSave.Name = "buttonSave";
             this.buttonSave.Size = new System.Drawing.Size(100, 23);
             this.buttonSave.TabIndex = 5;

@@ -61,6 +61,7 @@ namespace JalriVex.UI.Detail
             comboBoxCategory.SelectedItem = attributes.Category;
             checkBoxExclude.Checked = attributes.SummaryExclude;
             textBoxNote.Text = attributes.Note;
+            buttonSave.Enabled = true;
         }
 
         private void buttonSave_Click(object sender, EventArgs e)

@@ -169,7 +169,9 @@ namespace JalriVex.UI.UserControls
             if (getReady())
             {
                 // Goes through the selection handler, which loads the header and the visible tab.
-                listBoxDetails.SelectedValue = folderId;
+                // The list's FOLDERID values are BIGINT (long): Mono's ListBox finds no int among
+                // them.
+                listBoxDetails.SelectedValue = (long)folderId;
             }
         }
 
