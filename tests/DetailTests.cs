@@ -1,4 +1,3 @@
-using JalriVex.Cfg;
 using JalriVex.Database;
 using JalriVex.Database.Procedures;
 using JalriVex.Database.TablesViews;
@@ -12,7 +11,6 @@ using JalriVex.UI.UserControls.Graph;
 using System;
 using System.Data;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -32,8 +30,7 @@ namespace JalriVex.Tests
 
         private static int importSample()
         {
-            string repositoryFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas")) + @"\";
-            CfgCache.SetParameter(Settings.keyRepositoryFolder, repositoryFolder);
+            string repositoryFolder = ProgramStart.CopySampleRepository();
             // Off this thread, whose windows have no message loop running.
             System.Threading.Tasks.Task.Run(() => new RedasImporter().setRepositoryFolderAsync(repositoryFolder, true)).Wait();
             Assert.True(DB.checkTables(true));
