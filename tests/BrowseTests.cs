@@ -21,19 +21,19 @@ namespace JalriVex.Tests
     /// Filtering, summary and export on the sample repository tests/data/redas (CHAM1\P0042 spruce
     /// 32 mm, CHAM1\P0043 beech 50 mm with steaming, CHAM2\P0107 pine 25 mm).
     /// </summary>
-    public class BrowseTests
+    public class BrowseTests : IDisposable
     {
-        private static readonly string SampleRepository = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "data", "redas");
-
         public BrowseTests()
         {
             ProgramStart.Ensure();
+            // Windows of earlier tests, closed, may still listen to the results (DetailControl
+            // does not leave the event) and stop the event before the window of this test.
+            typeof(FilteringFactory).GetField(nameof(FilteringFactory.NewResultsReady), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         private static void importSample()
         {
-            string repositoryFolder = Path.GetFullPath(SampleRepository) + @"\";
-            CfgCache.SetParameter(Settings.keyRepositoryFolder, repositoryFolder);
+            string repositoryFolder = ProgramStart.CopySampleRepository();
             new RedasImporter().setRepositoryFolderAsync(repositoryFolder, true).Wait();
             Assert.True(DB.checkTables(true));
         }
@@ -54,15 +54,20 @@ namespace JalriVex.Tests
 
         private static string[] select(Action setFilters)
         {
-            bool done = false;
-            EventHandler resultsReady = (s, e) => done = true;
-            FilteringFactory.NewResultsReady += resultsReady;
+            DataTable before = FilteringFactory.Result;
             FilteringFactory.Enabled = false;
             setFilters();
             FilteringFactory.Enabled = true;
-            waitFor(() => done);
-            FilteringFactory.NewResultsReady -= resultsReady;
+            waitFor(() => FilteringFactory.Result != before && !FilteringFactory.IsBussy);
             return FilteringFactory.Result.Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()).OrderBy(d => d).ToArray();
+        }
+
+        /// <summary>
+        /// The filter stays as the test left it, but selects no more for the tests after it.
+        /// </summary>
+        public void Dispose()
+        {
+            FilteringFactory.Enabled = false;
         }
 
         [Fact]
@@ -112,7 +117,7 @@ namespace JalriVex.Tests
             form.Show();
             control.reload();
             var grid = control.browseTableFiltering;
-            waitFor(() => grid.Rows.Count == 3 && grid.Rows[2].Cells[grid.CheckboxColumnName].Value != null);
+            waitFor(() => grid.Rows.Count == 3);
 
             int row = grid.Rows.Cast<DataGridViewRow>().Single(r => r.Cells["DESCRIPTION"].Value.ToString() == @"CHAM1\P0043").Index;
             typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance)

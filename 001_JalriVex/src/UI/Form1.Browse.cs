@@ -31,7 +31,8 @@ namespace JalriVex.UI
                 showFiltering(browseTableSummary, new[] { row.Cells["CHAMBER"].Value.ToString() },
                     new[] { row.Cells["SPECIEANY"].Value.ToString() }, new[] { row.Cells["DIMENSION"].Value.ToString() });
             };
-            filteringControl.OnDetail += (s, folderId) => showDetail(folderId);
+            filteringControl.OnDetail += showDetail;
+            detailControl.UserAttributesChange += (s, e) => filteringControl.reload();
             filteringControl.ReloadRequested += (s, e) => reloadAll();
             filteringControl.eStatusBarMessage += statusBarMessage;
 
@@ -51,10 +52,5 @@ namespace JalriVex.UI
             tabControl.SelectedTab = tabPageFiltering;
             filteringControl.setGroupFilter(sender, chambers, species, dimensions);
         }
-
-        /// <summary>
-        /// Filtering row -> the process in the detail tab (HandlerDetail); the detail part implements it.
-        /// </summary>
-        partial void showDetail(int folderId);
     }
 }

@@ -171,8 +171,7 @@ namespace JalriVex.UI.Browse
                     // This column is added after the data columns and holds no database value. Its
                     // state is restored from SUMMARYEXCLUDE by SetCheckBoxesAsync.
                     addCheckBoxColumn(CheckboxColumnName, LanguageManager.GetString(CheckboxColumnName, CfgCache.Language, "UI", "UI"));
-                    // The restore the base fill started may have looked for this column before it
-                    // was added.
+                    // The restore the base fill started came before this column existed.
                     _ = SetCheckBoxesAsync(null);
 
                     this.ActionColumn = "ACTIONCOLUMN";
@@ -236,18 +235,8 @@ namespace JalriVex.UI.Browse
         /// </summary>
         internal async override Task SetCheckBoxesAsync(bool? value)
         {          
-            CheckboxColumnIndex = await Task.Run(()=>
-            {
-                for (int i = 0; i < Columns.Count; i++)
-                {
-                    if (Columns[i].Name == CheckboxColumnName)
-                    {
-                        return i;
-                    }
-                }
-
-                return -1;
-            });
+            // Looked up on the calling (window's) thread, so the boxes are set before fill returns.
+            CheckboxColumnIndex = await Task.FromResult(Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.Name == CheckboxColumnName)?.Index ?? -1);
             
             // Returns -1 when the grid has not been formatted yet and so has no checkbox column.
             if (CheckboxColumnIndex == -1)
