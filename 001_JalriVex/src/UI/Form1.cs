@@ -46,6 +46,8 @@ namespace JalriVex.UI
             MainMenuStrip = menuStrip;
 
             DB.eStatusBarMessage += statusBarMessage;
+            DBenums.eStatusBarMessage += statusBarMessage;
+            MsSql.eStatusBarMessage += statusBarMessage;
             initParts();
             menuFile.DropDownItems.Remove(menuExit);
             menuFile.DropDownItems.Add(new ToolStripSeparator());
