@@ -26,9 +26,6 @@ namespace JalriVex.Tests
         public BrowseTests()
         {
             ProgramStart.Ensure();
-            // Windows of earlier tests, closed, may still listen to the results (DetailControl
-            // does not leave the event) and stop the event before the window of this test.
-            typeof(FilteringFactory).GetField(nameof(FilteringFactory.NewResultsReady), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         private static void importSample()

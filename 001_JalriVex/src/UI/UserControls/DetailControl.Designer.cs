@@ -18,6 +18,8 @@ namespace JalriVex.UI.UserControls
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            // The results event is static: a disposed control leaves it.
+            Analyse.FilteringFactory.NewResultsReady -= newResultsReady;
             base.Dispose(disposing);
         }
 

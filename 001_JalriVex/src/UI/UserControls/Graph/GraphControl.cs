@@ -84,7 +84,9 @@ namespace JalriVex.UI.UserControls.Graph
                     }
                     if (rows.Count > 0)
                         phaseRanges = TblProcess.getPhaseRanges(Convert.ToInt32(rows[0]["FOLDERID"]));
-                });
+                    // The rest only sets fields; the repaint is marshalled below, so the caller's
+                    // thread need not be free to go on.
+                }).ConfigureAwait(false);
 
                 var drawn = statistics.Where(s => lines.Any(l => l.Column == s.ColumnName.ToUpper())).ToList();
                 // Statistics hold whole numbers, so the axis gets one unit on each side.
