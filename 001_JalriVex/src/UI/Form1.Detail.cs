@@ -20,6 +20,9 @@ namespace JalriVex.UI
         {
             tabPageDetail.Controls.Add(detailControl);
             tabControl.TabPages.Add(tabPageDetail);
+            // The filter results reach the control off the UI thread before its tab is shown: with
+            // a handle it can pass them to the UI thread.
+            detailControl.Handle.ToString();
             detailControl.eStatusBarMessage += statusBarMessage;
             ReloadRequested += (s, e) => detailControl.getReady(true);
         }

@@ -62,9 +62,9 @@ namespace JalriVex.UI
         /// </summary>
         private void initParts()
         {
-            initImport();
             initBrowse();
             initDetail();
+            initImport();
             initSettings();
             initPriceList();
             initAdmin();

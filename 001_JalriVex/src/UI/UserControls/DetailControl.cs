@@ -80,8 +80,8 @@ namespace JalriVex.UI.UserControls
         private void newResultsReady(object sender, EventArgs e)
         {
             // The results event may arrive off the UI thread, so the list is only touched through
-            // InvokeIfRequired.
-            Utilities.InvokeIfRequired(listBoxDetails, delegate
+            // InvokeIfRequired, on this control: it has a handle before its tab is first shown.
+            Utilities.InvokeIfRequired(this, delegate
             {
                 var lastValue = listBoxDetails.SelectedValue;
                 // The first call to getReady fills the full list; the filtered list then replaces
