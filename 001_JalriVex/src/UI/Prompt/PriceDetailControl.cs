@@ -12,7 +12,7 @@ namespace JalriVex.UI.Prompt
     /// Edits one price: valid-from date, price and enabled. OK refuses a date that another price of
     /// the same commodity already has, otherwise saves the row and asks the prompt to close.
     /// </summary>
-    public class PriceDetailControl : BaseControl, IPromptControl
+    public class PriceDetailControl : PromptButtonsControl
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -23,55 +23,36 @@ namespace JalriVex.UI.Prompt
         private readonly Label labelPrice = new Label { AutoSize = true, Anchor = AnchorStyles.Left };
         private readonly TextBoxNumeric textBoxPrice = new TextBoxNumeric { DecimalPlaces = 2 * Settings.NumericInternalScale };
         private readonly CheckBox checkBoxEnabled = new CheckBox { AutoSize = true };
-        private readonly Button buttonOk = new Button();
-        private readonly Button buttonCancel = new Button();
 
-        public event EventHandler OnCloseRequested;
-
-        public Button AcceptButton => buttonOk;
-
-        public Button CancelButton => buttonCancel;
-
-        public bool IsValidAndConfirmed { get; private set; }
-
-        internal PriceDetailControl(RowPriceList rowPriceList) : base("UI")
+        internal PriceDetailControl(RowPriceList rowPriceList)
         {
             this.rowPriceList = rowPriceList;
 
-            var buttons = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Fill, AutoSize = true };
-            buttons.Controls.AddRange(new Control[] { buttonCancel, buttonOk });
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 4, Padding = new Padding(10) };
+            var table = new TableLayoutPanel { ColumnCount = 2, RowCount = 3, Padding = new Padding(10) };
             table.Controls.Add(labelValidFrom, 0, 0);
             table.Controls.Add(dateTimePickerValidFrom, 1, 0);
             table.Controls.Add(labelPrice, 0, 1);
             table.Controls.Add(textBoxPrice, 1, 1);
             table.Controls.Add(checkBoxEnabled, 1, 2);
-            table.Controls.Add(buttons, 0, 3);
-            table.SetColumnSpan(buttons, 2);
-            Controls.Add(table);
-
-            buttonOk.Click += buttonOk_Click;
-            buttonCancel.Click += (sender, e) => OnCloseRequested?.Invoke(this, EventArgs.Empty);
-            translations();
+            addContent(table);
         }
 
         internal override void translations()
         {
+            base.translations();
             labelValidFrom.Text = RowPriceList.PropertiesDescription["VALIDFROM"];
             labelPrice.Text = RowPriceList.PropertiesDescription["PRICE"];
             checkBoxEnabled.Text = RowPriceList.PropertiesDescription["ENABLED"];
-            buttonOk.Text = translation("OK");
-            buttonCancel.Text = translation("Cancel");
         }
 
-        public void getReady()
+        public override void getReady()
         {
             dateTimePickerValidFrom.Value = rowPriceList.getValidFromDate();
             textBoxPrice.Value = rowPriceList.Price;
             checkBoxEnabled.Checked = rowPriceList.Enabled;
         }
 
-        private void buttonOk_Click(object sender, EventArgs e)
+        protected override bool confirm()
         {
             DateTime validFrom = dateTimePickerValidFrom.Value.Date;
             // The unique key allows one price per commodity and day.
@@ -80,13 +61,12 @@ namespace JalriVex.UI.Prompt
                 string message = $"Cena platná od {validFrom.ToString(Settings.DisplayDateFormatShort)} už existuje.";
                 log.Warn(message);
                 MessageBox.Show(this, message, ParentForm?.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
+                return false;
             }
             rowPriceList.ValidFrom = validFrom;
             rowPriceList.Price = textBoxPrice.Value;
             rowPriceList.Enabled = checkBoxEnabled.Checked;
-            IsValidAndConfirmed = rowPriceList.InsertOrUpdate();
-            OnCloseRequested?.Invoke(this, EventArgs.Empty);
+            return rowPriceList.InsertOrUpdate();
         }
 
         internal RowPriceList getData()

@@ -4,8 +4,9 @@ using System.Windows.Forms;
 namespace JalriVex.UI.Prompt
 {
     /// <summary>
-    /// A prompt control with OK and Cancel under its content. OK asks the host to close and counts
-    /// as confirmed only when confirm() agrees; Cancel closes the dialog and confirms nothing.
+    /// A prompt control with OK and Cancel under its content. OK asks the host to close only when
+    /// confirm() agrees, so a refused value keeps the dialog open; Cancel closes the dialog and
+    /// confirms nothing.
     /// </summary>
     public class PromptButtonsControl : BaseControl, IPromptControl
     {
@@ -24,7 +25,8 @@ namespace JalriVex.UI.Prompt
             AcceptButton.Click += (sender, e) =>
             {
                 IsValidAndConfirmed = confirm();
-                OnCloseRequested?.Invoke(this, EventArgs.Empty);
+                if (IsValidAndConfirmed)
+                    OnCloseRequested?.Invoke(this, EventArgs.Empty);
             };
             translations();
         }
