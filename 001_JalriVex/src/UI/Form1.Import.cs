@@ -100,13 +100,8 @@ namespace JalriVex.UI
 
         private void importFileStatusChanged(string fullName, FileStatus fileStatus, CheckResult checkResult)
         {
-            if (IsDisposed)
+            if (postedToUiThread(() => importFileStatusChanged(fullName, fileStatus, checkResult)))
                 return;
-            if (InvokeRequired)
-            {
-                BeginInvoke((MethodInvoker)(() => importFileStatusChanged(fullName, fileStatus, checkResult)));
-                return;
-            }
             ListViewItem item = listViewImportFiles.Items[fullName];
             if (item == null)
             {

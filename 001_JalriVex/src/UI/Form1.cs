@@ -92,11 +92,8 @@ namespace JalriVex.UI
         /// </summary>
         internal void reloadAll()
         {
-            if (InvokeRequired)
-            {
-                BeginInvoke((MethodInvoker)reloadAll);
+            if (postedToUiThread(reloadAll))
                 return;
-            }
             ReloadRequested?.Invoke(this, EventArgs.Empty);
         }
 
@@ -138,18 +135,27 @@ namespace JalriVex.UI
         }
 
         /// <summary>
+        /// True when the caller must not go on here: the window is closed, or the action was posted
+        /// to the UI thread (without waiting, so a busy UI thread blocks no worker).
+        /// </summary>
+        private bool postedToUiThread(MethodInvoker action)
+        {
+            if (IsDisposed)
+                return true;
+            if (!InvokeRequired)
+                return false;
+            BeginInvoke(action);
+            return true;
+        }
+
+        /// <summary>
         /// Shows a HandlerMessage: a non-empty text replaces the status text, initProgressBar sets
         /// the progress bar's range and starts it again, incementProgressBar advances it.
         /// </summary>
         internal void statusBarMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
         {
-            if (IsDisposed)
+            if (postedToUiThread(() => statusBarMessage(message, incementProgressBar, initProgressBar)))
                 return;
-            if (InvokeRequired)
-            {
-                BeginInvoke((MethodInvoker)(() => statusBarMessage(message, incementProgressBar, initProgressBar)));
-                return;
-            }
             if (!string.IsNullOrEmpty(message))
                 statusLabel.Text = message;
             if (initProgressBar > 0)
