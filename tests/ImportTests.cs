@@ -47,6 +47,9 @@ namespace JalriVex.Tests
             Assert.Equal(5, Convert.ToInt32(spruce["COUNTFAZE"]));
             Assert.Equal(39m, Convert.ToDecimal(spruce["SUMDOBAFAZE"]));
             Assert.Equal(2.30m, Convert.ToDecimal(spruce["ELEKTRO_CONS"]));
+            // No volume set by the user: KUBATURA is PROCESS.DAT's, and the per-volume columns follow.
+            Assert.Equal(new[] { 48.5m, 36m, 52m }, processes.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["KUBATURA"])));
+            Assert.Equal(0.0473m, Convert.ToDecimal(spruce["ELEKTRO_KUBATURA"]));
             Assert.Equal(new[] { 1, 1, 2 }, processes.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["CHAMBER"])));
             Assert.Equal(new[] { 32, 50, 25 }, processes.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["DIMENSION"])));
             Assert.Equal(3, processes.Rows.Cast<DataRow>().Select(r => r["SPECIEANY"].ToString()).Distinct().Count());

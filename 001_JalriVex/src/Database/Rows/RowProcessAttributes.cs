@@ -39,8 +39,7 @@ namespace JalriVex.Database.Rows
     }
 
     /// <summary>
-    /// One PROCESSATTRIBUTES row. In the view a stored Volume of 0 is not NULL, so it replaces
-    /// PCD.KUBATURA and the per-volume columns become NULL.
+    /// One PROCESSATTRIBUTES row. A Volume nobody set is NULL, so the view takes PCD.KUBATURA.
     /// </summary>
     public class RowProcessAttributes : RoBase
     {
@@ -49,7 +48,7 @@ namespace JalriVex.Database.Rows
         [Description("Indicate excluding this process from the summery/filtering table")]
         public bool SummaryExclude { get; set; }
         [Description("Processed volume of wood material")]
-        public double Volume { get; set; }
+        public double? Volume { get; set; }
         [Description("Poznámka")]
         public string Note { get; set; }
         [Description("Hodnocení")]
@@ -61,7 +60,7 @@ namespace JalriVex.Database.Rows
         {
             PhasesBits = 0;
             SummaryExclude = false;
-            Volume = 0;
+            Volume = null;
             Note = string.Empty;
             Category = 0;
         }

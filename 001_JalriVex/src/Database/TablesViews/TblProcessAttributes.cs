@@ -39,7 +39,7 @@ namespace JalriVex.Database.TablesViews
                 fillBaseRow(dataReader, row);
                 row.PhasesBits = dataReader["PHASESBITS"].Equals(DBNull.Value) ? 0 : CommonUtilities.toInt(dataReader["PHASESBITS"]);
                 row.SummaryExclude = !dataReader["SUMMARYEXCLUDE"].Equals(DBNull.Value) && Convert.ToBoolean(dataReader["SUMMARYEXCLUDE"]);
-                row.Volume = dataReader["VOLUME"].Equals(DBNull.Value) ? 0.0 : Convert.ToDouble(dataReader["VOLUME"]);
+                row.Volume = dataReader["VOLUME"].Equals(DBNull.Value) ? null : Convert.ToDouble(dataReader["VOLUME"]);
                 row.Note = dataReader["NOTE"].Equals(DBNull.Value) ? "" : dataReader["NOTE"].ToString();
                 row.Category = dataReader["CATEGORY"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["CATEGORY"]);
             }
@@ -75,7 +75,7 @@ namespace JalriVex.Database.TablesViews
                                 {"@FOLDERID", row.FolderId},
                                 {"@PHASESBITS", row.PhasesBits.ToString()},
                                 {"@SUMMARYEXCLUDE", row.SummaryExclude},
-                                {"@VOLUME", row.Volume},
+                                {"@VOLUME", row.Volume ?? (object)DBNull.Value},
                                 {"@NOTE", row.Note},
                                 {"@CATEGORY", row.Category}
                             }
