@@ -119,9 +119,15 @@ namespace JalriVex.Common
             {
                 System.Diagnostics.Process process = new System.Diagnostics.Process();
                 System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
-                // A folder path started through the shell opens in Explorer. A missing folder is
-                // silently ignored.
-                startInfo.FileName = folderName;
+                // A folder path started through the shell opens in Explorer; elsewhere xdg-open
+                // opens it. A missing folder is silently ignored.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    startInfo.FileName = folderName;
+                else
+                {
+                    startInfo.FileName = "xdg-open";
+                    startInfo.Arguments = "\"" + folderName + "\"";
+                }
                 process.StartInfo = startInfo;
                 process.Start();
             }
