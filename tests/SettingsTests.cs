@@ -71,8 +71,9 @@ namespace JalriVex.Tests
         [Fact]
         public void AppSettingsRefuseAnInvalidValueThenSaveOnOkAndAskForReload()
         {
-            store(Settings.keyCurrency, "CZK");
-            string currencyAfterRefusal = null;
+            store(Settings.keyGraphColorHeatreatment, "408888");
+            string legend = CfgCache.GetParameter(Settings.keyHideGraphLegend);
+            string colorAfterRefusal = null;
             bool confirmedAfterRefusal = true;
             int reloads = 0;
             EventHandler onReload = (s, e) => reloads++;
@@ -80,40 +81,43 @@ namespace JalriVex.Tests
 
             bool confirmed = showAppSettings(control =>
             {
-                Assert.Equal("CZK", control.editors[Settings.keyCurrency].Text);
-                control.editors[Settings.keyCurrency].Text = "EUR";
-                control.editors[Settings.keyNumericDisplayScale].Text = "16";
+                var color = (ConfigElementColor)control.editors[Settings.keyGraphColorHeatreatment];
+                Assert.Equal("408888", color.Value);
+                color.Value = "12AB56";
+                control.editors[Settings.keyGraphOpacityHeatreatment].Text = "101";
                 control.AcceptButton.PerformClick();
-                currencyAfterRefusal = CfgCache.GetParameter(Settings.keyCurrency);
+                colorAfterRefusal = CfgCache.GetParameter(Settings.keyGraphColorHeatreatment);
                 confirmedAfterRefusal = control.IsValidAndConfirmed;
-                control.editors[Settings.keyNumericDisplayScale].Text = "3";
+                control.editors[Settings.keyGraphOpacityHeatreatment].Text = "40";
                 control.AcceptButton.PerformClick();
             });
             PromptBase.OnReloadRequest -= onReload;
 
-            Assert.Equal("CZK", currencyAfterRefusal);
+            Assert.Equal("408888", colorAfterRefusal);
             Assert.False(confirmedAfterRefusal);
             Assert.True(confirmed);
             Assert.Equal(1, reloads);
             CfgCache.Reset();
-            Assert.Equal("EUR", CfgCache.GetParameter(Settings.keyCurrency));
-            Assert.Equal("3", CfgCache.GetParameter(Settings.keyNumericDisplayScale));
+            Assert.Equal("12AB56", CfgCache.GetParameter(Settings.keyGraphColorHeatreatment));
+            Assert.Equal("40", CfgCache.GetParameter(Settings.keyGraphOpacityHeatreatment));
+            // The legend was not touched: OK keeps the value the graph reads.
+            Assert.Equal(legend, CfgCache.GetParameter(Settings.keyHideGraphLegend));
         }
 
         [Fact]
         public void AppSettingsCancelWritesNothing()
         {
-            store(Settings.keyCurrency, "CZK");
+            store(Settings.keyGraphColorHeatreatment, "408888");
 
             bool confirmed = showAppSettings(control =>
             {
-                control.editors[Settings.keyCurrency].Text = "EUR";
+                ((ConfigElementColor)control.editors[Settings.keyGraphColorHeatreatment]).Value = "12AB56";
                 control.CancelButton.PerformClick();
             });
 
             Assert.False(confirmed);
             CfgCache.Reset();
-            Assert.Equal("CZK", CfgCache.GetParameter(Settings.keyCurrency));
+            Assert.Equal("408888", CfgCache.GetParameter(Settings.keyGraphColorHeatreatment));
         }
     }
 }

@@ -188,7 +188,7 @@ namespace JalriVex.Cfg
                 new ConfigRow(keyNumericDisplayScale, NumericDisplayScale.ToString(), "Přesnost zobrazování číselných hodnot (počet desetinných číslic)"),
                 new ConfigRow(keyComputerStampDbCreate, "", "Identifikátor počítače PcId, na kterém byla vytvořena MS-SQL databáze"),
                 new ConfigRow(keyComputerStampLastUsed, "", "Identifikátor počítače, na kterém byla databáze naposled použita"),
-                new ConfigRow(keyHideGraphLegend, "faĺse", "Zobrazit legendu grafu"),
+                new ConfigRow(keyHideGraphLegend, "false", "Zobrazit legendu grafu"),
                 new ConfigRow(keyGraphBackgroundColor, "FEFEFE", "Barva pozadí grafu"),
                 new ConfigRow(keyGraphColorHeatreatment, "408888", "Barva pozadí pro zvýraznění heat-treatment procesu"),
                 new ConfigRow(keyGraphOpacityHeatreatment, "25", "Průhlednost barvy heat-treatment procesu"),

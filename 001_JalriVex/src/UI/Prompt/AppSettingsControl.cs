@@ -29,17 +29,8 @@ namespace JalriVex.UI.Nastaveni
         {
             add(Settings.keyLanguage, list(Settings.Languages));
             add(Settings.keyCulture, list(Settings.CultureInfos));
-            add(Settings.keyElektroUnit, new TextBox());
-            add(Settings.keyHeatUnit, new TextBox());
-            add(Settings.keyWaterUnit, new TextBox());
-            add(Settings.keyCurrency, new TextBox());
             add(Settings.keyCommodityValuesAsMoney, new CheckBox());
             add(Settings.keyNoAutoCheckRep, new CheckBox());
-            add(Settings.keyMoistenToWater, integer(0, int.MaxValue));
-            // SQL Server's DECIMAL takes at most 38 digits; Math.Round at most 15 decimals.
-            add(Settings.keyNumericInternalPrecision, integer(1, 38));
-            add(Settings.keyNumericInternalScale, integer(0, 38));
-            add(Settings.keyNumericDisplayScale, integer(0, 15));
             add(Settings.keyHideGraphLegend, new CheckBox());
             add(Settings.keyGraphBackgroundColor, new ConfigElementColor());
             add(Settings.keyGraphColorHeatreatment, new ConfigElementColor());
@@ -133,8 +124,6 @@ namespace JalriVex.UI.Nastaveni
             if (integerRanges.TryGetValue(editor, out var range)
                 && !(int.TryParse(editor.Text, out int number) && number >= range.Min && number <= range.Max))
                 return $"Zadejte celé číslo od {range.Min} do {range.Max}";
-            if (editor is TextBox && editor.Text.Trim() == "")
-                return "Zadejte hodnotu";
             return "";
         }
     }
