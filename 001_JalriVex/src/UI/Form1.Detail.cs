@@ -18,11 +18,13 @@ namespace JalriVex.UI
 
         partial void initDetail()
         {
+            // The filter results reach the control off the UI thread before its tab is shown: with
+            // a handle it can pass them to the UI thread. Created before the control joins the page
+            // not laid out yet: Mono fixes the anchored inner tabs' distances when the handle is
+            // created, and would take them from that page's default size.
+            detailControl.Handle.ToString();
             tabPageDetail.Controls.Add(detailControl);
             tabControl.TabPages.Add(tabPageDetail);
-            // The filter results reach the control off the UI thread before its tab is shown: with
-            // a handle it can pass them to the UI thread.
-            detailControl.Handle.ToString();
             detailControl.eStatusBarMessage += statusBarMessage;
             ReloadRequested += (s, e) => detailControl.getReady(true);
         }
