@@ -99,10 +99,6 @@ namespace JalriVex.UI.UserControls
                     {
                         //ignored
                     }
-
-                    // The cleared selection reaches the handler with index -1. Its catch leaves
-                    // the tabs showing the restored process.
-                    listBoxDetails.ClearSelected();
                 }
             });
         }
