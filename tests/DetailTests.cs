@@ -1,8 +1,10 @@
+using JalriVex.Analyse;
 using JalriVex.Database;
 using JalriVex.Database.Procedures;
 using JalriVex.Database.TablesViews;
 using JalriVex.Enums;
 using JalriVex.Redas;
+using JalriVex.UI;
 using JalriVex.UI.Browse;
 using JalriVex.UI.Detail;
 using JalriVex.UI.Nastaveni;
@@ -131,6 +133,24 @@ namespace JalriVex.Tests
             Assert.Equal(2, find<ComboBox>(header, "comboBoxCategory").SelectedItem);
             Assert.True(find<CheckBox>(header, "checkBoxExclude").Checked);
             Assert.Equal(12.5, find<TextBoxNumeric>(header, "textBoxVolume").Value);
+        }
+
+        [Fact]
+        public void AReloadShowsTheSameProcessFromTheDatabase()
+        {
+            int folderId = importSample();
+            using (var form = new Form1())
+            {
+                form.showDetail(null, folderId);
+                TblProcessAttributes.updateKubatura(3.25, new[] { "1" }, new[] { "Spruce" }, new[] { "32" });
+                form.reloadAll();
+
+                // The filter results that follow the reload keep the process shown.
+                var list = find<ListBox>(form.detailControl, "listBoxDetails");
+                waitFor(() => list.DataSource == FilteringFactory.Result);
+                Assert.Equal(@"CHAM1\P0042", find<Label>(form.detailControl, "labelFolder").Text);
+                Assert.Equal(3.25, find<TextBoxNumeric>(form.detailControl, "textBoxVolume").Value);
+            }
         }
     }
 }

@@ -26,7 +26,12 @@ namespace JalriVex.UI
             tabPageDetail.Controls.Add(detailControl);
             tabControl.TabPages.Add(tabPageDetail);
             detailControl.eStatusBarMessage += statusBarMessage;
-            ReloadRequested += (s, e) => detailControl.getReady(true);
+            // The refilled list shows the same process again, loaded from the database.
+            ReloadRequested += (s, e) =>
+            {
+                detailControl.getReady(true);
+                detailControl.setDetailData(detailControl.folderId);
+            };
         }
 
         /// <summary>
