@@ -79,7 +79,7 @@ namespace JalriVex.Tests
                 Assert.Equal(@"CHAM1\P0042", find<Label>(detail, "labelFolder").Text);
                 Assert.Equal("1", find<Label>(detail, "labelChamber").Text);
                 Assert.Equal("32", find<Label>(detail, "labelDimension").Text);
-                Assert.Equal("32", cell(find<BrowseTable>(detail, "browseTableRecipe2"), "TLOUSTKA", "VALUE"));
+                Assert.Equal("32", cell(find<BrowseTable>(detail, "browseTableRecipe2"), "Tloušťka [mm]", "VALUE"));
                 Assert.Equal(5, find<BrowseTable>(detail, "browseTableFaze").Rows.Count);
 
                 var tabs = find<TabControl>(detail, "tabControl1");

@@ -1,4 +1,5 @@
 using JalriVex.Cfg;
+using JalriVex.Lang;
 using JalriVex.UI.Config;
 using JalriVex.UI.Nastaveni;
 using JalriVex.UI.Prompt;
@@ -98,6 +99,16 @@ namespace JalriVex.Tests
             CfgCache.Reset();
             Assert.Equal("EUR", CfgCache.GetParameter(Settings.keyCurrency));
             Assert.Equal("3", CfgCache.GetParameter(Settings.keyNumericDisplayScale));
+        }
+
+        [Fact]
+        public void CaptionsComeInTheChosenLanguage()
+        {
+            store(Settings.keyLanguage, "EN");
+            string english = "CHAMBER".getTranslation();
+            store(Settings.keyLanguage, "CZ");
+            Assert.Equal("Chamber", english);
+            Assert.Equal("Komora", "CHAMBER".getTranslation());
         }
 
         [Fact]
