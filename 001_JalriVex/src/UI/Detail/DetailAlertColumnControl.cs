@@ -15,6 +15,11 @@ namespace JalriVex.UI.Detail
             InitializeComponent();
         }
 
+        internal override void translations()
+        {
+            browseTableAlert.WasFormated = false;
+        }
+
         internal void fill(DataTable dataTable)
         {
             browseTableAlert.fill(dataTable);

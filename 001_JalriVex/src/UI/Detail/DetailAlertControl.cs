@@ -16,6 +16,8 @@ namespace JalriVex.UI.Detail
 
         internal override void translations()
         {
+            foreach (DetailAlertColumnControl column in flowLayoutPanel1.Controls)
+                column.translations();
         }
 
         public DetailAlertControl()

@@ -22,6 +22,11 @@ namespace JalriVex.UI.Detail
             InitializeComponent();
         }
 
+        internal override void translations()
+        {
+            browseTableProcessValues.WasFormated = false;
+        }
+
         internal void fillData(int folderId)
         {
             try

@@ -17,6 +17,11 @@ namespace JalriVex.UI.Detail
             InitializeComponent();
         }
 
+        internal override void translations()
+        {
+            browseTableFaze.WasFormated = false;
+        }
+
         internal void fillData(int folderId)
         {
             try

@@ -54,6 +54,8 @@ namespace JalriVex.UI.UserControls
             detailBilanceControl1.translations();
             detailHeaderControl1.translations();
             detailProcessControl1.translations();
+            // The grids take the headers in the current language at their next fill.
+            browseTableIntervenc.WasFormated = false;
         }
 
         private void GraphControl1_eStatusBarMessage(string message, int incementProgressBar = 0,
@@ -70,7 +72,11 @@ namespace JalriVex.UI.UserControls
         {
             if ((!ready || force) && DB.IsReady && graphControl1.getReady())
             {
+                translations();
                 fillList();
+                // A reload (e.g. another language) loads the process shown again.
+                if (folderId > 0)
+                    fillData();
                 ready = true;
             }
 
