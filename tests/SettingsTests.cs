@@ -1,4 +1,5 @@
 using JalriVex.Cfg;
+using JalriVex.Lang;
 using JalriVex.UI.Config;
 using JalriVex.UI.Nastaveni;
 using JalriVex.UI.Prompt;
@@ -102,6 +103,16 @@ namespace JalriVex.Tests
             Assert.Equal("40", CfgCache.GetParameter(Settings.keyGraphOpacityHeatreatment));
             // The legend was not touched: OK keeps the value the graph reads.
             Assert.Equal(legend, CfgCache.GetParameter(Settings.keyHideGraphLegend));
+        }
+
+        [Fact]
+        public void CaptionsComeInTheChosenLanguage()
+        {
+            store(Settings.keyLanguage, "EN");
+            string english = "CHAMBER".getTranslation();
+            store(Settings.keyLanguage, "CZ");
+            Assert.Equal("Chamber", english);
+            Assert.Equal("Komora", "CHAMBER".getTranslation());
         }
 
         [Fact]
