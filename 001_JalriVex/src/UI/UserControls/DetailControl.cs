@@ -74,9 +74,6 @@ namespace JalriVex.UI.UserControls
             {
                 translations();
                 fillList();
-                // A reload (e.g. another language) loads the process shown again.
-                if (folderId > 0)
-                    fillData();
                 ready = true;
             }
 
@@ -172,8 +169,15 @@ namespace JalriVex.UI.UserControls
             {
                 // Goes through the selection handler, which loads the header and the visible tab.
                 // The list's FOLDERID values are BIGINT (long): Mono's ListBox finds no int among
-                // them.
-                listBoxDetails.SelectedValue = (long)folderId;
+                // them. A process already selected raises no selection change, so it is loaded
+                // here (after a reload, again from the database).
+                if (Equals(listBoxDetails.SelectedValue, (long)folderId))
+                {
+                    this.folderId = folderId;
+                    fillData();
+                }
+                else
+                    listBoxDetails.SelectedValue = (long)folderId;
             }
         }
 
