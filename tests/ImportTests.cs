@@ -61,7 +61,7 @@ namespace JalriVex.Tests
         }
 
         [Fact]
-        public void DbfWithAnInvalidColumnNameIsRefused()
+        public void DbfWithAnInvalidColumnNameOrCutShortIsRefused()
         {
             string file = Path.GetTempFileName();
             byte[] dbf = File.ReadAllBytes(Path.Combine(ProgramStart.SampleRepository, "CHAM1", "P0042", "ALERT.DBF"));
@@ -70,6 +70,11 @@ namespace JalriVex.Tests
             File.WriteAllBytes(file, dbf);
 
             Assert.False(DB.Instance.redasImportDBFfactory.importDBF("ALERT", file, 1));
+
+            // A PROCESS.DBF cut to 100 bytes, whose header still counts all its records.
+            byte[] process = File.ReadAllBytes(Path.Combine(ProgramStart.SampleRepository, "CHAM1", "P0042", "PROCESS.DBF"));
+            File.WriteAllBytes(file, process.Take(100).ToArray());
+            Assert.False(DB.Instance.redasImportDBFfactory.importDBF("PROCESS", file, 1));
         }
 
         [Fact]

@@ -28,7 +28,8 @@ namespace NDbfReader
         }
 
         /// <summary>
-        /// Reads the header, the field descriptors and every record that is not marked deleted.
+        /// Reads the header, the field descriptors and every record that is not marked deleted;
+        /// a file that ends before its header or a record it counts is refused.
         /// </summary>
         public static Table Open(string path)
         {
@@ -39,6 +40,8 @@ namespace NDbfReader
             int recordCount = BitConverter.ToInt32(data, 4);
             int headerLength = BitConverter.ToInt16(data, 8);
             int recordLength = BitConverter.ToInt16(data, 10);
+            if (data.Length < headerLength)
+                throw new InvalidDataException($"'{path}' ends before its header");
             for (int pos = 32; pos + 32 <= data.Length && data[pos] != 0x0D; pos += 32)
             {
                 int nameLength = Array.IndexOf<byte>(data, 0, pos, 11) - pos;
@@ -53,8 +56,10 @@ namespace NDbfReader
             for (int i = 0; i < recordCount; i++)
             {
                 int start = headerLength + i * recordLength;
-                if (start + recordLength > data.Length || data[start] == 0x1A)
+                if (start < data.Length && data[start] == 0x1A)
                     break;
+                if (start + recordLength > data.Length)
+                    throw new InvalidDataException($"'{path}' ends before its record {i + 1} of {recordCount}");
                 if (data[start] == (byte)'*')
                     continue;
                 byte[] record = new byte[recordLength];
