@@ -155,7 +155,7 @@ namespace JalriVex.Tests
                 string[] lines = File.ReadAllLines(file);
                 // The header, the two ticked runs (not the unticked beech), "-" and the summary.
                 Assert.Equal(1 + 2 + 1 + 4, lines.Length);
-                Assert.Equal(new[] { "\"Pine\"", "\"Spruce\"" }, lines.Skip(1).Take(2).Select(l => l.Split(';')[0]).OrderBy(l => l));
+                Assert.Equal(new[] { "\"Borovice\"", "\"Smrk\"" }, lines.Skip(1).Take(2).Select(l => l.Split(';')[0]).OrderBy(l => l));
                 Assert.StartsWith("\"-\";", lines[3]);
                 // The sum of the dimensions 32 and 25.
                 Assert.Equal(57.0.ToString(Settings.DisplayNumberFormat, CfgCache.getCultureInfo()), lines[5].Split(';')[2]);

@@ -94,7 +94,7 @@ namespace JalriVex.Tests
 
                 tabs.SelectedTab = find<TabPage>(detail, "tabPageBilance");
                 var bilance = find<BrowseTable>(detail, "browseTableProcessValues");
-                Assert.Equal(new[] { "Heating", "Drying", "Equalizing", "Cooling" }, bilance.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["FAZE_TYPE"].Value));
+                Assert.Equal(new[] { "Ohřev", "Sušení", "Egalizace", "Ochlazování" }, bilance.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["FAZE_TYPE"].Value));
                 var heating = bilance.Rows[0].Cells;
                 Assert.Equal(0.35m, Convert.ToDecimal(heating["ELEKTRO_CONS"].Value));
                 // Priced at the process start, as the PROCESSES view prices it.
@@ -142,7 +142,7 @@ namespace JalriVex.Tests
             using (var form = new Form1())
             {
                 form.showDetail(null, folderId);
-                TblProcessAttributes.updateKubatura(3.25, new[] { "1" }, new[] { "Spruce" }, new[] { "32" });
+                TblProcessAttributes.updateKubatura(3.25, new[] { "1" }, new[] { "Smrk" }, new[] { "32" });
                 form.reloadAll();
 
                 // The filter results that follow the reload keep the process shown.

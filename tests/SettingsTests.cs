@@ -1,4 +1,5 @@
 using JalriVex.Cfg;
+using JalriVex.Database;
 using JalriVex.Lang;
 using JalriVex.UI.Config;
 using JalriVex.UI.Nastaveni;
@@ -113,6 +114,11 @@ namespace JalriVex.Tests
             store(Settings.keyLanguage, "CZ");
             Assert.Equal("Chamber", english);
             Assert.Equal("Komora", "CHAMBER".getTranslation());
+
+            // The species as the program stores them for each language: Spruce is 1.
+            Assert.True(DBenums.Instance.checkEnums());
+            Assert.Equal(new object[] { "Smrk", "Fichte" },
+                MsSql.getDataTable("select DESCRIPTION_CZ, DESCRIPTION_DE from ENUM_SPECIES where VALUE = 1").Rows[0].ItemArray);
         }
 
         [Fact]
