@@ -317,7 +317,8 @@ namespace JalriVex.Cfg
         {
             get
             {
-                return @"Supervisor";
+                // A setting of App.config; without it the built-in default stays.
+                return appConfigGet("SupervisorPassword", "Supervisor");
             }
         }
 
