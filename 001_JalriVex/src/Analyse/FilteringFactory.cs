@@ -60,6 +60,10 @@ namespace JalriVex.Analyse
         static string[] categories = new string[] { };
         static bool dateEmpty = false;
         static bool phasesExclude = false;
+        /// <summary>
+        /// Set by a change made while a select is running; the select's end runs the query again.
+        /// </summary>
+        static bool refreshPending = false;
 
         internal static bool IsBussy { get; private set; } = false;
 
@@ -185,9 +189,10 @@ namespace JalriVex.Analyse
         /// Exec query from all filters
         /// </summary>
         private static void refreshResult() {
-            // A change made while a select is running starts no new query; the result then
-            // reflects the earlier filter values.
+            // A change made while a select is running is queried when that select has finished.
+            refreshPending = true;
             if (enabled && !IsBussy) {
+                refreshPending = false;
                 //  podmienka pre výber záznamov s prázdnym dátumom
                 string dateEmptyCondition = dateEmpty ? "DATETIMESTART is null" : "1=0";
                 string drevinyList = string.Join(",", dreviny.Select(t => $"'{t?.Replace("'", "''")}'"));
@@ -225,6 +230,8 @@ namespace JalriVex.Analyse
             IsBussy = false;
             Cursor.Current = Cursors.Arrow;
             FilteringFactory.NewResultsReady?.Invoke(null, null);
+            if (refreshPending)
+                refreshResult();
         }
 
         /// <summary>
@@ -232,8 +239,8 @@ namespace JalriVex.Analyse
         /// </summary>
         internal void waitToFinishPreviousSelect()
         {
-            // About 1000 iterations of a 1 ms sleep plus DoEvents; when exceeded, the busy flag is
-            // forced off even if the select is still running.
+            // About 1000 iterations of a 1 ms sleep plus DoEvents; when exceeded, the wait ends and
+            // the select still running queries the new filter once it has finished.
             int timeout = 1000;
             int cnt = 0;
             while (IsBussy) {
@@ -243,7 +250,7 @@ namespace JalriVex.Analyse
                 if (cnt > timeout) {
                     var err = $"Timeout error - database selection is not finished in {timeout} ms";
                     log.Error(err);
-                    IsBussy = false;
+                    break;
                 }
             }
         }
