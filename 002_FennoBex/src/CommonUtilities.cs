@@ -147,7 +147,9 @@ namespace FennoBex
         {
             try 
             {
-                double res = Convert.ToDouble(value);
+                // Text goes through the string overload, which reads ',' and '.' alike as the
+                // decimal point.
+                double res = value is string text ? toDouble(text) : Convert.ToDouble(value);
 
                 return res;
             }

@@ -110,9 +110,8 @@ namespace FennoBex
             result.AppendLine("UploadResponse {");
             result.AppendLine($"    ComputerStamp : {this.ComputerStamp}");
             result.AppendLine(" UploadedLogFiles :");
-            // Throws when UploadedLogFiles is null, so set it to an empty array when nothing was
-            // uploaded.
-            foreach(var item in this.UploadedLogFiles)
+            // A response whose UploadedLogFiles was never set lists none.
+            foreach(var item in this.UploadedLogFiles ?? new string[0])
             {
                 result.AppendLine($"                  : {item}");
             }
