@@ -33,7 +33,9 @@ namespace JalriVex.Database
             string METHOD_NAME = $"{nameof(importDBF)} DBFfileName='{DBFfileName}': ";
             try
             {
-                DataTable dataTable = Table.Open(DBFfileName).AsDataTable();
+                DataTable dataTable;
+                using (Table table = Table.Open(DBFfileName))
+                    dataTable = table.AsDataTable();
                 foreach (DataColumn column in dataTable.Columns)
                 {
                     // Column names go into the SQL text as identifiers and parameter names, so

@@ -135,11 +135,19 @@ namespace JalriVex.Redas
                     // RunSynchronously runs each step on the current thread, one after another.
                     // All three run only after integrateFolder has finished the files of this
                     // folder.
-                    new Task(() => DB.Instance.ProcessAttributes.updatePhasesBits(folder)).RunSynchronously();
-                    new Task(() => DB.Instance.ProcessStatistics.InsertStatistics(folder)).RunSynchronously();
-                    new Task(() => DB.Instance.Htrun.EvaluateHtRunTime(folder)).RunSynchronously();
+                    Task[] steps = {
+                        new Task(() => DB.Instance.ProcessAttributes.updatePhasesBits(folder)),
+                        new Task(() => DB.Instance.ProcessStatistics.InsertStatistics(folder)),
+                        new Task(() => DB.Instance.Htrun.EvaluateHtRunTime(folder)) };
+                    foreach (Task step in steps)
+                        step.RunSynchronously();
+                    // A step that threw keeps its exception in its task: it is logged, and the
+                    // folder's import has failed.
+                    Task failed = steps.FirstOrDefault(s => s.IsFaulted);
+                    if (failed != null)
+                        log.Error(failed.Exception);
                     // The import of the folder has ended: the PROCESSES view lists it from now on.
-                    DB.Instance.Folders.setStatus(DB.Instance.Folders.getRowId(folder, false), FileStatus.ImportedOK);
+                    DB.Instance.Folders.setStatus(DB.Instance.Folders.getRowId(folder, false), failed == null ? FileStatus.ImportedOK : FileStatus.ImportingError);
                 }
             }
             // Every PLC the import met gets a chamber (the PROCESSES view joins PLCCHAMBER).

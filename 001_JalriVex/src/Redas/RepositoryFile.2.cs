@@ -54,12 +54,11 @@ namespace JalriVex.Redas
         {
             get
             {
-                // StartsWith is case-sensitive and DirectoryName is lower case, so this only
-                // matches a lower-case configured path. The remainder is used as the subfolder:
-                // "c:\repo\" with "c:\repo\cham1" gives "cham1". Without a trailing separator in
-                // the setting, the result starts with "\". integrateFolder joins repositoryFolder
-                // and this value.
-                if (DirectoryName.StartsWith(CfgCache.GetParameter(Settings.keyRepositoryFolder)))
+                // DirectoryName is lower case, so it is compared with the configured path in lower
+                // case too. The remainder is used as the subfolder: "C:\Repo\" with "c:\repo\cham1"
+                // gives "cham1". Without a trailing separator in the setting, the result starts with
+                // "\". integrateFolder joins repositoryFolder and this value.
+                if (DirectoryName.StartsWith(CfgCache.GetParameter(Settings.keyRepositoryFolder).ToLower()))
                 {
                     return DirectoryName.Substring(CfgCache.GetParameter(Settings.keyRepositoryFolder).Length);
                 }
@@ -89,9 +88,9 @@ namespace JalriVex.Redas
             Name = fInfo.Name.ToLower();
             // Extension includes the leading dot, for example ".DAT".
             FileType = fInfo.Extension.ToUpper();
-            // Replace removes every occurrence of the extension, not only the suffix. "Htrun.dat"
-            // gives "htrun", and "a.dat.dat" gives "a".
-            OnlyName = Name.ToUpper().Replace(FileType, "").ToLower();
+            // Only the trailing extension is removed: "Htrun.dat" gives "htrun", "a.dat.dat" gives
+            // "a.dat", and a name without an extension is kept whole.
+            OnlyName = Name.Substring(0, Name.Length - FileType.Length);
             DirectoryName = fInfo.DirectoryName.ToLower();
             FullName = fInfo.FullName.ToLower();
             CreationTime = fInfo.CreationTime;

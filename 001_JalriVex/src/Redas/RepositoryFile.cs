@@ -38,9 +38,9 @@ namespace JalriVex.Redas
         	Status = FileStatus.Unknown;
         	Name = fInfo.Name.ToLower();
             FileType = fInfo.Extension.ToUpper();
-            // With no extension the whole name is kept; otherwise the extension is stripped, e.g.
-            // "Report.PDF" gives "report".
-            OnlyName = FileType.Length == 0 ? Name : Name.ToUpper().Replace(FileType, "").ToLower();
+            // With no extension the whole name is kept; otherwise the trailing extension is
+            // stripped, e.g. "Report.PDF" gives "report" and "a.dat.dat" gives "a.dat".
+            OnlyName = FileType.Length == 0 ? Name : Name.Substring(0, Name.Length - FileType.Length);
             // Lower case where paths are case-insensitive (Windows). Elsewhere (Mono with
             // MONO_IOMAP) directories are found only in their own case, so it is kept, and '/' is
             // written as '\' as on Windows.

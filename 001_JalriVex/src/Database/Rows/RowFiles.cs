@@ -86,12 +86,13 @@ namespace JalriVex.Database.Rows
                 }
 
                 int pos = FileName.LastIndexOf('.');
-                if (pos == 0)
+                if (pos <= 0)
                 {
                     return "";
                 }
 
-                // Upper-cased text after the last dot: "data.csv" gives "CSV".
+                // Upper-cased text after the last dot: "data.csv" gives "CSV"; a name without a
+                // dot has none.
                 return FileName.Substring(pos+1).ToUpper();
             }
         }

@@ -83,7 +83,7 @@ namespace JalriVex.Database.Rows
             return row;
         }
 
-        private static Dictionary<string, string> propertiesDescription;
+        private static Dictionary<string, string> propertiesDescription = GetPropertiesDescription(new RowHtrun().GetType(), true);
 
         internal static Dictionary<string, string> PropertiesDescription
         {

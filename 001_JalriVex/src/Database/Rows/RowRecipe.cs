@@ -410,8 +410,9 @@ namespace JalriVex.Database.Rows
             }
             catch (Exception ex)
             {
-                // ErrMessage is not set here, so IsValid reflects only the values read before the
-                // failure.
+                // A file that ends early or cannot be read leaves its message, so IsValid is
+                // false.
+                ret.ErrMessage = ex.Message;
                 log.Error(ex);
             }
 

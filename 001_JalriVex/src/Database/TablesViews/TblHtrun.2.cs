@@ -39,12 +39,12 @@ namespace JalriVex.Database.TablesViews
             try
             {
                 fillBaseRow(dataReader, result);
-                // Convert.ToInt16 throws above 32767. The catch then returns the row filled only
-                // up to that column.
-                result.LastProcessRow = dataReader[RowHtrun.ColumnKey.LASTPROCESSROW].Equals(DBNull.Value) ? 0 : Convert.ToInt16(dataReader[RowHtrun.ColumnKey.LASTPROCESSROW]);
+                // A read that throws is logged, and the row comes back filled only up to that
+                // column.
+                result.LastProcessRow = dataReader[RowHtrun.ColumnKey.LASTPROCESSROW].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader[RowHtrun.ColumnKey.LASTPROCESSROW]);
                 result.WoodTemperature = dataReader[RowHtrun.ColumnKey.WOODTEMPERATURE].Equals(DBNull.Value) ? 0 : Convert.ToDouble(dataReader[RowHtrun.ColumnKey.WOODTEMPERATURE]);
-                result.ElapsedMinutes = dataReader[RowHtrun.ColumnKey.ELAPSEDMINUTES].Equals(DBNull.Value) ? 0 : Convert.ToInt16(dataReader[RowHtrun.ColumnKey.ELAPSEDMINUTES]);
-                result.HtrunId = dataReader[RowHtrun.ColumnKey.HTRUNID].Equals(DBNull.Value) ? 0 : Convert.ToInt16(dataReader[RowHtrun.ColumnKey.HTRUNID]);
+                result.ElapsedMinutes = dataReader[RowHtrun.ColumnKey.ELAPSEDMINUTES].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader[RowHtrun.ColumnKey.ELAPSEDMINUTES]);
+                result.HtrunId = dataReader[RowHtrun.ColumnKey.HTRUNID].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader[RowHtrun.ColumnKey.HTRUNID]);
                 // NULL dates become Settings.MsSqlDateTimeMinValue, not DateTime.MinValue.
                 result.HtBegin = dataReader[RowHtrun.ColumnKey.HTBEGIN].Equals(DBNull.Value) ? Settings.MsSqlDateTimeMinValue : (DateTime)dataReader[RowHtrun.ColumnKey.HTBEGIN];
                 result.HtEnd = dataReader[RowHtrun.ColumnKey.HTEND].Equals(DBNull.Value) ? Settings.MsSqlDateTimeMinValue : (DateTime)dataReader[RowHtrun.ColumnKey.HTEND];
@@ -67,7 +67,7 @@ namespace JalriVex.Database.TablesViews
             Boolean result = false;
             try
             {
-                using (BinaryReader reader = new BinaryReader(new FileStream(fileName, FileMode.Open)))
+                using (BinaryReader reader = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
                 {
                     row = RowHtrun.getRow(reader);
                 }
@@ -117,8 +117,8 @@ namespace JalriVex.Database.TablesViews
         }
 
         /// <summary>
-        /// Needs a known folder, an HTRUN row with LastProcessRow above 0, and LastProcessRow below
-        /// the folder's process row count. Equal to the count is rejected.
+        /// Needs a known folder, an HTRUN row with LastProcessRow above 0, and LastProcessRow not
+        /// above the folder's process row count: a run may end on the last row.
         /// </summary>
         internal Boolean EvaluateHtRunTime(String subFolder)
         {
@@ -133,7 +133,7 @@ namespace JalriVex.Database.TablesViews
                     Int64 cntProcesses = MsSql.getRowsCount("PROCESS", $" where {Rows.RowProcess.ColumnKey.FOLDERID}={rId}");
                     if (cntProcesses > 0)
                     {
-                        if (e.LastProcessRow < cntProcesses)
+                        if (e.LastProcessRow <= cntProcesses)
                         {
                             // process DATETIMECONVERTED is subset of HTRUN END/BEGIN  
                             try
@@ -153,9 +153,8 @@ namespace JalriVex.Database.TablesViews
                                 // Example: 40th row at 14:00 with ElapsedMinutes 90 gives a cutoff
                                 // of 12:30. HtBegin becomes the latest earlier row before 12:30.
                                 DateTime neEnd = e.HtEnd.Subtract(new TimeSpan(0, e.ElapsedMinutes, 0));
-                                // If no row qualifies and no date comes back, the cast throws and
-                                // HtBegin keeps its old value. HtEnd is already updated at that
-                                // point.
+                                // If no row qualifies and no date comes back, the cast throws: the
+                                // error is logged, nothing is written and false is returned.
                                 e.HtBegin = (DateTime)MsSql.execScalar(
                                     "select  max(" + RowProcess.ColumnKey.DATETIMECONVERTED + ") " +
                                     " from " +
@@ -168,15 +167,13 @@ namespace JalriVex.Database.TablesViews
                                     new Dictionary<string, object>() { { "APROXBEGIN", neEnd } }
 
                                     );
+                                // True only when both times were found and the row was saved.
+                                result = updateRow(e);
                             }
                             catch (Exception z)
                             {
                                 log.Error(z);
                             }
-                            // Reached even when a query failed. The row is saved with whatever
-                            // values were set, and updateRow's result is not checked.
-                            result = true;
-                            updateRow(e);
                         }
                         else
                         {

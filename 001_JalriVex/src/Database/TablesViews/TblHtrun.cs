@@ -31,12 +31,12 @@ namespace JalriVex.Database.TablesViews
             {
                 fillBaseRow(dataReader, rc);
                 
-                // NULL reads as 0 or MsSqlDateTimeMinValue. A value beyond Int16 range throws; the
-                // catch logs it and returns the row with later fields unset.
-                rc.LastProcessRow = dataReader["LASTPROCESSROW"].Equals(DBNull.Value) ? 0:Convert.ToInt16(dataReader["LASTPROCESSROW"]); 
+                // NULL reads as 0 or MsSqlDateTimeMinValue. A read that throws is logged, and the
+                // row comes back with later fields unset.
+                rc.LastProcessRow = dataReader["LASTPROCESSROW"].Equals(DBNull.Value) ? 0:Convert.ToInt32(dataReader["LASTPROCESSROW"]); 
                 rc.WoodTemperature = dataReader["WOODTEMPERATURE"].Equals(DBNull.Value) ?0: Convert.ToDouble(dataReader["WOODTEMPERATURE"]);
-                rc.ElapsedMinutes = dataReader["ELAPSEDMINUTES"].Equals(DBNull.Value)? 0: Convert.ToInt16(dataReader["ELAPSEDMINUTES"]);
-                rc.HtrunId = dataReader["HTRUNID"].Equals(DBNull.Value)? 0: Convert.ToInt16(dataReader["HTRUNID"]);
+                rc.ElapsedMinutes = dataReader["ELAPSEDMINUTES"].Equals(DBNull.Value)? 0: Convert.ToInt32(dataReader["ELAPSEDMINUTES"]);
+                rc.HtrunId = dataReader["HTRUNID"].Equals(DBNull.Value)? 0: Convert.ToInt32(dataReader["HTRUNID"]);
                 rc.HtBegin = dataReader["HTBEGIN"].Equals(DBNull.Value)? Settings.MsSqlDateTimeMinValue: (DateTime)dataReader["HTBEGIN"];
                 rc.HtEnd = dataReader["HTEND"].Equals(DBNull.Value)? Settings.MsSqlDateTimeMinValue: (DateTime)dataReader["HTEND"];
             }
@@ -58,7 +58,7 @@ namespace JalriVex.Database.TablesViews
             bool rc = false;
             try
             {
-                using (var reader = new BinaryReader(new FileStream(fileName, FileMode.Open)))
+                using (var reader = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
                 {
                     row = RowHtrun.getRow(reader);
                 }
@@ -103,9 +103,9 @@ namespace JalriVex.Database.TablesViews
 
         /// <summary>
         /// LastProcessRow is a 1-based position among the folder's PROCESS rows ordered by
-        /// DATETIMECONVERTED. Example: rows every 10 minutes from 10:00, LastProcessRow=5 and
-        /// ElapsedMinutes=30 give HtEnd=10:40 and an estimate of 10:10. HtBegin is then the latest
-        /// earlier row strictly before the estimate, 10:00.
+        /// DATETIMECONVERTED, the last row at most. Example: rows every 10 minutes from 10:00,
+        /// LastProcessRow=5 and ElapsedMinutes=30 give HtEnd=10:40 and an estimate of 10:10.
+        /// HtBegin is then the latest earlier row strictly before the estimate, 10:00.
         /// </summary>
         internal bool EvaluateHtRunTime(string subFolder)
         {
@@ -119,15 +119,13 @@ namespace JalriVex.Database.TablesViews
                     long rowCount = MsSql.getRowsCount("PROCESS", $" where FOLDERID={folderId}");
                     if (rowCount > 0)
                     {
-                        // Requires strictly fewer than rowCount. A run ending on the last process
-                        // row is rejected.
-                        if (row.LastProcessRow < rowCount)
+                        // A run may end on the last process row.
+                        if (row.LastProcessRow <= rowCount)
                         {
                             try
                             {
                                 // A failure here, such as no row older than the estimate making
-                                // max() NULL, is only logged. The row is still written with
-                                // whatever was set, and true is returned.
+                                // max() NULL, is logged, nothing is written and false is returned.
                                 row.HtEnd = (DateTime)MsSql.execScalar(
                                     "select DATETIMECONVERTED from (select ROW_NUMBER() over (order by DATETIMECONVERTED) as PORADI, DATETIMECONVERTED "
                                     + $"from PROCESS where FOLDERID={folderId}) X " + $"where PORADI={row.LastProcessRow}");
@@ -136,14 +134,12 @@ namespace JalriVex.Database.TablesViews
                                     "select max(DATETIMECONVERTED) from (select ROW_NUMBER() over (order by DATETIMECONVERTED) as PORADI, DATETIMECONVERTED "
                                     + $"from PROCESS where FOLDERID={folderId}) X "
                                     + $"where PORADI<{row.LastProcessRow} and DATETIMECONVERTED<@APROXBEGIN", new() { { "APROXBEGIN", aproxBegin } });
+                                rc = updateRow(row);
                             }
                             catch (Exception exception)
                             {
                                 log.Error(exception);
                             }
-
-                            rc = true;
-                            updateRow(row);
                         }
                         else
                         {

@@ -82,7 +82,7 @@ namespace JalriVex.Database.TablesViews
                 // The file is parsed and closed before the database is touched. A missing or
                 // unreadable file therefore throws here, and no row is added for the folder.
                 // FileMode.Open throws when the file does not exist.
-                using (BinaryReader reader = new BinaryReader(new FileStream(fileName, FileMode.Open)))
+                using (BinaryReader reader = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
                 {
                     param = RowParam.getRow(reader);
                 }

@@ -58,7 +58,7 @@ namespace JalriVex.Database.TablesViews
                 RowProcessDat row;
                 // Disposing the BinaryReader also closes the FileStream, so the file is released
                 // before the database work starts.
-                using (var br = new BinaryReader(new FileStream(fileName, FileMode.Open)))
+                using (var br = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
                 {
                     row = RowProcessDat.getRow(br);
                 }

@@ -155,7 +155,7 @@ namespace JalriVex.Database.TablesViews
             {
                 // The whole file is parsed and the stream closed before any database write, so a
                 // file that fails to parse changes nothing in the table.
-                using (var reader = new BinaryReader(new FileStream(fileName, FileMode.Open)))
+                using (var reader = new BinaryReader(new FileStream(fileName, FileMode.Open, FileAccess.Read)))
                 {
                     row = RowRecipe.getRow(reader);
                 }
