@@ -651,6 +651,7 @@ namespace JalriVex.Cfg
                         break;
                 }
             }
+            tmpReader?.Close();
             return dt;
         }
 
@@ -700,6 +701,8 @@ namespace JalriVex.Cfg
         public static string getSQLliteType(Type dataType) {
             switch (dataType.ToString()) {
                 case "System.Decimal": return "NUMERIC"; //or real - obe viem
+                case "System.Int32":
+                case "System.Int64":
                 case "System.Integer": return "INTEGER";
                 case "System.String": return "TEXT";
                 case "System.Byte": return "BYTE";

@@ -91,6 +91,7 @@ namespace JalriVex.Database
             ProcessAttributes.eStatusBarMessage += eMessage;
             ProcessStatistics.eStatusBarMessage += eMessage;
             PlcChamber.eStatusBarMessage += eMessage;
+            PriceList.eStatusBarMessage += eMessage;
             redasImportDBFfactory.eStatusBarMessage += eMessage;
         }
 

@@ -71,9 +71,10 @@ namespace JalriVex.Database
                 enumsOk &= checkEnum(enumName, forceRecreate);
             }
 
-            // The version is stored even when some enums failed. A later start then rebuilds only
-            // the tables that checkTable reports as absent.
-            CfgCache.SetParameter(Settings.keyAppVerEnumsCreate, Settings.AssemblyFileVersion);
+            // The version is stored only when every enum table was built, so a failed one is
+            // rebuilt at the next start.
+            if (enumsOk)
+                CfgCache.SetParameter(Settings.keyAppVerEnumsCreate, Settings.AssemblyFileVersion);
             enumsReady = enumsOk;
             bussy = false;
             return enumsReady;
@@ -106,6 +107,7 @@ namespace JalriVex.Database
                     string.Format(MsSql.ENUMERATION_TABLE_CREATE_PATERN,tableName)
                 }, true);
 
+                bool inserted = true;
                 foreach (var enumEntry in CommonUtilities.GetEnumEntries(enumType).ToList())
                 {
                     string csName = LanguageManager.GetString(enumEntry.Key, "CZ", "Enums", enumName);
@@ -128,7 +130,7 @@ namespace JalriVex.Database
                         enName = enumEntry.Value;
                     }
 
-                    MsSql.execNonQuery(
+                    inserted &= MsSql.execNonQuery(
                         $"insert into {tableName} (VALUE,NAME,DESCRIPTION_CZ,DESCRIPTION_DE,DESCRIPTION_EN) values (@VALUE,@NAME,@DESCRIPTION_CZ,@DESCRIPTION_DE,@DESCRIPTION_EN)",
                         new()
                         {
@@ -137,10 +139,11 @@ namespace JalriVex.Database
                             { "@DESCRIPTION_CZ", csName },
                             { "@DESCRIPTION_DE", deName },
                             { "@DESCRIPTION_EN", enName }
-                        });
+                        }) == 1;
                 }
 
-                rc = true;
+                // A row that failed to insert leaves the table incomplete.
+                rc = inserted;
             }
             catch (Exception ex)
             {

@@ -78,40 +78,47 @@ namespace JalriVex.Database
         /// </summary>
         private static volatile object lockage = new object();
 
+        private static readonly object checkLockage = new object();
+
         internal static bool CheckDatabase()
         {
-            if (msSqlIsReady == null)
+            // One thread at a time: a second first call waits for the database the first one
+            // creates instead of creating it again.
+            lock (checkLockage)
             {
-                // The other helpers depend on this connection string, which is why each of them
-                // calls CheckDatabase first.
-                dbConnectionString = String.Format(Settings.DatabaseConnectionStringPattern, DBname);
-                bool? dbExsists = dbExists();
-                // A null result means the lookup itself failed. Neither branch runs, so the state
-                // stays null and the next call tries again.
-                if (dbExsists == false)
+                if (msSqlIsReady == null)
                 {
-                    msSqlIsReady = createDatabase();
+                    // The other helpers depend on this connection string, which is why each of them
+                    // calls CheckDatabase first.
+                    dbConnectionString = String.Format(Settings.DatabaseConnectionStringPattern, DBname);
+                    bool? dbExsists = dbExists();
+                    // A null result means the lookup itself failed. Neither branch runs, so the state
+                    // stays null and the next call tries again.
+                    if (dbExsists == false)
+                    {
+                        msSqlIsReady = createDatabase();
 
-                    CfgCache.SetParameter(Settings.keyAppVerDbCreate, Settings.AssemblyFileVersion);
-                    CfgCache.SetParameter(Settings.keyComputerStampDbCreate, SystemInfo.ComputerStamp);
-                    CfgCache.SetParameter(Settings.keyDateDbCreate, Utilities.ToDateString(DateTime.Now));
-                }
+                        CfgCache.SetParameter(Settings.keyAppVerDbCreate, Settings.AssemblyFileVersion);
+                        CfgCache.SetParameter(Settings.keyComputerStampDbCreate, SystemInfo.ComputerStamp);
+                        CfgCache.SetParameter(Settings.keyDateDbCreate, Utilities.ToDateString(DateTime.Now));
+                    }
 
-                if (dbExsists == true)
-                {
-                    msSqlIsReady = true;
+                    if (dbExsists == true)
+                    {
+                        msSqlIsReady = true;
 
-                    CfgCache.SetParameter(Settings.keyAppVerDbLastUsed, Settings.AssemblyFileVersion);
-                    CfgCache.SetParameter(Settings.keyComputerStampLastUsed, SystemInfo.ComputerStamp);
-                    CfgCache.SetParameter(Settings.keyDateLastUsed, Utilities.ToDateString(DateTime.Now));
-                }
+                        CfgCache.SetParameter(Settings.keyAppVerDbLastUsed, Settings.AssemblyFileVersion);
+                        CfgCache.SetParameter(Settings.keyComputerStampLastUsed, SystemInfo.ComputerStamp);
+                        CfgCache.SetParameter(Settings.keyDateLastUsed, Utilities.ToDateString(DateTime.Now));
+                    }
 
-                // msSqlIsReady is already set, so the CheckDatabase call made inside execScalar
-                // returns at once instead of re-entering. Query Store is cleared once per process
-                // start.
-                if (IsReady)
-                {
-                    PurgeQueryStore();
+                    // msSqlIsReady is already set, so the CheckDatabase call made inside execScalar
+                    // returns at once instead of re-entering. Query Store is cleared once per process
+                    // start.
+                    if (IsReady)
+                    {
+                        PurgeQueryStore();
+                    }
                 }
             }
 

@@ -43,7 +43,8 @@ namespace JalriVex.Database.TablesViews
             {
                 fillBaseRow(dataReader, row);
 
-                row.RecipeId = (!dataReader["RECIPEID"].Equals(DBNull.Value)) ? Convert.ToInt16(dataReader["RECIPEID"]) : 0;
+                row.RecipeId = (!dataReader["RECIPEID"].Equals(DBNull.Value)) ? Convert.ToInt64(dataReader["RECIPEID"]) : 0;
+                row.FazeIdx = (!dataReader["FAZEIDX"].Equals(DBNull.Value)) ? Convert.ToInt32(dataReader["FAZEIDX"]) : 0;
                 row.Faze = (dataReader["FAZE"].Equals(DBNull.Value)) ? (byte)0 : Convert.ToByte(dataReader["FAZE"]);
                 row.Vlhk = (dataReader["VLHK"].Equals(DBNull.Value)) ? 0 : Convert.ToDouble(dataReader["VLHK"]);
                 row.Ts = (dataReader["TS"].Equals(DBNull.Value)) ? 0 : Convert.ToDouble(dataReader["TS"]);

@@ -51,7 +51,7 @@ namespace JalriVex.Database.TablesViews
                 // A NULL date becomes Settings.MsSqlDateTimeMinValue rather than
                 // DateTime.MinValue.
                 row.FileDate = dataReader["FILEDATE"].Equals(DBNull.Value) ? Settings.MsSqlDateTimeMinValue : (DateTime)dataReader["FILEDATE"];
-                row.FileSize = dataReader["FILESIZE"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["FILESIZE"]);
+                row.FileSize = dataReader["FILESIZE"].Equals(DBNull.Value) ? 0 : Convert.ToInt64(dataReader["FILESIZE"]);
                 row.Status = (FileStatus)(dataReader["STATUS"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["STATUS"]));
                 row.CheckResult = (CheckResult)(dataReader["CHECKRESULT"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["CHECKRESULT"]));
             }

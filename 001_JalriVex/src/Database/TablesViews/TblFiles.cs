@@ -46,7 +46,7 @@ namespace JalriVex.Database.TablesViews
 				// filled row is still returned.
 				x.FileName = dataReader["FILENAME"].Equals(DBNull.Value) ? "" : dataReader["FILENAME"].ToString();
 				x.FileDate = dataReader["FILEDATE"].Equals(DBNull.Value) ? Settings.MsSqlDateTimeMinValue : (DateTime)dataReader["FILEDATE"];
-				x.FileSize = dataReader["FILESIZE"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["FILESIZE"]);
+				x.FileSize = dataReader["FILESIZE"].Equals(DBNull.Value) ? 0 : Convert.ToInt64(dataReader["FILESIZE"]);
 				x.Status = (FileStatus)(dataReader["STATUS"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["STATUS"]));
 				x.CheckResult = (CheckResult)(dataReader["CHECKRESULT"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["CHECKRESULT"]));
 

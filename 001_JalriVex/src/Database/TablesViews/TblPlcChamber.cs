@@ -37,10 +37,11 @@ namespace JalriVex.Database.TablesViews {
 
 		internal void checkMissingPlcChambersAssigments() {
 			// New chambers are numbered above the current maximum. For example, with a max of 5,
-			// missing PLC 2 gets chamber 7.
+			// missing PLC 2 gets chamber 8 and PLC 0 chamber 6. An empty table gives each PLC its
+			// own number.
 			var maxChambers = (int)MsSql.execScalar("select isnull(max(CHAMBER),0) from PLCCHAMBER");
 			foreach(var plc in getMissingPlcChambersAssigments()) {
-				insertAssigments(plc, maxChambers + plc);
+				insertAssigments(plc, maxChambers + plc + (maxChambers > 0 ? 1 : 0));
 			}
 		}
 

@@ -44,7 +44,10 @@ namespace JalriVex.Database.TablesViews
                 row.Price = dataReader["PRICE"].Equals(DBNull.Value) ? 0.0: Convert.ToDouble(dataReader["PRICE"]);
                 row.Enabled = !dataReader["ENABLED"].Equals(DBNull.Value) && Convert.ToBoolean(dataReader["ENABLED"]);
             }
-            catch { }
+            catch (Exception e)
+            {
+                log.Error(e);
+            }
             return row;
         }
         

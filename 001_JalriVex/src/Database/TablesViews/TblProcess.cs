@@ -37,8 +37,8 @@ namespace JalriVex.Database.TablesViews {
         internal static List<PhaseRange> getPhaseRanges(int folderId) {
             List<PhaseRange> res= new List<PhaseRange>();
             // PHASE is BIGINT, so PHASE/10 is integer division: a stored 23 is reported as phase
-            // 2. The CAST to INT makes column 0 arrive as an int.
-            MsSql.execDataReader($"select CAST(PHASE/10 as INT) PHASE, min({Cfg.Settings.DATETIMECONVERTED}) ZACATEK, max({Cfg.Settings.DATETIMECONVERTED}) KONEC from {TABLE_NAME} where FOLDERID={folderId} group by PHASE order by PHASE ",
+            // 2, one range with 21 and 25. The CAST to INT makes column 0 arrive as an int.
+            MsSql.execDataReader($"select CAST(PHASE/10 as INT) PHASE, min({Cfg.Settings.DATETIMECONVERTED}) ZACATEK, max({Cfg.Settings.DATETIMECONVERTED}) KONEC from {TABLE_NAME} where FOLDERID={folderId} group by PHASE/10 order by PHASE ",
                                  (DbDataReader dataReader) => {
                                      // Columns are read by position. Unboxing with (int) needs the
                                      // INT from the query, and the DateTime casts need each group

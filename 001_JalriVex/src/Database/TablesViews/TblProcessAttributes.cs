@@ -104,9 +104,9 @@ namespace JalriVex.Database.TablesViews
         {
             long result = 0;
             MsSql.execDataReader(
-                $"select distinct P.PHASE/10 PHASE from PROCESS P where P.FOLDERID={folderId}",
-                (r) => { result |= (int)new PhaseTypeItem(CommonUtilities.toLong(r["PHASE"]), "").PhaseBit; },
-                null
+                "select SUMMARYEXCLUDE from PROCESSATTRIBUTES where FOLDERID=@FOLDERID",
+                (r) => { result = r["SUMMARYEXCLUDE"].Equals(DBNull.Value) ? 0 : Convert.ToInt64(r["SUMMARYEXCLUDE"]); },
+                new Dictionary<string, object>() { { "@FOLDERID", folderId } }
             );
             return result;
         }
@@ -181,7 +181,7 @@ namespace JalriVex.Database.TablesViews
         {
             List<int> result = new List<int>();
             MsSql.execDataReader(
-                $"select distinct CATEGORY from PROCESS",
+                $"select distinct CATEGORY from PROCESSATTRIBUTES",
                 (r) => { result.Add(CommonUtilities.toInt(r["CATEGORY"])); },
                 null
             );
@@ -193,10 +193,10 @@ namespace JalriVex.Database.TablesViews
             List<PhaseTypeItem> result = new List<PhaseTypeItem>();
             MsSql.execDataReader(
                 $@"select 
-                                        P.PHASE/10 PHASE, EF.DESCRIPTION_{CfgCache.Language} DESCRIPTION
+                                        P.PHASE PHASE, EF.DESCRIPTION_{CfgCache.Language} DESCRIPTION
                                      from 
-                                        (select distinct PHASE from PROCESS) P
-                                        left outer join ENUM_PHASE EF on EF.VALUE = P.PHASE / 10
+                                        (select distinct PHASE/10 PHASE from PROCESS) P
+                                        left outer join ENUM_PHASE EF on EF.VALUE = P.PHASE
                                      order by PHASE",
                 (r) => { result.Add(new PhaseTypeItem(CommonUtilities.toLong(r["PHASE"]), r["DESCRIPTION"].ToString())); },
                 null

@@ -124,12 +124,11 @@ namespace JalriVex.Database.TablesViews
                 {
                     try
                     {
-                        // A column with only NULLs gives DBNull for MIN and MAX, and ?? does not
-                        // replace DBNull. The conversion then throws and the catch stores 0, 0, 0,
-                        // dropping the count as well. Fractions round to even: 2.5 becomes 2 and
-                        // 3.5 becomes 4.
+                        // A column with only NULLs gives DBNull for MIN and MAX, which are then
+                        // stored as 0 with the column's count. Fractions round to even: 2.5
+                        // becomes 2 and 3.5 becomes 4.
                         res.Add(string.Format(insertPattern, folderId, colName, Convert.ToInt64(r[$"CNT_{colName}"] ?? 0),
-                        Convert.ToInt64(r[$"MIN_{colName}"] ?? 0), Convert.ToInt64(r[$"MAX_{colName}"] ?? 0)));
+                        Convert.ToInt64(r[$"MIN_{colName}"] is DBNull ? 0 : r[$"MIN_{colName}"]), Convert.ToInt64(r[$"MAX_{colName}"] is DBNull ? 0 : r[$"MAX_{colName}"])));
                     }
                     catch
                     {

@@ -91,8 +91,10 @@ namespace JalriVex.Database.TablesViews {
             MsSql.execDataReader(query, r => {
                 foreach (var col in cols) {
                     try {
+                        // A column with only NULLs gives DBNull for MIN and MAX: stored as 0, with
+                        // its count.
                         res.Add(string.Format(insertPattern, folderId, col, Convert.ToInt64(r["CNT_" + col] ?? 0),
-                            Convert.ToInt64(r["MIN_" + col] ?? 0), Convert.ToInt64(r["MAX_" + col] ?? 0)));
+                            Convert.ToInt64(r["MIN_" + col] is DBNull ? 0 : r["MIN_" + col]), Convert.ToInt64(r["MAX_" + col] is DBNull ? 0 : r["MAX_" + col])));
                     } catch {
                         res.Add(string.Format(insertPattern, folderId, col, 0, 0, 0));
                     }
