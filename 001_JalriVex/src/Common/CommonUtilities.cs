@@ -90,7 +90,7 @@ namespace JalriVex.Common
         {
             try
             {
-                return date.ToString(Cfg.Settings.DisplayDateFormat, Cfg.CfgCache.getCultureInfo());
+                return date.ToString(formatString ?? Cfg.Settings.DisplayDateFormat, Cfg.CfgCache.getCultureInfo());
             }
             catch (Exception x)
             {
@@ -130,6 +130,7 @@ namespace JalriVex.Common
                 }
                 process.StartInfo = startInfo;
                 process.Start();
+                process.Dispose();
             }
 
         }

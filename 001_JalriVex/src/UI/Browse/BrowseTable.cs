@@ -125,8 +125,8 @@ namespace JalriVex.UI.Browse
         private bool sortingAscending = false;
 
         /// <summary>
-        /// fill calls back into the header-click handler. Without this flag, each sort's fill would
-        /// start another sort.
+        /// Set while a header click's sort runs, so another click starts no second sort until it
+        /// has finished.
         /// </summary>
         private bool sortingInProgress = false;
         private DataTable newData = null;
@@ -225,8 +225,9 @@ namespace JalriVex.UI.Browse
 
         private async Task SortColumnAsync(object sender, DataGridViewCellMouseEventArgs e)
         {
-            // Returns when no column is sorted, which also covers the call from fill.
-            if (this.SortedColumn == null) return;
+            // Returns when no column is sorted, for the call from fill (e is null), which so
+            // restores the check boxes before fill returns, or when there are no rows to sort.
+            if (this.SortedColumn == null || e == null || dataTable.Rows.Count == 0) return;
 
             if (sortingInProgress)
             {
@@ -241,13 +242,13 @@ namespace JalriVex.UI.Browse
                  SortedAsNumeric.Add(SortedColumnName, await isColumnDoubleAsync(SortedColumnName));
                 
             }
-            // Clicking the same column again flips the direction. A first click on another column
-            // keeps the current direction.
-            if (lastSortingColumn == SortedColumnName) sortingAscending = !sortingAscending;
+            // Clicking the same column again flips the direction and a click on another column
+            // sorts it ascending, as the grid's glyph shows.
+            sortingAscending = lastSortingColumn == SortedColumnName && !sortingAscending;
             lastSortingColumn = SortedColumnName;
 
             // Sorts a copy off the UI thread. fill marshals the rebind back. CopyToDataTable
-            // throws when the table has no rows.
+            // throws when the table has no rows, so an empty table returned above.
             await Task.Run(() =>
             {
                 // When sortingAscending is set the rows go in descending order, otherwise
@@ -259,12 +260,15 @@ namespace JalriVex.UI.Browse
                 }
                 else
                 {
-                    if (sortingAscending) newData = dataTable.AsEnumerable().OrderByDescending(r => r[SortedColumnName]).CopyToDataTable();
-                    else newData = dataTable.AsEnumerable().OrderBy(r => r[SortedColumnName]).CopyToDataTable();
+                    // A database null compares as null, which comes before any value.
+                    if (sortingAscending) newData = dataTable.AsEnumerable().OrderByDescending(r => r.IsNull(SortedColumnName) ? null : r[SortedColumnName]).CopyToDataTable();
+                    else newData = dataTable.AsEnumerable().OrderBy(r => r.IsNull(SortedColumnName) ? null : r[SortedColumnName]).CopyToDataTable();
                 }
                 // The sorted copy becomes the bound table, so the next sort starts from it.
                 fill(newData);
             });
+            // The fill above has run on the UI thread by now; the next header click sorts again.
+            sortingInProgress = false;
         }
 
         /// <summary>
@@ -334,8 +338,8 @@ namespace JalriVex.UI.Browse
                         Columns[i].Visible = false;
                     }
                 }
-                // Asks for a re-sort. It returns at once when no column is sorted or a sort is in
-                // progress.
+                // Restores the check boxes of derived tables; with no header click it sorts
+                // nothing.
                 onColumnHeaderMouseClick(null, null);
             }));
         }
@@ -484,6 +488,8 @@ namespace JalriVex.UI.Browse
             {
                 components.Dispose();
             }
+            if (disposing)
+                cxtMenu.Dispose();
             base.Dispose(disposing);
         }
 

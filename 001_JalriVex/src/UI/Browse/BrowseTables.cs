@@ -53,6 +53,7 @@ namespace JalriVex.UI.Browse
         internal int CheckboxColumnIndex { get; set; } = -1;
 
         public EventHandler CheckBoxColumnClick;
+        private Task summaryExcludeWrites = Task.CompletedTask;
 
         public BrowseTableFiltering() : base()
         {
@@ -65,7 +66,7 @@ namespace JalriVex.UI.Browse
         /// Export keeps only rows counted in the summary. A row whose SUMMARYEXCLUDE value is null
         /// counts as included.
         /// </summary>
-        public override bool ExportRowFilter(DataGridViewRow row) => !(bool)(row.Cells["SUMMARYEXCLUDE"]?.Value ?? false);
+        public override bool ExportRowFilter(DataGridViewRow row) => !CommonUtilities.toBooleanForce(row.Cells["SUMMARYEXCLUDE"]?.Value);
 
         private void onCellClickFiltering(object sender, DataGridViewCellEventArgs e)
         {
@@ -96,9 +97,12 @@ namespace JalriVex.UI.Browse
 
                         // The database write runs in the background and is not awaited; its result
                         // is discarded. The grid and the summary update without waiting for it.
-                        _ = Task.Run(() =>
+                        // The writes run one after another in the order of the clicks, each with
+                        // the state its click set.
+                        bool exclude = chkBoxCell.Value == chkBoxCell.FalseValue;
+                        summaryExcludeWrites = summaryExcludeWrites.ContinueWith(previous =>
                         {
-                            return DB.Instance.ProcessAttributes.updateSummaryExclude(folderId, chkBoxCell.Value == chkBoxCell.FalseValue);
+                            return DB.Instance.ProcessAttributes.updateSummaryExclude(folderId, exclude);
                         });
                        
                         setRowStyle(Rows[e.RowIndex], chkBoxCell.Value == chkBoxCell.FalseValue);
@@ -439,7 +443,7 @@ namespace JalriVex.UI.Browse
                 // or reorder columns between arrangeAndCalculate and calculate. A null
                 // SUMMARYEXCLUDE counts as included.
                 DataGridViewRow[] checkedRows =
-                    muster.Rows.Cast<DataGridViewRow>().Where(row => !(bool)(row.Cells["SUMMARYEXCLUDE"]?.Value ?? false)).ToArray();
+                    muster.Rows.Cast<DataGridViewRow>().Where(row => !CommonUtilities.toBooleanForce(row.Cells["SUMMARYEXCLUDE"]?.Value)).ToArray();
 
                 for (int i = firstColIdx + 1; i < this.Columns.Count; i++)
                 {

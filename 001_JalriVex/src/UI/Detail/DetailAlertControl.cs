@@ -102,9 +102,10 @@ namespace JalriVex.UI.Detail
                 coutOfColumnsVisible = getCountOfColumns();
                 countOfRowsPerColumn = getCountOfRows();
                 redesignColumns();
-                // Data loads on a background task, and only when the database is ready.
+                // Data loads only when the database is ready, on this (the UI) thread, so no fill
+                // meets the columns while they are rebuilt.
                 if (Database.DB.IsReady)
-                    System.Threading.Tasks.Task.Run(() => fill());
+                    fill();
             }
         }
 
@@ -112,12 +113,12 @@ namespace JalriVex.UI.Detail
         {
             // Average of the most columns that fit at minimum width and the fewest at maximum
             // width. For a client width of 517: ceil(517/250)=3, trunc(517/350)=1, so (3+1)/2 = 2
-            // columns.
+            // columns. A panel too narrow for that (under 250) still gets one column.
             double minCount = Math.Ceiling(
                 (double)flowLayoutPanel1.ClientSize.Width / MIN_WIDTH_COLUMN);
             double maxCount = Math.Truncate(
                 (double)flowLayoutPanel1.ClientSize.Width / MAX_WIDTH_COLUMN);
-            return (int)((minCount+maxCount)/2);
+            return Math.Max(1, (int)((minCount+maxCount)/2));
         }
 
         private int getCountOfRows()

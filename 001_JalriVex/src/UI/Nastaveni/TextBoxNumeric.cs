@@ -61,9 +61,10 @@ namespace JalriVex.UI.Nastaveni
             else if (char.IsDigit(e.KeyChar))
             {
                 double number = 0d;
-                // The candidate is the current text with the typed digit appended. Bounds are
-                // exclusive, so a digit that reaches MinValue or MaxValue exactly is rejected.
-                if (CommonUtilities.tryToDouble(Text + e.KeyChar.ToString(), out number) && number < MaxValue && number > MinValue)
+                // The candidate is the current text with the typed digit in place of the selection.
+                // Bounds are exclusive, so a digit that reaches MinValue or MaxValue exactly is
+                // rejected.
+                if (CommonUtilities.tryToDouble(Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, e.KeyChar.ToString()), out number) && number < MaxValue && number > MinValue)
                 {
                     textValue = Utilities.getRounded(number, DecimalPlaces);
                 }
@@ -76,7 +77,10 @@ namespace JalriVex.UI.Nastaveni
 
         private void TextBoxNumeric_LostFocus(object sender, System.EventArgs e)
         {
-            // textValue changes only on an accepted digit or through Value.
+            // The text as left, digits deleted too, is the value when it is a number within the
+            // bounds; otherwise the last accepted value is shown again.
+            if (CommonUtilities.tryToDouble(Text, out double number) && number < MaxValue && number > MinValue)
+                textValue = Utilities.getRounded(number, DecimalPlaces);
             Text = Utilities.toCultureString(textValue);
         }
     }

@@ -59,8 +59,9 @@ namespace JalriVex.UI.Prompt
             PromptForm.CancelButton = ((IPromptControl)PromptControl).CancelButton;
             ((IPromptControl)PromptControl).OnCloseRequested += closingRequest;
             ((IPromptControl)PromptControl).getReady();
-            // Blocks until closingRequest closes the form.
+            // Blocks until closingRequest closes the form, which is then released with its control.
             PromptForm.ShowDialog(owner);
+            PromptForm.Dispose();
             return res;
         }
 
@@ -131,7 +132,9 @@ namespace JalriVex.UI.Prompt
             prompt.ActiveControl = textBox;
             prompt.AcceptButton = ok;
             prompt.ShowDialog();
-            return textBox.Text;
+            string typed = textBox.Text;
+            prompt.Dispose();
+            return typed;
         }
 
         public static event System.EventHandler OnReloadRequest;

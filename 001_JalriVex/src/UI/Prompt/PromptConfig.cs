@@ -2,6 +2,7 @@ using JalriVex.Cfg;
 using JalriVex.Common;
 using JalriVex.UI.Config;
 using FennoBex;
+using log4net;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -10,6 +11,7 @@ namespace JalriVex.UI.Prompt
 {
     public class PromptConfig<T> where T : UserControl, IConfigElement, new()
     {
+        private static readonly ILog log = LogManager.GetLogger(typeof(PromptConfig<T>));
         private BaseForm prompt = null;
 
         public bool Show(IWin32Window owner, SettingsBlock setingsBlock, double ratioToScreen)
@@ -45,12 +47,13 @@ namespace JalriVex.UI.Prompt
                     // The save runs on a pool task while the form stays shown but disabled, so the
                     // UI thread is not held by it and Show returns once it is done (a hidden modal
                     // form ends ShowDialog at once on .NET and ignores Close on Mono). The
-                    // continuation is registered before Start, so it cannot miss completion.
+                    // continuation is registered before Start, so it cannot miss completion. A
+                    // failed save leaves the dialog open and Show's result false.
                     Task[] tasks = new[]
                     {
                         new Task(() => configControl.save())
                     };
-                    Task.Factory.ContinueWhenAll(tasks, saveFinished);
+                    Task.Factory.ContinueWhenAll(tasks, finished => { r = !finished[0].IsFaulted; saveFinished(finished, configControl); });
                     tasks[0].Start();
                 }
                 else
@@ -60,14 +63,21 @@ namespace JalriVex.UI.Prompt
             });
             prompt.eMessage(prompt.Text);
             prompt.ShowDialog(owner);
+            prompt.Dispose();
             return r;
         }
 
-        private void saveFinished(Task[] obj)
+        private void saveFinished(Task[] obj, Control configControl)
         {
             // The continuation runs off the UI thread, so the close is marshalled to the form's
-            // thread.
-            Utilities.InvokeIfRequired(prompt, () => { prompt.Close(); });
+            // thread. A failed save is logged and its controls are enabled again.
+            if (obj[0].IsFaulted)
+            {
+                log.Error(obj[0].Exception);
+                Utilities.InvokeIfRequired(prompt, () => { configControl.Enabled = true; });
+            }
+            else
+                Utilities.InvokeIfRequired(prompt, () => { prompt.Close(); });
         }
     }
 }

@@ -14,27 +14,30 @@ namespace JalriVex.UI.Prompt
             // value.
             selectedFolder = repoFolder;
 
-            FolderBrowserDialog fd = new FolderBrowserDialog
+            // Released when the selection ends, whichever way it ends.
+            using (FolderBrowserDialog fd = new FolderBrowserDialog
             {
                 Description = LangExtentions.getTranslation("selectPathToRedasArchives"),
                 SelectedPath = repoFolder
-            };
-            // A blank or whitespace-only selection is treated like a cancel.
-            if (fd.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(fd.SelectedPath))
+            })
             {
-                if (showWarnings)
+                // A blank or whitespace-only selection is treated like a cancel.
+                if (fd.ShowDialog() == DialogResult.OK && !string.IsNullOrWhiteSpace(fd.SelectedPath))
                 {
-                    if (!areYouSure()) return false;
-                }
+                    if (showWarnings)
+                    {
+                        if (!areYouSure()) return false;
+                    }
 
-                // Normalised to lower case with a trailing backslash, e.g. "D:\Data" becomes
-                // "d:\data\". Where paths are case-sensitive (Mono) the case is kept.
-                repoFolder = Path.DirectorySeparatorChar == '\\' ? fd.SelectedPath.ToLower() : fd.SelectedPath;
-                if (!repoFolder.EndsWith(@"\")) { repoFolder += @"\"; }
-                selectedFolder = repoFolder;
-                return true;
+                    // Normalised to lower case with a trailing backslash, e.g. "D:\Data" becomes
+                    // "d:\data\". Where paths are case-sensitive (Mono) the case is kept.
+                    repoFolder = Path.DirectorySeparatorChar == '\\' ? fd.SelectedPath.ToLower() : fd.SelectedPath;
+                    if (!repoFolder.EndsWith(@"\")) { repoFolder += @"\"; }
+                    selectedFolder = repoFolder;
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         private static bool areYouSure()

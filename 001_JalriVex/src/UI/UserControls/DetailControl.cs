@@ -150,12 +150,16 @@ namespace JalriVex.UI.UserControls
                 // DataRowView.
                 listBoxDetails.ValueMember = "FOLDERID";
                 listBoxDetails.DisplayMember = "DESCRIPTION";
-                ResumeLayout();
-                listBoxDetails.SelectedIndexChanged += listBoxDetails_SelectedIndexChanged;
             }
             catch (Exception exception)
             {
                 log.Error(exception);
+            }
+            finally
+            {
+                // Also after a failed load, so later selections load their details again.
+                ResumeLayout();
+                listBoxDetails.SelectedIndexChanged += listBoxDetails_SelectedIndexChanged;
             }
         }
 
@@ -188,13 +192,15 @@ namespace JalriVex.UI.UserControls
             try
             {
                 // With no selection, SelectedIndex is -1 and the indexer throws. The catch then
-                // leaves the current details unchanged.
+                // leaves the current details unchanged; a selected process that fails to load is
+                // logged.
                 folderId = Convert.ToInt32((listBoxDetails.Items[listBoxDetails.SelectedIndex] as DataRowView)["FOLDERID"]);
                 fillData();
             }
-            catch
+            catch (Exception exception)
             {
-                //ignored
+                if (listBoxDetails.SelectedIndex >= 0)
+                    log.Error(exception);
             }
         }
 
@@ -263,7 +269,8 @@ namespace JalriVex.UI.UserControls
             var index = e.Index;
             if (index >= 0 && index < listBoxDetails.Items.Count)
             {
-                var text = listBoxDetails.Items[index].ToString();
+                // The DisplayMember column of the bound row, not the row's type name.
+                var text = listBoxDetails.GetItemText(listBoxDetails.Items[index]);
                 var g = e.Graphics;
 
                 //background:
