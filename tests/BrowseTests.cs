@@ -101,6 +101,12 @@ namespace JalriVex.Tests
             }));
 
             Assert.Empty(select(() => FilteringFactory.Species = new string[0]));
+
+            // A change made while a select runs is queried once that select has finished.
+            DataTable before = FilteringFactory.Result;
+            FilteringFactory.Species = FilteringFactory.getSpecies();
+            FilteringFactory.Species = new string[0];
+            waitFor(() => FilteringFactory.Result != before && !FilteringFactory.IsBussy && FilteringFactory.Result.Rows.Count == 0);
         }
 
         /// <summary>
@@ -145,6 +151,8 @@ namespace JalriVex.Tests
         public void CsvExportHoldsTheTickedRowsThenTheSummary()
         {
             importSample();
+            // No exclusion stored for the pine run: it counts as included.
+            MsSql.execNonQuery($"update PROCESSATTRIBUTES set SUMMARYEXCLUDE=null where FOLDERID={DB.Instance.Folders.getRowId(@"CHAM2\P0107")}");
             using (var form = new Form())
             {
                 var control = showFilteringWithBeechUnticked(form);

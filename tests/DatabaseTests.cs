@@ -37,6 +37,9 @@ namespace JalriVex.Tests
             Assert.Contains(Database.Procedures.FnGetPrice.FN_GET_PRICENAME, MsSql.getDBfunctions());
             Assert.Equal(3, DB.Instance.PriceList.getRowsCount());
             Assert.Equal(folderId, new ViewProcesses().getRowByFolderId(folderId).FolderId);
+            // A file of 3 GB keeps its size.
+            long file = TblFiles.getRowId(@"CHAM7\2024_03_10", "PROCESS.DAT", DateTime.Now, 3_000_000_000L, true);
+            Assert.Equal(3_000_000_000L, DB.Instance.Files.getRowById(file).FileSize);
         }
 
         [Fact]

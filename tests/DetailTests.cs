@@ -14,6 +14,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -101,11 +102,13 @@ namespace JalriVex.Tests
                 decimal price = (decimal)FnGetPrice.getPrice(Commodity.Elektricity, new ViewProcesses().getRowByFolderId(folderId).StartDate);
                 Assert.Equal(Math.Round(0.35m * price, 2), Convert.ToDecimal(heating["ELEKTRO_CONS_MONEY"].Value));
 
+                // Codes of one tens group are one phase: 21 and 20 are both heating.
+                MsSql.execNonQuery($"update PROCESS set PHASE=PHASE+1 where FOLDERID={folderId} and ROWID % 2 = 0");
                 tabs.SelectedTab = find<TabPage>(detail, "tabPageGraph");
                 var graph = find<GraphControl>(detail, "graphControl1");
                 waitFor(() => graph.Lines.Count > 0);
                 Assert.Contains(graph.Lines, l => l.Column == "TDB_ACT" && l.Values.Length == graph.Times.Length);
-                Assert.Equal(new[] { "Heating", "Drying", "Equalizing", "Cooling" }, graph.PhaseRanges.Select(r => r.Phase.ToString()).Distinct());
+                Assert.Equal(new[] { "Heating", "Drying", "Equalizing", "Cooling" }, graph.PhaseRanges.Select(r => r.Phase.ToString()));
             }
         }
 
@@ -122,7 +125,16 @@ namespace JalriVex.Tests
                 find<TextBox>(header, "textBoxNote").Text = "Vlhké řezivo";
                 find<ComboBox>(header, "comboBoxCategory").SelectedItem = 2;
                 find<CheckBox>(header, "checkBoxExclude").Checked = true;
-                find<TextBoxNumeric>(header, "textBoxVolume").Value = 12.5;
+                // As typed: a digit over the selected text replaces it, and a digit deleted before
+                // leaving the box is gone from the value too.
+                var volume = find<TextBoxNumeric>(header, "textBoxVolume");
+                volume.Value = 125;
+                volume.SelectAll();
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(volume, new object[] { new KeyPressEventArgs('7') });
+                Assert.Equal(7, volume.Value);
+                volume.Value = 12.55;
+                volume.Text = volume.Text.Remove(volume.Text.Length - 1);
+                typeof(Control).GetMethod("OnLostFocus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(volume, new object[] { EventArgs.Empty });
                 find<Button>(header, "buttonSave").PerformClick();
             }
             Assert.True(changed);

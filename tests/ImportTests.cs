@@ -27,6 +27,11 @@ namespace JalriVex.Tests
         public async Task ImportOfRepositoryListsItsProcessesAndASecondImportAddsNothing()
         {
             string repositoryFolder = ProgramStart.CopySampleRepository();
+            // The pine run's heat treatment ends on its last (34th) process row.
+            string htrun = Path.Combine(repositoryFolder.TrimEnd('\\'), "CHAM2", "P0107", "HTRUN.DAT");
+            byte[] run = File.ReadAllBytes(htrun);
+            BitConverter.GetBytes(34).CopyTo(run, 0);
+            File.WriteAllBytes(htrun, run);
             var importer = new RedasImporter();
             // A new repository: its data replace what the database held.
             await importer.setRepositoryFolderAsync(repositoryFolder, true);
@@ -54,10 +59,23 @@ namespace JalriVex.Tests
             Assert.Equal(new[] { 32, 50, 25 }, processes.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["DIMENSION"])));
             Assert.Equal(3, processes.Rows.Cast<DataRow>().Select(r => r["SPECIEANY"].ToString()).Distinct().Count());
 
+            long pine = DB.Instance.Folders.getRowId(@"CHAM2\P0107", false);
+            Assert.Equal((DateTime)MsSql.execScalar($"select max(DATETIMECONVERTED) from PROCESS where FOLDERID={pine}"), DB.Instance.Htrun.getRowByFolderId(pine).HtEnd);
+            // A column with no value in the folder keeps the folder's row count.
+            Assert.Equal(34L, Convert.ToInt64(MsSql.execScalar($"select COUNTROWS from PROCESSSTATISTICS where FOLDERID={pine} and COLUMNNAME='MC9'")));
+            // Phase rows read back with their index save again in place.
+            Assert.All(DB.Instance.Faze.getRows($"where FOLDERID={pine}"), phase => Assert.True(DB.Instance.Faze.updateRow(phase)));
+
             long processRows = MsSql.getRowsCount("PROCESS");
             await importer.setRepositoryFolderAsync(repositoryFolder);
             Assert.Equal(3, MsSql.getRowsCount("FOLDERS"));
             Assert.Equal(processRows, MsSql.getRowsCount("PROCESS"));
+
+            // A new chamber numbered 0 gets a chamber of its own next to chambers 1 and 2.
+            foreach (string file in Directory.GetFiles(Path.Combine(repositoryFolder.TrimEnd('\\'), "CHAM1", "P0042")))
+                File.Copy(file, Path.Combine(Directory.CreateDirectory(Path.Combine(repositoryFolder.TrimEnd('\\'), "CHAM0", "P0001")).FullName, Path.GetFileName(file)));
+            await importer.setRepositoryFolderAsync(repositoryFolder);
+            Assert.Equal(3, MsSql.getRowsCount("PLCCHAMBER"));
         }
 
         [Fact]
