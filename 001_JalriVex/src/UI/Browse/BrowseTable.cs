@@ -225,8 +225,9 @@ namespace JalriVex.UI.Browse
 
         private async Task SortColumnAsync(object sender, DataGridViewCellMouseEventArgs e)
         {
-            // Returns when no column is sorted, for the call from fill (e is null), which so
-            // restores the check boxes before fill returns, or when there are no rows to sort.
+            // Returns at once when no column is sorted, when there are no rows to sort, and for
+            // the call from fill (e is null), so that fill restores the check boxes before it
+            // returns.
             if (this.SortedColumn == null || e == null || dataTable.Rows.Count == 0) return;
 
             if (sortingInProgress)
