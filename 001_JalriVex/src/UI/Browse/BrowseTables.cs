@@ -93,19 +93,19 @@ namespace JalriVex.UI.Browse
                         // SUMMARYEXCLUDE is the inverse of the tick: an unticked row is excluded.
                         // The export filter and the summary calculation read this hidden column,
                         // not the checkbox, so it is set before CheckBoxColumnClick is raised.
-                        Rows[e.RowIndex].Cells["SUMMARYEXCLUDE"].Value = chkBoxCell.Value == chkBoxCell.FalseValue;
+                        bool exclude = chkBoxCell.Value == chkBoxCell.FalseValue;
+                        Rows[e.RowIndex].Cells["SUMMARYEXCLUDE"].Value = exclude;
 
                         // The database write runs in the background and is not awaited; its result
                         // is discarded. The grid and the summary update without waiting for it.
                         // The writes run one after another in the order of the clicks, each with
                         // the state its click set.
-                        bool exclude = chkBoxCell.Value == chkBoxCell.FalseValue;
                         summaryExcludeWrites = summaryExcludeWrites.ContinueWith(previous =>
                         {
                             return DB.Instance.ProcessAttributes.updateSummaryExclude(folderId, exclude);
                         });
                        
-                        setRowStyle(Rows[e.RowIndex], chkBoxCell.Value == chkBoxCell.FalseValue);
+                        setRowStyle(Rows[e.RowIndex], exclude);
 
                         CheckBoxColumnClick?.Invoke(this, null);
                     }

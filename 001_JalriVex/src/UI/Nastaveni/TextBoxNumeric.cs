@@ -60,27 +60,31 @@ namespace JalriVex.UI.Nastaveni
             }
             else if (char.IsDigit(e.KeyChar))
             {
-                double number = 0d;
                 // The candidate is the current text with the typed digit in place of the selection.
-                // Bounds are exclusive, so a digit that reaches MinValue or MaxValue exactly is
-                // rejected.
-                if (CommonUtilities.tryToDouble(Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, e.KeyChar.ToString()), out number) && number < MaxValue && number > MinValue)
-                {
-                    textValue = Utilities.getRounded(number, DecimalPlaces);
-                }
-                else
+                if (!takeValue(Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, e.KeyChar.ToString())))
                 {
                     e.Handled = true;
                 }
             }
         }
 
+        /// <summary>
+        /// Stores the text's number, rounded, when it is one within the bounds. Bounds are
+        /// exclusive, so a value that reaches MinValue or MaxValue exactly is rejected.
+        /// </summary>
+        private bool takeValue(string text)
+        {
+            if (!CommonUtilities.tryToDouble(text, out double number) || number >= MaxValue || number <= MinValue)
+                return false;
+            textValue = Utilities.getRounded(number, DecimalPlaces);
+            return true;
+        }
+
         private void TextBoxNumeric_LostFocus(object sender, System.EventArgs e)
         {
             // The text as left, digits deleted too, is the value when it is a number within the
             // bounds; otherwise the last accepted value is shown again.
-            if (CommonUtilities.tryToDouble(Text, out double number) && number < MaxValue && number > MinValue)
-                textValue = Utilities.getRounded(number, DecimalPlaces);
+            takeValue(Text);
             Text = Utilities.toCultureString(textValue);
         }
     }
