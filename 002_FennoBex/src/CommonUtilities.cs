@@ -116,8 +116,7 @@ namespace FennoBex
 
         public static bool tryToInteger(this string value, out int result)
         {
-            bool res = int.TryParse(value.Replace(" ", ""), out result);
-            return res;
+            return int.TryParse(value.Replace(" ", ""), out result);
         }
 
         public static double toDouble(this string value)
@@ -127,10 +126,8 @@ namespace FennoBex
                 // Both ',' and '.' become the current culture's decimal separator, so "1,5" and
                 // "1.5" both read as 1.5. AllowDecimalPoint rejects signs and thousands
                 // separators, so "-2" gives 0.0.
-                string value_final = value.Replace(" ", "").Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".",  CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-                double res = double.Parse(value_final, NumberStyles.AllowDecimalPoint);
-
-                return res;
+                string normalized = value.Replace(" ", "").Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".",  CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                return double.Parse(normalized, NumberStyles.AllowDecimalPoint);
             }
             catch { }
             return 0.0;
@@ -138,9 +135,8 @@ namespace FennoBex
 
         public static bool tryToDouble(this string value, out double result)
         {
-            string value_final = value.Replace(" ", "").Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-            bool res = double.TryParse(value_final, out result);
-            return res;
+            string normalized = value.Replace(" ", "").Replace(",", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator).Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            return double.TryParse(normalized, out result);
         }
 
         public static double toDouble(this object value)
@@ -149,9 +145,7 @@ namespace FennoBex
             {
                 // Text goes through the string overload, which reads ',' and '.' alike as the
                 // decimal point.
-                double res = value is string text ? toDouble(text) : Convert.ToDouble(value);
-
-                return res;
+                return value is string text ? toDouble(text) : Convert.ToDouble(value);
             }
             catch 
             {
@@ -161,7 +155,6 @@ namespace FennoBex
 
         public static bool isDouble(this object value)
         {
-            bool res = false;
             if (value == null)
                 return false;
 
@@ -172,12 +165,11 @@ namespace FennoBex
             if (tryToDouble("1" + value.ToString(), out d))
                 if (d > 0.0)
                     return true;
-            return res;
+            return false;
         }
 
         public static bool isPositiveInteger(this string value)
         {
-            bool res = false;
             int d = 0;
             // Spaces are removed before parsing, so "1 000" counts as 1000. Zero, negatives and
             // unparsable text return false.
@@ -185,7 +177,7 @@ namespace FennoBex
                 if (d > 0)
                     return true;
 
-            return res;
+            return false;
         }
 
         public static int toInt(this object value)
@@ -195,9 +187,7 @@ namespace FennoBex
 
         public static int toInt(this string value)
         {
-            int res = int.Parse(value);
-
-            return res;
+            return int.Parse(value);
         }
 
         public static long toLong(this object value)
@@ -207,9 +197,7 @@ namespace FennoBex
 
         public static long toLong(this string value)
         {
-            long res = long.Parse(value);
-
-            return res;
+            return long.Parse(value);
         }
 
         public static bool? toBoolean(this object value)
@@ -246,9 +234,9 @@ namespace FennoBex
         /// example "PC7_app.log" becomes "PC7_PC7_app.log" only if the client name already has the
         /// prefix.
         /// </summary>
-        public static string GetServerLogFileName(string pcId, string clienetLogFileName)
+        public static string GetServerLogFileName(string pcId, string clientLogFileName)
         {
-            return string.Format("{0}_{1}", pcId, clienetLogFileName);
+            return string.Format("{0}_{1}", pcId, clientLogFileName);
         }
 
         /// <summary>
