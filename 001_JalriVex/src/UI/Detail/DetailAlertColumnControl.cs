@@ -30,7 +30,7 @@ namespace JalriVex.UI.Detail
             Utilities.InvokeIfRequired(browseTableAlert, browseTableAlert.clear);
         }
 
-        internal void enableScrolbar()
+        internal void enableScrollbar()
         {
             Utilities.InvokeIfRequired(browseTableAlert, () => browseTableAlert.ScrollBars = ScrollBars.Vertical);
         }

@@ -9,7 +9,7 @@ namespace JalriVex.UI.Detail
         readonly double MAX_WIDTH_COLUMN = 350;
         readonly double MIN_WIDTH_COLUMN = 250;
 
-        int coutOfColumnsVisible = 1;
+        int countOfColumnsVisible = 1;
         long folderId;
 
         int countOfRowsPerColumn;
@@ -26,7 +26,7 @@ namespace JalriVex.UI.Detail
             flowLayoutPanel1.Controls.Clear();
             // With zero columns and zero controls, the first size check that yields any columns
             // rebuilds them and loads data.
-            coutOfColumnsVisible = 0;
+            countOfColumnsVisible = 0;
         }
 
         internal void fill(long? folderId = null)
@@ -43,7 +43,7 @@ namespace JalriVex.UI.Detail
             for (i = flowLayoutPanel1.Controls.Count; i < result.Length; ++i)
             { 
                 result[flowLayoutPanel1.Controls.Count - 1].Merge(result[i]);
-                ((DetailAlertColumnControl)flowLayoutPanel1.Controls[flowLayoutPanel1.Controls.Count-1]).enableScrolbar();
+                ((DetailAlertColumnControl)flowLayoutPanel1.Controls[flowLayoutPanel1.Controls.Count-1]).enableScrollbar();
             }
             i = 0;
             // Columns with no matching table are cleared so they don't keep stale rows.
@@ -62,16 +62,16 @@ namespace JalriVex.UI.Detail
 
         private void redesignColumns()
         {
-            if (flowLayoutPanel1.Controls.Count != coutOfColumnsVisible)
+            if (flowLayoutPanel1.Controls.Count != countOfColumnsVisible)
             {
                 Utilities.InvokeIfRequired(this, () =>
                 {
                     this.SuspendLayout();
                     // 50 pixels are held back before splitting the width. For example, (517-50)/2
                     // = 233 per column.
-                    int width = (int)Math.Truncate((double)(flowLayoutPanel1.Width-50) / coutOfColumnsVisible);
+                    int width = (int)Math.Truncate((double)(flowLayoutPanel1.Width-50) / countOfColumnsVisible);
                     flowLayoutPanel1.Controls.Clear();
-                    for(int i = 0;i < coutOfColumnsVisible; ++i)
+                    for(int i = 0;i < countOfColumnsVisible; ++i)
                     {
                         flowLayoutPanel1.Controls.Add(new DetailAlertColumnControl
                         {
@@ -96,10 +96,10 @@ namespace JalriVex.UI.Detail
 
         private void checkPageSize()
         {
-            if (coutOfColumnsVisible != getCountOfColumns() || 
+            if (countOfColumnsVisible != getCountOfColumns() || 
                 countOfRowsPerColumn != getCountOfRows())
             {
-                coutOfColumnsVisible = getCountOfColumns();
+                countOfColumnsVisible = getCountOfColumns();
                 countOfRowsPerColumn = getCountOfRows();
                 redesignColumns();
                 // Data loads only when the database is ready, on this (the UI) thread, so no fill
@@ -115,9 +115,9 @@ namespace JalriVex.UI.Detail
             // width. For a client width of 517: ceil(517/250)=3, trunc(517/350)=1, so (3+1)/2 = 2
             // columns. A panel too narrow for that (under 250) still gets one column.
             double minCount = Math.Ceiling(
-                (double)flowLayoutPanel1.ClientSize.Width / MIN_WIDTH_COLUMN);
+                flowLayoutPanel1.ClientSize.Width / MIN_WIDTH_COLUMN);
             double maxCount = Math.Truncate(
-                (double)flowLayoutPanel1.ClientSize.Width / MAX_WIDTH_COLUMN);
+                flowLayoutPanel1.ClientSize.Width / MAX_WIDTH_COLUMN);
             return Math.Max(1, (int)((minCount+maxCount)/2));
         }
 
