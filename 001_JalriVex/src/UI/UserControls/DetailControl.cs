@@ -255,11 +255,11 @@ namespace JalriVex.UI.UserControls
 
         #region draw list items
 
-        private SolidBrush reportsForegroundBrushSelected = new SolidBrush(Color.White);
-        private SolidBrush reportsForegroundBrush = new SolidBrush(Color.Black);
-        private SolidBrush reportsBackgroundBrushSelected = new SolidBrush(Color.FromKnownColor(KnownColor.Highlight));
-        private SolidBrush reportsBackgroundBrush1 = new SolidBrush(Color.White);
-        private SolidBrush reportsBackgroundBrush2 = new SolidBrush(Color.Gray);
+        private SolidBrush foregroundBrushSelected = new SolidBrush(Color.White);
+        private SolidBrush foregroundBrush = new SolidBrush(Color.Black);
+        private SolidBrush backgroundBrushSelected = new SolidBrush(Color.FromKnownColor(KnownColor.Highlight));
+        private SolidBrush backgroundBrushEven = new SolidBrush(Color.White);
+        private SolidBrush backgroundBrushOdd = new SolidBrush(Color.Gray);
 
         private void listBoxDetails_DrawItem(object sender, DrawItemEventArgs e)
         {
@@ -276,15 +276,15 @@ namespace JalriVex.UI.UserControls
                 //background:
                 SolidBrush backgroundBrush;
                 if (isItemSelected)
-                    backgroundBrush = reportsBackgroundBrushSelected;
+                    backgroundBrush = backgroundBrushSelected;
                 else
-                    backgroundBrush = index % 2 == 0 ? reportsBackgroundBrush1 : reportsBackgroundBrush2;
+                    backgroundBrush = index % 2 == 0 ? backgroundBrushEven : backgroundBrushOdd;
 
                 g.FillRectangle(backgroundBrush, e.Bounds);
 
                 //text:
-                var sf = isItemSelected ? reportsForegroundBrushSelected : reportsForegroundBrush;
-                g.DrawString(text, e.Font, sf, listBoxDetails.GetItemRectangle(index).Location);
+                var textBrush = isItemSelected ? foregroundBrushSelected : foregroundBrush;
+                g.DrawString(text, e.Font, textBrush, listBoxDetails.GetItemRectangle(index).Location);
             }
 
             e.DrawFocusRectangle();
