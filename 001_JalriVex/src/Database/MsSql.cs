@@ -22,7 +22,7 @@ namespace JalriVex.Database
         internal static event HandlerMessage eStatusBarMessage;
 
         /// <summary>
-        /// Throws "StatusBarMessage" event with given parammeters.
+        /// Raises the eStatusBarMessage event with the given parameters.
         /// </summary>
         /// <param name="message"></param>
         /// <param name="incementProgressBar"></param>
@@ -91,10 +91,10 @@ namespace JalriVex.Database
                     // The other helpers depend on this connection string, which is why each of them
                     // calls CheckDatabase first.
                     dbConnectionString = String.Format(Settings.DatabaseConnectionStringPattern, DBname);
-                    bool? dbExsists = dbExists();
+                    bool? databaseExists = dbExists();
                     // A null result means the lookup itself failed. Neither branch runs, so the state
                     // stays null and the next call tries again.
-                    if (dbExsists == false)
+                    if (databaseExists == false)
                     {
                         msSqlIsReady = createDatabase();
 
@@ -103,7 +103,7 @@ namespace JalriVex.Database
                         CfgCache.SetParameter(Settings.keyDateDbCreate, Utilities.ToDateString(DateTime.Now));
                     }
 
-                    if (dbExsists == true)
+                    if (databaseExists == true)
                     {
                         msSqlIsReady = true;
 
@@ -128,7 +128,7 @@ namespace JalriVex.Database
 
 
         /// <summary>
-        /// Checks if database exsists
+        /// Checks if the database exists
         /// </summary>
         /// <returns>true if exists, false if not</returns>
         private static bool? dbExists()
@@ -146,8 +146,7 @@ namespace JalriVex.Database
                     {
                         cmd.CommandText = @"SELECT count(*) FROM sys.databases WHERE name=@name";
                         cmd.Parameters.AddWithValue("@name", DBname);
-                        object obj = cmd.ExecuteScalar();
-                        res = ((int)obj == 1);
+                        res = (int)cmd.ExecuteScalar() == 1;
                         cmd.Dispose();
                     }
                     connection.Close();
@@ -606,7 +605,7 @@ namespace JalriVex.Database
 
             if (CheckDatabase())
             {
-                DataTable dataTable = getDataTable($@"SELECT name FROM sys.objects where schema_id=(select schema_id from sys.schemas where name='dbo') and type ='{getObjecType(dbType)}'");
+                DataTable dataTable = getDataTable($@"SELECT name FROM sys.objects where schema_id=(select schema_id from sys.schemas where name='dbo') and type ='{getObjectType(dbType)}'");
                 foreach (DataRow row in dataTable.Rows)
                 {
                     list.Add((string)row[0]);
@@ -644,7 +643,7 @@ namespace JalriVex.Database
             {
                 // A null table name becomes an empty string and matches no rows.
                 DataTable dataTable = getDataTable(@"SELECT constraint_name FROM information_schema.table_constraints WHERE constraint_catalog =@dbName AND table_name=@tblName",
-                    new Dictionary<string, object> { { "@dbName", DBname }, { "@tblName", (object)tblName ?? string.Empty } });
+                    new Dictionary<string, object> { { "@dbName", DBname }, { "@tblName", tblName ?? string.Empty } });
                 foreach (DataRow row in dataTable.Rows)
                 {
                     list.Add((string)row[0]);
@@ -654,7 +653,7 @@ namespace JalriVex.Database
             return list.ToArray();
         }
 
-        private static string getObjecType(DatabaseObjectType dbType)
+        private static string getObjectType(DatabaseObjectType dbType)
         {
             string res = "";
             switch (dbType)
@@ -705,9 +704,9 @@ namespace JalriVex.Database
             {
                 if (tableCreateCommands != null && tableCreateCommands.Length > 0)
                 {
-                    foreach (string tcc in tableCreateCommands)
+                    foreach (string createCommand in tableCreateCommands)
                     {
-                        execNonQuery(tcc, null, true);
+                        execNonQuery(createCommand, null, true);
                     }
 
                     return checkTable(tableName);
