@@ -187,14 +187,11 @@ namespace JalriVex.Database
 
         internal bool checkProcessViews()
         {
-            const int enumCheckResult = 1;
             // Dropping the cached enum instance makes checkEnums run again instead of returning
             // its stored result.
             DBenums.InstanceDispose();
-            bool rc = 0 != enumCheckResult && DBenums.Instance.checkEnums();
+            bool rc = DBenums.Instance.checkEnums();
 
-            //kontrola szukvosti
-            //pohledu PROCESSES
             eMessage($"Checking views in '{MsSql.DBname}'");
             // Both views are dropped and rebuilt on every check so they follow the current
             // definitions. This happens even when the enum check failed.

@@ -23,7 +23,7 @@ namespace JalriVex.Database
         /// Guards against re-entry: a nested call during a check returns the current enumsReady
         /// (false) instead of starting the check again.
         /// </summary>
-        private bool bussy=false;
+        private bool busy=false;
 
         internal static bool IsReady => instance?.enumsReady ?? false;
 
@@ -56,12 +56,12 @@ namespace JalriVex.Database
         /// </summary>
         internal bool checkEnums()
         {
-            if (enumsReady || bussy)
+            if (enumsReady || busy)
             {
                 return enumsReady;
             }
 
-            bussy = true;
+            busy = true;
             bool enumsOk = true;
             // A different application file version forces every enum table to be rebuilt, so new
             // enum members reach the database after an upgrade.
@@ -76,7 +76,7 @@ namespace JalriVex.Database
             if (enumsOk)
                 CfgCache.SetParameter(Settings.keyAppVerEnumsCreate, Settings.AssemblyFileVersion);
             enumsReady = enumsOk;
-            bussy = false;
+            busy = false;
             return enumsReady;
         }
 
