@@ -57,7 +57,7 @@ namespace JalriVex.Database
                 // carry its own leading comma.
                 string insertColumns = string
                                            .Join(",", from DataColumn c in dataTable.Columns select $"[{c.ColumnName}]") +
-                                       dateTimeHelper.dateTimeConvertedColumName;
+                                       dateTimeHelper.dateTimeConvertedColumnName;
                 string sqlParams = string
                                        .Join(",", from DataColumn c in dataTable.Columns select $"@{c.ColumnName}") +
                                    dateTimeHelper.dateTimeConvertedParamName;

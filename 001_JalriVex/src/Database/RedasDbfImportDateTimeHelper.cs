@@ -24,7 +24,7 @@ namespace JalriVex.Database
         /// <summary>
         /// Gets converted date time column name
         /// </summary>
-        internal string dateTimeConvertedColumName
+        internal string dateTimeConvertedColumnName
         {
             get
             {
@@ -39,7 +39,7 @@ namespace JalriVex.Database
             }
         }
         /// <summary>
-        /// Gets converted date time parameter value 
+        /// Gets converted date time parameter name
         /// </summary>
         internal string dateTimeConvertedParamName
         {
@@ -55,7 +55,7 @@ namespace JalriVex.Database
         }
 
         /// <summary>
-        /// Gets import file anme
+        /// Gets import file name
         /// </summary>
         internal string InputFile { get; set; }
 
