@@ -53,8 +53,7 @@ namespace JalriVex.Common
         {
             if (obj.InvokeRequired)
             {
-                var args = new object[0];
-                obj.Invoke(action, args);
+                obj.Invoke(action, new object[0]);
             }
             else
             {
@@ -66,9 +65,7 @@ namespace JalriVex.Common
         {
             // A null argument falls back to the configured scale. Math.Round rounds midpoints to
             // even, so 2.5 at scale 0 gives 2, and digits outside 0 to 15 throw.
-            double rounded = Math.Round(value, decimalPlaces ?? Cfg.Settings.NumericDisplayScale);
-
-            return rounded;
+            return Math.Round(value, decimalPlaces ?? Cfg.Settings.NumericDisplayScale);
         }
 
         internal static double getRounded(this float value, string info = null)

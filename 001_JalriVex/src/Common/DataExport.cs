@@ -201,11 +201,11 @@ namespace JalriVex.Common
                     if (string.IsNullOrEmpty(text)) return string.Empty;
                     if (gfx.MeasureString(text, font).Width <= maxWidth) return text;
 
-                    string insert = text;
-                    while (insert.Length > 0)
+                    string trimmed = text;
+                    while (trimmed.Length > 0)
                     {
-                        insert = insert.Substring(0, insert.Length - 1);
-                        string candidate = insert + "...";
+                        trimmed = trimmed.Substring(0, trimmed.Length - 1);
+                        string candidate = trimmed + "...";
                         if (gfx.MeasureString(candidate, font).Width <= maxWidth) return candidate;
                     }
                     return "...";
@@ -363,9 +363,9 @@ namespace JalriVex.Common
                         while (measured > maxWidth && newSize > 6)
                         {
                             newSize = Math.Max(6, newSize - 0.5);
-                            var test = new XFont(usedFont.FontFamily.Name, newSize, usedFont.Style);
-                            measured = gfx.MeasureString(value, test).Width;
-                            usedFont = test;
+                            var smallerFont = new XFont(usedFont.FontFamily.Name, newSize, usedFont.Style);
+                            measured = gfx.MeasureString(value, smallerFont).Width;
+                            usedFont = smallerFont;
                         }
 
                         string cell_text = FitTextToWidth(value, usedFont, maxWidth);
@@ -562,9 +562,9 @@ namespace JalriVex.Common
         }
 
         /// <summary>
-        /// Uzzina, kuras datu rindas j?izved no ekspres?anas datu tabulas un atgrie? sarakstu
+        /// Finds which rows of the data table are to be exported and returns them as a list.
         /// </summary>
-        /// <param name="dataTable">datu tabulas objekts</param>, kuram meklej rindas
+        /// <param name="dataTable">the data table whose rows are sought</param>
         private static List<DataGridViewRow> getExportingRows(BrowseTable dataTable)
         {
             // The new-row placeholder is always dropped. ExportRowFilter decides which of the
