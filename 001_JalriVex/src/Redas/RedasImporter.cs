@@ -30,7 +30,7 @@ namespace JalriVex.Redas
         /// </summary>
         private String[] searchingPatterns;
         /// <summary>
-        /// excecute import when REDAS repository root folder changed
+        /// Root folder of the REDAS repository, set when an import starts
         /// </summary>
         private String repositoryFolder = "";
 
@@ -81,7 +81,7 @@ namespace JalriVex.Redas
 
 
         /// <summary>
-        /// initialize REDAS uiSettings from setup
+        /// Builds the file search patterns from the settings
         /// </summary>
         public RedasImporter()
         {
@@ -239,9 +239,9 @@ namespace JalriVex.Redas
         /// Lists all REDAS *.DBF &/or *.DAT files in Specified Directory.
         /// </summary>
         /// <param name="folderName"></param>
-        /// <param name="SubDirs"></param>
+        /// <param name="includeSubdirectories"></param>
         /// <returns></returns>
-        private List<RepositoryFile> getDataFiles(String folderName, Boolean SubDirs = false)
+        private List<RepositoryFile> getDataFiles(String folderName, Boolean includeSubdirectories = false)
         {
             List<RepositoryFile> res = new List<RepositoryFile>();
 
@@ -252,7 +252,7 @@ namespace JalriVex.Redas
                 {
                     // A file that matches more than one pattern is added once for each pattern it
                     // matches.
-                    foreach (FileInfo fi in di.GetFiles(pattern, SubDirs ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+                    foreach (FileInfo fi in di.GetFiles(pattern, includeSubdirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
                     {
                         res.Add(new RepositoryFile(fi));
                         Application.DoEvents();
@@ -276,9 +276,8 @@ namespace JalriVex.Redas
             // files
             List<RepositoryFile> filesToProcess = getDataFiles(repositoryFolder + subFolder, false);
 
-            // Table folders
+            // Registers the folder row if it does not exist yet
             DB.Instance.Folders.getRowId(subFolder);
-            // end folder
 
             eMessage("Integrating folder '" + subFolder + "'", 1);
             Application.DoEvents();
@@ -308,7 +307,7 @@ namespace JalriVex.Redas
             });
         }
         /// <summary>
-        /// Evaluates a file wheter its is  a REDAS DBF or HTRUN and Recipe.DAT and subsequentiall import its into database
+        /// Evaluates whether a file is a REDAS DBF or a supported DAT file (RECIPE, PARAM, PROCESS, HTRUN) and imports it into the database
         /// </summary>
         /// <param name="row"></param>
         /// <returns></returns>
