@@ -13,7 +13,7 @@ namespace JalriVex
         private static readonly ILog log = LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
 
         /// <summary>
-        /// Главная точка входа для приложения.
+        /// The main entry point for the application.
         /// </summary>
         [STAThread]
         static void Main(string[] args)
@@ -34,17 +34,17 @@ namespace JalriVex
             // ==============================================================
             // Check that this is the only instance of the program thet runs. 
             // ==============================================================
-            if (!Settings.IsRunnig)
+            if (!Settings.IsRunning)
             {
                 // Start Form1.   
                 // Create splash screen instance here.
                 // Thread to show
                 UI.Form1.splashScreen = new UI.SplashForm();
-                Thread StartThread = new Thread(delegate () { Application.Run(UI.Form1.splashScreen); });
+                Thread splashThread = new Thread(delegate () { Application.Run(UI.Form1.splashScreen); });
                 // Windows Forms needs an STA thread, and the splash runs its own message loop so
                 // it stays responsive while Form1 is built.
-                StartThread.SetApartmentState(ApartmentState.STA);        
-                StartThread.Start();
+                splashThread.SetApartmentState(ApartmentState.STA);        
+                splashThread.Start();
 
                 // This blocks until the main window closes, so the end entry is logged only then.
                 Application.Run(new UI.Form1());

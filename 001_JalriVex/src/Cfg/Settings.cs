@@ -783,7 +783,7 @@ namespace JalriVex.Cfg
             get { return LicenseManager.UsageMode == LicenseUsageMode.Designtime; }
         }
 
-        internal static bool IsRunnig
+        internal static bool IsRunning
         {
             get
             {
