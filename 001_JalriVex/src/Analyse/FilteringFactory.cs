@@ -144,23 +144,20 @@ namespace JalriVex.Analyse
         }
 
         /// <summary>
-        /// Exec query and return result as data table
+        /// Rows of the last select, as a data table.
         /// </summary>
         internal static DataTable Result { get; set; }
 
         internal static string[] getSpecies() {
-            System.Collections.Generic.List<string> drevina = Database.MsSql.getListString("select SPECIEANY drevina, ROW_NUMBER() OVER(ORDER BY SPECIEANY) AS cislo  from (select distinct SPECIEANY from PROCESSES) tempTable order by SPECIEANY");
-            return drevina.ToArray();
+            return Database.MsSql.getListString("select SPECIEANY drevina, ROW_NUMBER() OVER(ORDER BY SPECIEANY) AS cislo  from (select distinct SPECIEANY from PROCESSES) tempTable order by SPECIEANY").ToArray();
         }
 
         internal static string[] getDimensions() {
-            System.Collections.Generic.List<string> tloustky = Database.MsSql.getListString("select DIMENSION tloustka, ROW_NUMBER() OVER(ORDER BY DIMENSION) AS cislo from (select distinct DIMENSION from PROCESSES) tempTable order by DIMENSION");
-            return tloustky.ToArray();
+            return Database.MsSql.getListString("select DIMENSION tloustka, ROW_NUMBER() OVER(ORDER BY DIMENSION) AS cislo from (select distinct DIMENSION from PROCESSES) tempTable order by DIMENSION").ToArray();
         }
 
         internal static string[] getChambers() {
-            System.Collections.Generic.List<string> komory = Database.MsSql.getListString("select CHAMBER komora, ROW_NUMBER() OVER(ORDER BY CHAMBER) AS cislo from (select distinct CHAMBER from PROCESSES) tempTable order by CHAMBER");
-            return komory.ToArray();
+            return Database.MsSql.getListString("select CHAMBER komora, ROW_NUMBER() OVER(ORDER BY CHAMBER) AS cislo from (select distinct CHAMBER from PROCESSES) tempTable order by CHAMBER").ToArray();
         }
 
         internal static object[] getPhases() {
@@ -210,7 +207,7 @@ namespace JalriVex.Analyse
                 var tasksList = new[] {
                     new Task(() => { Result = Database.MsSql.getDataTable($"select * from PROCESSES where 1=1 {(CommonUtilities.IsNullOrEmpty(drevinyList)?"and 1=0 ":"and SPECIEANY in ("+drevinyList+") ")}{(CommonUtilities.IsNullOrEmpty(komoryList)?"and 1=0 ":"and CHAMBER in ("+komoryList+") ")}{(CommonUtilities.IsNullOrEmpty(tloustkyList)?"and 1=0 ":"and DIMENSION in ("+tloustkyList+") ")}{(CommonUtilities.IsNullOrEmpty(categoryList)?"and 1=0 ":"and CATEGORY in ("+categoryList+") ")}{(phasesExclude?$"and (PHASESBITS&{fazeBits}=0) ":(fazeBits==0?"and 1=0 ":$"and ((PHASESBITS&{fazeBits})>{0}) "))}and ((DATETIMESTART >= @DATEOD and DATETIMESTART <= @DATEDO) or "+dateEmptyCondition+") order by FOLDERID", new System.Collections.Generic.Dictionary<string,object>() { { "@DATEOD", dateOd }, { "@DATEDO", dateDo }}); })
                 };
-                // vyplnim result a vsetky cakam na koniec → na tomto mieste bude vyplnene
+                // When the select task has filled Result, selectFinished raises NewResultsReady.
                 Task.Factory.ContinueWhenAll(tasksList, selectFinished);
                 // Set before Start so the continuation cannot clear it before it is raised.
                 IsBussy = true;
@@ -248,8 +245,7 @@ namespace JalriVex.Analyse
                 Application.DoEvents();
                 Thread.Sleep(1);
                 if (cnt > timeout) {
-                    var err = $"Timeout error - database selection is not finished in {timeout} ms";
-                    log.Error(err);
+                    log.Error($"Timeout error - database selection is not finished in {timeout} ms");
                     break;
                 }
             }
