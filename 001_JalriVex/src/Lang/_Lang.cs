@@ -8,7 +8,7 @@ using System.Resources;
 namespace JalriVex.Lang
 {
     /// <summary>
-    /// Langueag specific unpredifined  descriptions or captions aka euphemism.
+    /// Language-specific texts looked up in the resource files, one resource set per language.
     /// </summary>
     internal static class LanguageManager
     {
@@ -28,10 +28,10 @@ namespace JalriVex.Lang
             {
                 // Resources are loaded lazily, so a missing resource set only throws at GetString,
                 // where the exception is caught.
-                ResourceManager RM = new System.Resources.ResourceManager(key, System.Reflection.Assembly.GetExecutingAssembly());
+                ResourceManager resourceManager = new System.Resources.ResourceManager(key, System.Reflection.Assembly.GetExecutingAssembly());
 
-                RM.IgnoreCase = true;
-                cache.Add(key, RM);
+                resourceManager.IgnoreCase = true;
+                cache.Add(key, resourceManager);
             }
             return cache[key];
         }
