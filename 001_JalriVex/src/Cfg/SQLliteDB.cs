@@ -174,15 +174,15 @@ namespace JalriVex.Cfg
         /// </summary>
         internal static long getRowId(string klic, bool insertIfNeeded = true) {
             var klicSql = klic?.Replace("'", "''");
-            object v = SQLliteFactory.Instance?.executeScalar($"select ROWID from CONFIG where KLIC='{klicSql}'");
+            object rowId = SQLliteFactory.Instance?.executeScalar($"select ROWID from CONFIG where KLIC='{klicSql}'");
 
-            if (insertIfNeeded && v == null) {
+            if (insertIfNeeded && rowId == null) {
                 SQLliteFactory.Instance?.executeScalar($"insert into CONFIG (KLIC) values ('{klicSql}')");
                 // The recursive call passes false, so a failed insert ends after one retry instead
                 // of looping.
-                v = getRowId(klic, false);
+                rowId = getRowId(klic, false);
             }
-            return (v != null) ? Convert.ToInt64(v) : 0L;
+            return (rowId != null) ? Convert.ToInt64(rowId) : 0L;
         }
 
         internal static ConfigRow getRow(string klic, bool insertIfNeeded) {
@@ -192,7 +192,7 @@ namespace JalriVex.Cfg
         /// <summary>
         /// Creates the key when it is absent, then writes the value.
         /// </summary>
-        internal static void setAtributeValue(string klic, string hodnota) {
+        internal static void setAttributeValue(string klic, string hodnota) {
             var row = getRow(klic, true);
             row.Hodnota = hodnota;
             Update(row);
@@ -251,9 +251,9 @@ namespace JalriVex.Cfg
         /// Adds only keys not yet cached, so values already set keep precedence over the defaults.
         /// </summary>
         static bool initCache() {
-            foreach (var rr in SettingsBlockUtils.GetSettingsOfAllBlocks())
-                if (!cache.ContainsKey(rr.Klic))
-                    cache.Add(rr.Klic, rr.Hodnota);
+            foreach (var row in SettingsBlockUtils.GetSettingsOfAllBlocks())
+                if (!cache.ContainsKey(row.Klic))
+                    cache.Add(row.Klic, row.Hodnota);
             return true;
         }
 
@@ -547,7 +547,7 @@ namespace JalriVex.Cfg
 			// tell the two apart.
 			try {
 				if (Settings.IsDetailedLogging) log.Info(cmdText);
-				var sQLiteCommand = (System.Data.Common.DbCommand)sqlLiteDatabaseConnection.CreateCommand();
+				var sQLiteCommand = sqlLiteDatabaseConnection.CreateCommand();
 				sQLiteCommand.CommandText = cmdText;
 				return sQLiteCommand.ExecuteScalar();
 			}
