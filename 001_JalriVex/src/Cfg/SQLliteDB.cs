@@ -547,9 +547,9 @@ namespace JalriVex.Cfg
 			// tell the two apart.
 			try {
 				if (Settings.IsDetailedLogging) log.Info(cmdText);
-				var sQLiteCommand = sqlLiteDatabaseConnection.CreateCommand();
-				sQLiteCommand.CommandText = cmdText;
-				return sQLiteCommand.ExecuteScalar();
+				var command = sqlLiteDatabaseConnection.CreateCommand();
+				command.CommandText = cmdText;
+				return command.ExecuteScalar();
 			}
 			catch (Exception e) {
 				log.Error($"ERROR '{e.Message}' while executing SQL command: {cmdText}"); 
@@ -564,9 +564,9 @@ namespace JalriVex.Cfg
 		internal SQLiteDataReader getDataReader(string cmdText) {
             try {
                 if (Settings.IsDetailedLogging) log.Info(cmdText);
-                var sQLiteCommand = sqlLiteDatabaseConnection.CreateCommand();
-                sQLiteCommand.CommandText = cmdText;
-                return sQLiteCommand.ExecuteReader();
+                var command = sqlLiteDatabaseConnection.CreateCommand();
+                command.CommandText = cmdText;
+                return command.ExecuteReader();
             } catch (Exception e) {
 				log.Error($"ERROR '{e.Message}' while executing SQL command: {cmdText}"); 
 			}
