@@ -223,7 +223,7 @@ namespace JalriVex.Analyse
         /// Runs on a thread-pool thread; NewResultsReady handlers that touch controls must marshal
         /// to the UI thread.
         /// </summary>
-        private static void selectFinished(Task[] obj) {
+        private static void selectFinished(Task[] tasks) {
             IsBussy = false;
             Cursor.Current = Cursors.Arrow;
             FilteringFactory.NewResultsReady?.Invoke(null, null);
