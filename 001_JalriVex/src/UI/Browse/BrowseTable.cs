@@ -86,14 +86,14 @@ namespace JalriVex.UI.Browse
         /// </summary>
         private string[] hiddenColumns = { "ROWID", "FOLDERID" };
         private ContextMenuStrip cxtMenu = new ContextMenuStrip();
-        private string[] exexportColumns = { "ROWID", "FOLDERID", "INSUMMARYCHECKBOXES", "ACTIONCOLUMN" };
+        private string[] excludedExportColumns = { "ROWID", "FOLDERID", "INSUMMARYCHECKBOXES", "ACTIONCOLUMN" };
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         [System.ComponentModel.Browsable(false)]
         public string[] ExExportColumns
         {
-            get { return exexportColumns; }
-            set { exexportColumns = value; }
+            get { return excludedExportColumns; }
+            set { excludedExportColumns = value; }
         }
         /// <summary>
         /// The base accepts every row. Derived tables override this to leave rows out of an export.
@@ -122,7 +122,7 @@ namespace JalriVex.UI.Browse
 
         private string lastSortingColumn = "";
         private string lastColumn = "";
-        private bool sortingAscending = false;
+        private bool sortingDescending = false;
 
         /// <summary>
         /// Set while a header click's sort runs, so another click starts no second sort until it
@@ -245,24 +245,22 @@ namespace JalriVex.UI.Browse
             }
             // Clicking the same column again flips the direction and a click on another column
             // sorts it ascending, as the grid's glyph shows.
-            sortingAscending = lastSortingColumn == SortedColumnName && !sortingAscending;
+            sortingDescending = lastSortingColumn == SortedColumnName && !sortingDescending;
             lastSortingColumn = SortedColumnName;
 
             // Sorts a copy off the UI thread. fill marshals the rebind back. CopyToDataTable
             // throws when the table has no rows, so an empty table returned above.
             await Task.Run(() =>
             {
-                // When sortingAscending is set the rows go in descending order, otherwise
-                // ascending.
                 if (SortedAsNumeric[SortedColumnName])
                 {
-                    if (sortingAscending) newData = dataTable.AsEnumerable().OrderByDescending(r => r[SortedColumnName].toDouble()).CopyToDataTable();
+                    if (sortingDescending) newData = dataTable.AsEnumerable().OrderByDescending(r => r[SortedColumnName].toDouble()).CopyToDataTable();
                     else newData = dataTable.AsEnumerable().OrderBy(r => r[SortedColumnName].toDouble()).CopyToDataTable();
                 }
                 else
                 {
                     // A database null compares as null, which comes before any value.
-                    if (sortingAscending) newData = dataTable.AsEnumerable().OrderByDescending(r => r.IsNull(SortedColumnName) ? null : r[SortedColumnName]).CopyToDataTable();
+                    if (sortingDescending) newData = dataTable.AsEnumerable().OrderByDescending(r => r.IsNull(SortedColumnName) ? null : r[SortedColumnName]).CopyToDataTable();
                     else newData = dataTable.AsEnumerable().OrderBy(r => r.IsNull(SortedColumnName) ? null : r[SortedColumnName]).CopyToDataTable();
                 }
                 // The sorted copy becomes the bound table, so the next sort starts from it.
