@@ -38,7 +38,7 @@ namespace JalriVex.UI.Browse
                 // ALARM and EVENT are looked up by name, so the bound table must contain them,
                 // even if hidden.
                 var alarmId = this.Rows[e.RowIndex].Cells["ALARM"].Value;
-                var evenId = this.Rows[e.RowIndex].Cells["EVENT"].Value;
+                var eventId = this.Rows[e.RowIndex].Cells["EVENT"].Value;
                 try
                 {
                     // When a value does not convert, the error is logged and the cell keeps its
@@ -47,12 +47,12 @@ namespace JalriVex.UI.Browse
                     if(Settings.AlarmCritical.Contains(alarm)) e.CellStyle.BackColor = Settings.CriticalAlarmBackColor.getColorOfParameter();
 
 
-                    var alarmEvent = evenId.GetEnumn<AlarmEvent>();
+                    var alarmEvent = eventId.GetEnumn<AlarmEvent>();
                     e.CellStyle.ForeColor = alarmEvent.GetColor();
                 }
                 catch(Exception ex)
                 {
-                    log.Error($"Invalid value alarmId: {alarmId} or alarmEvent: {evenId}", ex);
+                    log.Error($"Invalid value alarmId: {alarmId} or alarmEvent: {eventId}", ex);
                 }
             }
         }
@@ -69,7 +69,7 @@ namespace JalriVex.UI.Browse
                 {
                     Utilities.InvokeIfRequired(this, new MethodInvoker(delegate
                     {
-                        Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;//setup rozměrů sloupců....
+                        Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;// column sizes
                         Columns[0].Width = 100;
                         Columns[1].HeaderText = "#";
                         Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.None;

@@ -258,9 +258,9 @@ namespace JalriVex.UI.Browse
                 }
                 else
                 {
-                    var val = CommonUtilities.toBooleanForce(row.Cells["SUMMARYEXCLUDE"].Value);
+                    var excluded = CommonUtilities.toBooleanForce(row.Cells["SUMMARYEXCLUDE"].Value);
                     // SUMMARYEXCLUDE true means unticked.
-                    checkBoxCell.Value = val ? checkBoxCell.FalseValue : checkBoxCell.TrueValue;
+                    checkBoxCell.Value = excluded ? checkBoxCell.FalseValue : checkBoxCell.TrueValue;
                 }
 
                 setRowStyle(row, checkBoxCell.Value == checkBoxCell.FalseValue);
