@@ -19,8 +19,7 @@ namespace JalriVex.UI.Prompt
         public override double RatioToScreen => 0.3;
         public PromptAppSettings(IWin32Window owner) : base(owner)
         {
-            var control = new AppSettingsControl();
-            PromptControl = control;
+            PromptControl = new AppSettingsControl();
             PromptForm.Text = "Nastavení aplikace JalriVex";
         }
 

@@ -9,7 +9,7 @@ namespace JalriVex.UI.Prompt
     /// </summary>
     public abstract class PromptBase
     {
-        private bool res = false;
+        private bool confirmed = false;
         public BaseControl PromptControl { get; set; }
 
         public virtual BaseForm PromptForm { get; }
@@ -62,7 +62,7 @@ namespace JalriVex.UI.Prompt
             // Blocks until closingRequest closes the form, which is then released with its control.
             PromptForm.ShowDialog(owner);
             PromptForm.Dispose();
-            return res;
+            return confirmed;
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace JalriVex.UI.Prompt
         {
             if (((IPromptControl)PromptControl).IsValidAndConfirmed)
             {
-                res = true;
+                confirmed = true;
             }
             PromptForm.Close();
         }
