@@ -14,12 +14,12 @@ namespace JalriVex.UI.Prompt
         private static readonly ILog log = LogManager.GetLogger(typeof(PromptConfig<T>));
         private BaseForm prompt = null;
 
-        public bool Show(IWin32Window owner, SettingsBlock setingsBlock, double ratioToScreen)
+        public bool Show(IWin32Window owner, SettingsBlock settingsBlock, double ratioToScreen)
         {
-            bool r = false;
+            bool saved = false;
             // The controls are built and filled before the form exists, so the dialog opens
             // already populated.
-            ConfigControlBase<T> configControl = new(setingsBlock);
+            ConfigControlBase<T> configControl = new(settingsBlock);
             configControl.createAndFillControls();
             prompt = new BaseForm
             {
@@ -27,7 +27,7 @@ namespace JalriVex.UI.Prompt
                 AutoSize = false,
                 AutoScroll = true,
 
-                Text = setingsBlock.GetDescription(),
+                Text = settingsBlock.GetDescription(),
                 Icon = Properties.Resources.altavan_logo_icon,
                 Width = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width * ratioToScreen),
                 Height = (int)(System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height * ratioToScreen)
@@ -42,7 +42,7 @@ namespace JalriVex.UI.Prompt
             {
                 if (configControl.IsValidAndConfirmed)
                 {
-                    r = true;
+                    saved = true;
                     configControl.Enabled = false;
                     // The save runs on a pool task while the form stays shown but disabled, so the
                     // UI thread is not held by it and Show returns once it is done (a hidden modal
@@ -53,7 +53,7 @@ namespace JalriVex.UI.Prompt
                     {
                         new Task(() => configControl.save())
                     };
-                    Task.Factory.ContinueWhenAll(tasks, finished => { r = !finished[0].IsFaulted; saveFinished(finished, configControl); });
+                    Task.Factory.ContinueWhenAll(tasks, finished => { saved = !finished[0].IsFaulted; saveFinished(finished, configControl); });
                     tasks[0].Start();
                 }
                 else
@@ -64,16 +64,16 @@ namespace JalriVex.UI.Prompt
             prompt.eMessage(prompt.Text);
             prompt.ShowDialog(owner);
             prompt.Dispose();
-            return r;
+            return saved;
         }
 
-        private void saveFinished(Task[] obj, Control configControl)
+        private void saveFinished(Task[] finishedTasks, Control configControl)
         {
             // The continuation runs off the UI thread, so the close is marshalled to the form's
             // thread. A failed save is logged and its controls are enabled again.
-            if (obj[0].IsFaulted)
+            if (finishedTasks[0].IsFaulted)
             {
-                log.Error(obj[0].Exception);
+                log.Error(finishedTasks[0].Exception);
                 Utilities.InvokeIfRequired(prompt, () => { configControl.Enabled = true; });
             }
             else
