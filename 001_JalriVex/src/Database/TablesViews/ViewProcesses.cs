@@ -98,7 +98,7 @@ namespace JalriVex.Database.TablesViews
                     2*Settings.NumericDisplayScale, 2*Settings.NumericDisplayScale,           //11, 12
                     Settings.MoistenToWater, 2*Settings.NumericDisplayScale,    //13, 14
                     Settings.MoistenToWater, 2*Settings.NumericDisplayScale,    //15, 16
-                    "DATETIMECONVERTED", "DATETIMECONVERTED", 5);      //17, 18, 19
+                    "DATETIMECONVERTED", "DATETIMECONVERTED", (int)Enums.FileStatus.ImportedOK);      //17, 18, 19
             }
         }
 
