@@ -25,9 +25,9 @@ namespace JalriVex.Database.TablesViews {
             try {
                 fillBaseRow(dataReader, res);
                 res.ColumnName = dataReader["COLUMNNAME"].Equals(DBNull.Value) ? "" : dataReader["COLUMNNAME"].ToString();
-                res.CountRows = dataReader["COUNTROWS"].Equals(DBNull.Value) ? 0 : (double)Convert.ToDouble(dataReader["COUNTROWS"]);
-                res.MinValue = dataReader["MINVALUE"].Equals(DBNull.Value) ? 0 : (double)Convert.ToDouble(dataReader["MINVALUE"]);
-                res.MaxValue = dataReader["MAXVALUE"].Equals(DBNull.Value) ? 0 : (double)Convert.ToDouble(dataReader["MAXVALUE"]);
+                res.CountRows = dataReader["COUNTROWS"].Equals(DBNull.Value) ? 0 : Convert.ToDouble(dataReader["COUNTROWS"]);
+                res.MinValue = dataReader["MINVALUE"].Equals(DBNull.Value) ? 0 : Convert.ToDouble(dataReader["MINVALUE"]);
+                res.MaxValue = dataReader["MAXVALUE"].Equals(DBNull.Value) ? 0 : Convert.ToDouble(dataReader["MAXVALUE"]);
             } catch (Exception e) {
                 log.Error(e);
             }
