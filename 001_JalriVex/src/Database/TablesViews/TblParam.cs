@@ -67,10 +67,10 @@ namespace JalriVex.Database.TablesViews
             return row;
         }
         /// <summary>
-        /// Внесение параметров из файла в БД
+        /// Stores the parameters read from the file in the database.
         /// </summary>
-        /// <param name="fileName">Файл параметров (полный путь)</param>
-        /// <param name="folderId">ИД справочника</param>
+        /// <param name="fileName">Parameter file (full path)</param>
+        /// <param name="folderId">Id of the folder the file belongs to</param>
         internal bool integrate(string fileName, long folderId)
         {
             RowParam param;
