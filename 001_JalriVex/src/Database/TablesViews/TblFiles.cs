@@ -36,19 +36,19 @@ namespace JalriVex.Database.TablesViews
 
 		internal override RowFiles getRow(System.Data.Common.DbDataReader dataReader)
 		{
-			RowFiles x = new RowFiles();
+			RowFiles row = new RowFiles();
 			try
 			{
-				fillBaseRow(dataReader, x);
+				fillBaseRow(dataReader, row);
 
 				// A NULL column becomes a default: an empty name, Settings.MsSqlDateTimeMinValue,
 				// size 0, or enum value 0. If a read throws, the error is logged and the partly
 				// filled row is still returned.
-				x.FileName = dataReader["FILENAME"].Equals(DBNull.Value) ? "" : dataReader["FILENAME"].ToString();
-				x.FileDate = dataReader["FILEDATE"].Equals(DBNull.Value) ? Settings.MsSqlDateTimeMinValue : (DateTime)dataReader["FILEDATE"];
-				x.FileSize = dataReader["FILESIZE"].Equals(DBNull.Value) ? 0 : Convert.ToInt64(dataReader["FILESIZE"]);
-				x.Status = (FileStatus)(dataReader["STATUS"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["STATUS"]));
-				x.CheckResult = (CheckResult)(dataReader["CHECKRESULT"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["CHECKRESULT"]));
+				row.FileName = dataReader["FILENAME"].Equals(DBNull.Value) ? "" : dataReader["FILENAME"].ToString();
+				row.FileDate = dataReader["FILEDATE"].Equals(DBNull.Value) ? Settings.MsSqlDateTimeMinValue : (DateTime)dataReader["FILEDATE"];
+				row.FileSize = dataReader["FILESIZE"].Equals(DBNull.Value) ? 0 : Convert.ToInt64(dataReader["FILESIZE"]);
+				row.Status = (FileStatus)(dataReader["STATUS"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["STATUS"]));
+				row.CheckResult = (CheckResult)(dataReader["CHECKRESULT"].Equals(DBNull.Value) ? 0 : Convert.ToInt32(dataReader["CHECKRESULT"]));
 
 			}
 			catch (Exception ex)
@@ -56,7 +56,7 @@ namespace JalriVex.Database.TablesViews
 				log.Error(ex);
 			}
 
-			return x;
+			return row;
 		}
 
 		/// <summary>
