@@ -19,33 +19,33 @@ namespace JalriVex.Database.TablesViews
 
         internal TblHtrun() : base("HTRUN")
         {
-            string columns = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
+            string createCommand = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
                 $"[LASTPROCESSROW] INT, {string.Format("[WOODTEMPERATURE] DECIMAL({0},{1}), ", Settings.NumericInternalPrecision, Settings.NumericInternalScale)}[ELAPSEDMINUTES] INT, [HTRUNID] INT, [HTBEGIN] DATETIME, [HTEND] DATETIME CONSTRAINT {TableName}_UQ UNIQUE (FOLDERID)");
-            check(new[]{columns});
+            check(new[]{createCommand});
         }
 
         internal override RowHtrun getRow(DbDataReader dataReader)
         {
-            RowHtrun rc = new RowHtrun();
+            RowHtrun row = new RowHtrun();
             try
             {
-                fillBaseRow(dataReader, rc);
+                fillBaseRow(dataReader, row);
                 
                 // NULL reads as 0 or MsSqlDateTimeMinValue. A read that throws is logged, and the
                 // row comes back with later fields unset.
-                rc.LastProcessRow = dataReader["LASTPROCESSROW"].Equals(DBNull.Value) ? 0:Convert.ToInt32(dataReader["LASTPROCESSROW"]); 
-                rc.WoodTemperature = dataReader["WOODTEMPERATURE"].Equals(DBNull.Value) ?0: Convert.ToDouble(dataReader["WOODTEMPERATURE"]);
-                rc.ElapsedMinutes = dataReader["ELAPSEDMINUTES"].Equals(DBNull.Value)? 0: Convert.ToInt32(dataReader["ELAPSEDMINUTES"]);
-                rc.HtrunId = dataReader["HTRUNID"].Equals(DBNull.Value)? 0: Convert.ToInt32(dataReader["HTRUNID"]);
-                rc.HtBegin = dataReader["HTBEGIN"].Equals(DBNull.Value)? Settings.MsSqlDateTimeMinValue: (DateTime)dataReader["HTBEGIN"];
-                rc.HtEnd = dataReader["HTEND"].Equals(DBNull.Value)? Settings.MsSqlDateTimeMinValue: (DateTime)dataReader["HTEND"];
+                row.LastProcessRow = dataReader["LASTPROCESSROW"].Equals(DBNull.Value) ? 0:Convert.ToInt32(dataReader["LASTPROCESSROW"]); 
+                row.WoodTemperature = dataReader["WOODTEMPERATURE"].Equals(DBNull.Value) ?0: Convert.ToDouble(dataReader["WOODTEMPERATURE"]);
+                row.ElapsedMinutes = dataReader["ELAPSEDMINUTES"].Equals(DBNull.Value)? 0: Convert.ToInt32(dataReader["ELAPSEDMINUTES"]);
+                row.HtrunId = dataReader["HTRUNID"].Equals(DBNull.Value)? 0: Convert.ToInt32(dataReader["HTRUNID"]);
+                row.HtBegin = dataReader["HTBEGIN"].Equals(DBNull.Value)? Settings.MsSqlDateTimeMinValue: (DateTime)dataReader["HTBEGIN"];
+                row.HtEnd = dataReader["HTEND"].Equals(DBNull.Value)? Settings.MsSqlDateTimeMinValue: (DateTime)dataReader["HTEND"];
             }
             catch (Exception exception)
             {
                 log.Error(exception);
             }
 
-            return rc;
+            return row;
         }
 
         /// <summary>
@@ -129,11 +129,11 @@ namespace JalriVex.Database.TablesViews
                                 row.HtEnd = (DateTime)MsSql.execScalar(
                                     "select DATETIMECONVERTED from (select ROW_NUMBER() over (order by DATETIMECONVERTED) as PORADI, DATETIMECONVERTED "
                                     + $"from PROCESS where FOLDERID={folderId}) X " + $"where PORADI={row.LastProcessRow}");
-                                DateTime aproxBegin = row.HtEnd.Subtract(new TimeSpan(0, row.ElapsedMinutes, 0));
+                                DateTime approxBegin = row.HtEnd.Subtract(new TimeSpan(0, row.ElapsedMinutes, 0));
                                 row.HtBegin = (DateTime)MsSql.execScalar(
                                     "select max(DATETIMECONVERTED) from (select ROW_NUMBER() over (order by DATETIMECONVERTED) as PORADI, DATETIMECONVERTED "
                                     + $"from PROCESS where FOLDERID={folderId}) X "
-                                    + $"where PORADI<{row.LastProcessRow} and DATETIMECONVERTED<@APROXBEGIN", new() { { "APROXBEGIN", aproxBegin } });
+                                    + $"where PORADI<{row.LastProcessRow} and DATETIMECONVERTED<@APROXBEGIN", new() { { "APROXBEGIN", approxBegin } });
                                 rc = updateRow(row);
                             }
                             catch (Exception exception)
