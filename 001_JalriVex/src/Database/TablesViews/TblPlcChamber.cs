@@ -31,7 +31,7 @@ namespace JalriVex.Database.TablesViews {
 		/// own number.
 		/// </summary>
 		internal void resetPlcChamberAssigmentsOneToOne() {
-			deleteAllAssigments();
+			deleteAllAssignments();
 			checkMissingPlcChambersAssigments();
 		}
 
@@ -39,9 +39,9 @@ namespace JalriVex.Database.TablesViews {
 			// New chambers are numbered above the current maximum. For example, with a max of 5,
 			// missing PLC 2 gets chamber 8 and PLC 0 chamber 6. An empty table gives each PLC its
 			// own number.
-			var maxChambers = (int)MsSql.execScalar("select isnull(max(CHAMBER),0) from PLCCHAMBER");
-			foreach(var plc in getMissingPlcChambersAssigments()) {
-				insertAssigments(plc, maxChambers + plc + (maxChambers > 0 ? 1 : 0));
+			var maxChamber = (int)MsSql.execScalar("select isnull(max(CHAMBER),0) from PLCCHAMBER");
+			foreach(var plc in getMissingPlcChambersAssignments()) {
+				insertAssignment(plc, maxChamber + plc + (maxChamber > 0 ? 1 : 0));
 			}
 		}
 
@@ -49,7 +49,7 @@ namespace JalriVex.Database.TablesViews {
 		/// Lists PLCs found in FOLDERS that have no chamber yet. Folders without a CHAM prefix
 		/// carry PLC 0 and are included.
 		/// </summary>
-		List<int> getMissingPlcChambersAssigments() {
+		List<int> getMissingPlcChambersAssignments() {
 			List<int> res = new List<int>();
 			MsSql.execDataReader(
 				@"select 
@@ -65,14 +65,14 @@ namespace JalriVex.Database.TablesViews {
 			return res;
 		}
 
-		internal void deleteAllAssigments() {
+		internal void deleteAllAssignments() {
 			MsSql.execNonQuery("delete from PLCCHAMBER");
 		}
 
-		internal void insertAssigments(int plc, int cham) {
+		internal void insertAssignment(int plc, int chamber) {
 			MsSql.execNonQuery(string.Format("insert into PLCCHAMBER (PLC, CHAMBER) values ({0}, {1})",
 				plc,
-				cham));
+				chamber));
 		}
 
 		private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
