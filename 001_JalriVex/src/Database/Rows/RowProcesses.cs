@@ -30,10 +30,7 @@ namespace JalriVex.Database.Rows {
 		/// </summary>
 		internal double getProcessLength(int? decimals = null) {
 			try {
-				DateTime start = StartDate;
-				DateTime end = EndDate;
-				TimeSpan delta = end.Subtract(start);
-				return delta.TotalHours;
+				return EndDate.Subtract(StartDate).TotalHours;
 			} catch {
 				log.Error($"Invalid date or time value {StartDate} / {EndDate} present in table PROCESSES");
 			}
