@@ -55,7 +55,7 @@ namespace JalriVex.Tests
             FilteringFactory.Enabled = false;
             setFilters();
             FilteringFactory.Enabled = true;
-            waitFor(() => FilteringFactory.Result != before && !FilteringFactory.IsBussy);
+            waitFor(() => FilteringFactory.Result != before && !FilteringFactory.IsBusy);
             return FilteringFactory.Result.Rows.Cast<DataRow>().Select(r => r["DESCRIPTION"].ToString()).OrderBy(d => d).ToArray();
         }
 
@@ -106,7 +106,7 @@ namespace JalriVex.Tests
             DataTable before = FilteringFactory.Result;
             FilteringFactory.Species = FilteringFactory.getSpecies();
             FilteringFactory.Species = new string[0];
-            waitFor(() => FilteringFactory.Result != before && !FilteringFactory.IsBussy && FilteringFactory.Result.Rows.Count == 0);
+            waitFor(() => FilteringFactory.Result != before && !FilteringFactory.IsBusy && FilteringFactory.Result.Rows.Count == 0);
         }
 
         /// <summary>

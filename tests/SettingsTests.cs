@@ -74,7 +74,7 @@ namespace JalriVex.Tests
         public void AppSettingsRefuseAnInvalidValueThenSaveOnOkAndAskForReload()
         {
             store(Settings.keyGraphColorHeatreatment, "408888");
-            string legend = CfgCache.GetParameter(Settings.keyHideGraphLegend);
+            string legend = CfgCache.GetParameter(Settings.keyShowGraphLegend);
             string colorAfterRefusal = null;
             bool confirmedAfterRefusal = true;
             int reloads = 0;
@@ -103,7 +103,7 @@ namespace JalriVex.Tests
             Assert.Equal("12AB56", CfgCache.GetParameter(Settings.keyGraphColorHeatreatment));
             Assert.Equal("40", CfgCache.GetParameter(Settings.keyGraphOpacityHeatreatment));
             // The legend was not touched: OK keeps the value the graph reads.
-            Assert.Equal(legend, CfgCache.GetParameter(Settings.keyHideGraphLegend));
+            Assert.Equal(legend, CfgCache.GetParameter(Settings.keyShowGraphLegend));
         }
 
         [Fact]

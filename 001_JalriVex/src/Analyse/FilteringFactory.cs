@@ -65,7 +65,7 @@ namespace JalriVex.Analyse
         /// </summary>
         static bool refreshPending = false;
 
-        internal static bool IsBussy { get; private set; } = false;
+        internal static bool IsBusy { get; private set; } = false;
 
         internal static event EventHandler NewResultsReady;
 
@@ -188,7 +188,7 @@ namespace JalriVex.Analyse
         private static void refreshResult() {
             // A change made while a select is running is queried when that select has finished.
             refreshPending = true;
-            if (enabled && !IsBussy) {
+            if (enabled && !IsBusy) {
                 refreshPending = false;
                 //  podmienka pre výber záznamov s prázdnym dátumom
                 string dateEmptyCondition = dateEmpty ? "DATETIMESTART is null" : "1=0";
@@ -210,7 +210,7 @@ namespace JalriVex.Analyse
                 // When the select task has filled Result, selectFinished raises NewResultsReady.
                 Task.Factory.ContinueWhenAll(tasksList, selectFinished);
                 // Set before Start so the continuation cannot clear it before it is raised.
-                IsBussy = true;
+                IsBusy = true;
                 // spustenie threadov
                 foreach (var task in tasksList)
                     task.Start();
@@ -224,7 +224,7 @@ namespace JalriVex.Analyse
         /// to the UI thread.
         /// </summary>
         private static void selectFinished(Task[] tasks) {
-            IsBussy = false;
+            IsBusy = false;
             Cursor.Current = Cursors.Arrow;
             FilteringFactory.NewResultsReady?.Invoke(null, null);
             if (refreshPending)
@@ -240,7 +240,7 @@ namespace JalriVex.Analyse
             // the select still running queries the new filter once it has finished.
             int timeout = 1000;
             int cnt = 0;
-            while (IsBussy) {
+            while (IsBusy) {
                 cnt++;
                 Application.DoEvents();
                 Thread.Sleep(1);

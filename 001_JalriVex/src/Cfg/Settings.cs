@@ -83,7 +83,7 @@ namespace JalriVex.Cfg
         internal static readonly string keyNumericDisplayScale = "NumericDisplayScale";
         internal static readonly string keyComputerStampDbCreate = "ComputerStampDbCreate";
         internal static readonly string keyComputerStampLastUsed = "ComputerStampLastUsed";
-        internal static readonly string keyHideGraphLegend = "ShowGraphLegend";
+        internal static readonly string keyShowGraphLegend = "ShowGraphLegend";
         internal static readonly string keyGraphBackgroundColor = "GraphBackgroundColor";
         internal static readonly string keyGraphColorHeatreatment = "GraphColorHeatreatment";
         internal static readonly string keyGraphOpacityHeatreatment = "GraphOpacityHeatreatment";
@@ -188,7 +188,7 @@ namespace JalriVex.Cfg
                 new ConfigRow(keyNumericDisplayScale, NumericDisplayScale.ToString(), "Přesnost zobrazování číselných hodnot (počet desetinných číslic)"),
                 new ConfigRow(keyComputerStampDbCreate, "", "Identifikátor počítače PcId, na kterém byla vytvořena MS-SQL databáze"),
                 new ConfigRow(keyComputerStampLastUsed, "", "Identifikátor počítače, na kterém byla databáze naposled použita"),
-                new ConfigRow(keyHideGraphLegend, "false", "Zobrazit legendu grafu"),
+                new ConfigRow(keyShowGraphLegend, "false", "Zobrazit legendu grafu"),
                 new ConfigRow(keyGraphBackgroundColor, "FEFEFE", "Barva pozadí grafu"),
                 new ConfigRow(keyGraphColorHeatreatment, "408888", "Barva pozadí pro zvýraznění heat-treatment procesu"),
                 new ConfigRow(keyGraphOpacityHeatreatment, "25", "Průhlednost barvy heat-treatment procesu"),

@@ -31,7 +31,7 @@ namespace JalriVex.UI.Nastaveni
             add(Settings.keyCulture, list(Settings.CultureInfos));
             add(Settings.keyCommodityValuesAsMoney, new CheckBox());
             add(Settings.keyNoAutoCheckRep, new CheckBox());
-            add(Settings.keyHideGraphLegend, new CheckBox());
+            add(Settings.keyShowGraphLegend, new CheckBox());
             add(Settings.keyGraphBackgroundColor, new ConfigElementColor());
             add(Settings.keyGraphColorHeatreatment, new ConfigElementColor());
             add(Settings.keyGraphOpacityHeatreatment, integer(0, 100));

@@ -113,7 +113,7 @@ namespace JalriVex.UI.UserControls.Graph
             if (Times.Length < 2 || Times[Times.Length - 1] <= Times[0])
                 return;
 
-            bool showLegend = CfgCache.GetParameter(Settings.keyHideGraphLegend).toBoolean() != false;
+            bool showLegend = CfgCache.GetParameter(Settings.keyShowGraphLegend).toBoolean() != false;
             var legend = showLegend ? layoutLegend(g, Width - 20) : new List<RectangleF>();
             float legendHeight = legend.Count > 0 ? legend.Max(r => r.Bottom) : 0;
             var plot = new RectangleF(60, 10, Width - 80, Height - 32 - Font.Height - legendHeight);
