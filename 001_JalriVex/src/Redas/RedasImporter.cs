@@ -151,7 +151,7 @@ namespace JalriVex.Redas
                 }
             }
             // Every PLC the import met gets a chamber (the PROCESSES view joins PLCCHAMBER).
-            DB.Instance.PlcChamber.checkMissingPlcChambersAssigments();
+            DB.Instance.PlcChamber.checkMissingPlcChambersAssignments();
             if (isDemo && importedCount >= Settings.MaxCountFolderDemoVersion)
             {
                 eMessage(String.Format("DEMO-version  - only first {0} processes are imported.", importedCount));

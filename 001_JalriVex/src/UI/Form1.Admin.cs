@@ -34,7 +34,7 @@ namespace JalriVex.UI
             addAdminItem("Smazat problematické složky", "Smazat z databáze složky, jejichž soubory nebyly importovány?", deleteProblematicFolders);
             addAdminItem("Reset přiřazení PLC -> komora 1:1", "Přiřadit každému PLC komoru se stejným číslem?", () =>
             {
-                DB.Instance.PlcChamber.resetPlcChamberAssigmentsOneToOne();
+                DB.Instance.PlcChamber.resetPlcChamberAssignmentsOneToOne();
                 return true;
             });
             menuAdmin.Enabled = Settings.IsAdminModus;
@@ -91,7 +91,7 @@ namespace JalriVex.UI
 
         private void askAdminModus()
         {
-            bool on = enterAdminModus(PromptBase.PromptString("Heslo:", "Administrátorský režim", hidenInput: true));
+            bool on = enterAdminModus(PromptBase.PromptString("Heslo:", "Administrátorský režim", hiddenInput: true));
             menuAdmin.Enabled = on;
             statusBarMessage(on ? "Administrátorský režim zapnut" : "Chybné heslo, administrátorský režim je vypnut");
         }

@@ -21,7 +21,7 @@ namespace JalriVex.Database.Rows {
 		internal string SubFolder { get; set; }
 		internal string Note { get; set; }
 		internal int Category { get; set; }
-		internal bool SummaryExlude { get; set; }
+		internal bool SummaryExclude { get; set; }
 
 		/// <summary>
 		/// Returns the span from StartDate to EndDate in hours, e.g. 08:00 to 14:00 the next day

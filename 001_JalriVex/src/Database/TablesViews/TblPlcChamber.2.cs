@@ -48,30 +48,30 @@ namespace JalriVex.Database.TablesViews
         /// <summary>
         /// replace the manual assigments by assigments 1 to 1, may result in number of PLC greater than 20
         /// </summary>
-        internal void resetPlcChamberAssigmentsOneToOne()
+        internal void resetPlcChamberAssignmentsOneToOne()
         {
             // Deleting first makes the maximum chamber 0, so every PLC gets the chamber with its
             // own number: PLCs 3 and 7 get chambers 3 and 7.
-            deleteAllAssigments();
-            checkMissingPlcChambersAssigments();
+            deleteAllAssignments();
+            checkMissingPlcChambersAssignments();
         }
 
-        internal void checkMissingPlcChambersAssigments()
+        internal void checkMissingPlcChambersAssignments()
         {
             // New chambers are numbered above the current maximum to stay clear of
             // UNIQUE(CHAMBER): with a maximum of 20, PLC 5 gets chamber 25.
             int maxCham = (int)(MsSql.execScalar("select isnull(max(CHAMBER),0) from PLCCHAMBER", null));
-            List<int> missingPlcs = getMissingPlcChambersAssigments();
+            List<int> missingPlcs = getMissingPlcChambersAssignments();
             foreach (int plc in missingPlcs)
             {
-                insertAssigments(plc, maxCham + plc);
+                insertAssignment(plc, maxCham + plc);
             }
         }
 
         /// <summary>
         /// Distinct PLC numbers found in FOLDERS that have no PLCCHAMBER row.
         /// </summary>
-        private List<int> getMissingPlcChambersAssigments()
+        private List<int> getMissingPlcChambersAssignments()
         {
             List<int> res = new List<int>();
             string mySql = "select \r\n                f.PLC\r\n            from\r\n                (select distinct PLC from FOLDERS) f" +
@@ -80,13 +80,13 @@ namespace JalriVex.Database.TablesViews
             return res;
         }
 
-        internal void deleteAllAssigments()
+        internal void deleteAllAssignments()
         {
             string mySql = $"delete from {TableName}";
             MsSql.execNonQuery(mySql, null, false);
         }
 
-        internal void insertAssigments(int plc, int cham)
+        internal void insertAssignment(int plc, int cham)
         {
             string mySql = $"insert into {TableName} (PLC, CHAMBER) values ({plc}, {cham})";
             MsSql.execNonQuery(mySql, null, false);

@@ -30,12 +30,12 @@ namespace JalriVex.Database.TablesViews {
 		/// Once the table is empty, the max chamber is 0, so each PLC gets a chamber equal to its
 		/// own number.
 		/// </summary>
-		internal void resetPlcChamberAssigmentsOneToOne() {
+		internal void resetPlcChamberAssignmentsOneToOne() {
 			deleteAllAssignments();
-			checkMissingPlcChambersAssigments();
+			checkMissingPlcChambersAssignments();
 		}
 
-		internal void checkMissingPlcChambersAssigments() {
+		internal void checkMissingPlcChambersAssignments() {
 			// New chambers are numbered above the current maximum. For example, with a max of 5,
 			// missing PLC 2 gets chamber 8 and PLC 0 chamber 6. An empty table gives each PLC its
 			// own number.

@@ -144,7 +144,7 @@ namespace JalriVex.Database.TablesViews
                 record.HeatConsumption = dataReader["HEAT_CONS"].Equals(DBNull.Value) ? 0 : Convert.ToDouble(dataReader["HEAT_CONS"]);
                 record.WaterConsumption = dataReader["WATER_CONS"].Equals(DBNull.Value) ? 0 : Convert.ToDouble(dataReader["WATER_CONS"]);
                 // NULL counts as not excluded.
-                record.SummaryExlude = !dataReader["SUMMARYEXCLUDE"].Equals(DBNull.Value) && Convert.ToBoolean(dataReader["SUMMARYEXCLUDE"]);
+                record.SummaryExclude = !dataReader["SUMMARYEXCLUDE"].Equals(DBNull.Value) && Convert.ToBoolean(dataReader["SUMMARYEXCLUDE"]);
             }
             catch (Exception ex)
             {

@@ -318,8 +318,8 @@ namespace JalriVex.UI.Browse
                         column.DefaultCellStyle.FormatProvider = CfgCache.getCultureInfo();
                         column.DefaultCellStyle.Format = Settings.DisplayNumberFormat;
                     }
-                    fixHaderRow();
-                    allignCenter();
+                    fixHeaderRow();
+                    alignCenter();
                 }
                 else
                 {
@@ -403,14 +403,14 @@ namespace JalriVex.UI.Browse
         /// The height can be set only while resizing is enabled. Resizing is then locked so users
         /// cannot change the 60 px header.
         /// </summary>
-        public void fixHaderRow()
+        public void fixHeaderRow()
         {
             this.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.EnableResizing;
             this.ColumnHeadersHeight = 60;
             this.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
         }
 
-        public void allignCenter()
+        public void alignCenter()
         {
             this.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             this.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;

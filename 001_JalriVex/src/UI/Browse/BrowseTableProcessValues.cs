@@ -59,8 +59,8 @@ namespace JalriVex.UI.Browse
                 this.WasFormated = true;
                 if (this.Columns.Count > 0)
                 {
-                    fixHaderRow();
-                    allignCenter();
+                    fixHeaderRow();
+                    alignCenter();
                 }
             }
         }

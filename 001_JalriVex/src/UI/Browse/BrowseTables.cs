@@ -169,8 +169,8 @@ namespace JalriVex.UI.Browse
                 // formatting is never applied on later fills.
                 if (Columns.Count > 0)
                 {
-                    fixHaderRow();
-                    allignCenter();                    
+                    fixHeaderRow();
+                    alignCenter();                    
 
                     // This column is added after the data columns and holds no database value. Its
                     // state is restored from SUMMARYEXCLUDE by SetCheckBoxesAsync.
@@ -307,8 +307,8 @@ namespace JalriVex.UI.Browse
 
                 if (Columns.Count > 0)
                 {
-                    fixHaderRow();
-                    allignCenter();
+                    fixHeaderRow();
+                    alignCenter();
 
                     addImageColumn(Resources.double_arrow_black_right, "ACTIONCOLUMN", LanguageManager.GetString("toFiltering", CfgCache.Language, "UI", "UI"));
                     this.ActionColumn = "ACTIONCOLUMN";

@@ -81,7 +81,7 @@ namespace JalriVex.UI.Prompt
         /// Closing the window by its frame also returns the typed text, so callers cannot tell
         /// cancel from an empty or filled entry.
         /// </summary>
-        public static string PromptString(string text, string caption, bool hidenInput = false)
+        public static string PromptString(string text, string caption, bool hiddenInput = false)
         {
             Form prompt = new Form
             {
@@ -110,7 +110,7 @@ namespace JalriVex.UI.Prompt
                 Anchor = AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right,
             };
 
-            if (hidenInput)
+            if (hiddenInput)
             {
                 textBox.PasswordChar = '*';
                 // UseSystemPasswordChar takes precedence over PasswordChar when both are set.
