@@ -3,7 +3,7 @@ namespace JalriVex.Common {
 	/// Implementers raise eStatusBarMessage from eMessage; the signature mirrors HandlerMessage.
 	/// </summary>
 	interface IEMessage {
-		void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0);
+		void eMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0);
 		event HandlerMessage eStatusBarMessage;
 	}
 }

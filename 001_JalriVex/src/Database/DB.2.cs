@@ -42,9 +42,9 @@ namespace JalriVex.Database
 
         static internal event HandlerMessage eStatusBarMessage;
 
-        internal static void eMessage(String message, Int32 incementProgressBar = 0, Int32 initProgressBar = 0)
+        internal static void eMessage(String message, Int32 incrementProgressBar = 0, Int32 initProgressBar = 0)
         {
-            eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
         readonly String[] REQUIRED_DBF_TABLES = { "FOLDERS", "FILES", "RECIPE", "FAZE", "PROCESS" };
 

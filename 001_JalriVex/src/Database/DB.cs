@@ -53,9 +53,9 @@ namespace JalriVex.Database
 
         internal static event HandlerMessage eStatusBarMessage;
 
-        internal static void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
+        internal static void eMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0)
         {
-            eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
 
         /// <summary>

@@ -68,9 +68,9 @@ namespace JalriVex.Database
 
         static internal event HandlerMessage eStatusBarMessage;
 
-        internal static void eMessage(String message, Int32 incementProgressBar = 0, Int32 initProgressBar = 0)
+        internal static void eMessage(String message, Int32 incrementProgressBar = 0, Int32 initProgressBar = 0)
         {
-            DBenums.eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            DBenums.eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
 
         private Boolean enumsReady = false;

@@ -25,11 +25,11 @@ namespace JalriVex.Database
         /// Raises the eStatusBarMessage event with the given parameters.
         /// </summary>
         /// <param name="message"></param>
-        /// <param name="incementProgressBar"></param>
+        /// <param name="incrementProgressBar"></param>
         /// <param name="initProgressBar"></param>
-        internal static void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
+        internal static void eMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0)
         {
-            eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
 
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);

@@ -15,9 +15,9 @@ namespace JalriVex.Database
 
         public event HandlerMessage eStatusBarMessage;
 
-        public void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
+        public void eMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0)
         {
-            eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
 
         #endregion Interface IEMessage

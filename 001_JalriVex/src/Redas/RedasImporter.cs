@@ -62,11 +62,11 @@ namespace JalriVex.Redas
         /// submit message
         /// </summary>
         /// <param name="message"></param>
-        /// <param name="incementProgressBar"></param>
+        /// <param name="incrementProgressBar"></param>
         /// <param name="initProgressBar"></param>
-        internal void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
+        internal void eMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0)
         {
-            eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
         /// <summary>
         /// Request application to filter visible processes after import 

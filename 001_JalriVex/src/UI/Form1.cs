@@ -150,11 +150,11 @@ namespace JalriVex.UI
 
         /// <summary>
         /// Shows a HandlerMessage: a non-empty text replaces the status text, initProgressBar sets
-        /// the progress bar's range and starts it again, incementProgressBar advances it.
+        /// the progress bar's range and starts it again, incrementProgressBar advances it.
         /// </summary>
-        internal void statusBarMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
+        internal void statusBarMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0)
         {
-            if (postedToUiThread(() => statusBarMessage(message, incementProgressBar, initProgressBar)))
+            if (postedToUiThread(() => statusBarMessage(message, incrementProgressBar, initProgressBar)))
                 return;
             if (!string.IsNullOrEmpty(message))
                 statusLabel.Text = message;
@@ -163,8 +163,8 @@ namespace JalriVex.UI
                 progressBar.Maximum = initProgressBar;
                 progressBar.Value = 0;
             }
-            if (incementProgressBar > 0)
-                progressBar.Value = Math.Min(progressBar.Maximum, progressBar.Value + incementProgressBar);
+            if (incrementProgressBar > 0)
+                progressBar.Value = Math.Min(progressBar.Maximum, progressBar.Value + incrementProgressBar);
         }
     }
 }

@@ -28,11 +28,11 @@ namespace JalriVex.Database.TablesViews
        
         public event HandlerMessage eStatusBarMessage;
 
-        public void eMessage(string message, int incementProgressBar = 0, int initProgressBar = 0)
+        public void eMessage(string message, int incrementProgressBar = 0, int initProgressBar = 0)
         {
             // With no subscribers the message is dropped. Progress values are passed through
             // unchanged.
-            eStatusBarMessage?.Invoke(message, incementProgressBar, initProgressBar);
+            eStatusBarMessage?.Invoke(message, incrementProgressBar, initProgressBar);
         }
 
 

@@ -58,10 +58,10 @@ namespace JalriVex.UI.UserControls
             browseTableIntervenc.WasFormated = false;
         }
 
-        private void GraphControl1_eStatusBarMessage(string message, int incementProgressBar = 0,
+        private void GraphControl1_eStatusBarMessage(string message, int incrementProgressBar = 0,
             int initProgressBar = 0)
         {
-            eMessage(message, incementProgressBar, initProgressBar);
+            eMessage(message, incrementProgressBar, initProgressBar);
         }
 
         /// <summary>
