@@ -113,7 +113,7 @@ namespace JalriVex.Database
                 }
                 eMessage($"Creating enum-table '{enumName}'");
                 Type t = Type.GetType("JalriVex.Enums." + enumName);
-                MsSql.checkTable(tableName, new String[] { string.Format(MsSql.ENUMERATION_TABLE_CREATE_PATERN, tableName) }, true);
+                MsSql.checkTable(tableName, new String[] { string.Format(MsSql.ENUMERATION_TABLE_CREATE_PATTERN, tableName) }, true);
                 foreach (KeyValuePair<Int32, String> enumEntry in CommonUtilities.GetEnumEntries(t).ToList())
                 {
                     String sCZ = LanguageManager.GetString(enumEntry.Key, "CZ", "Enums", enumName);

@@ -104,7 +104,7 @@ namespace JalriVex.Database
 
                 MsSql.checkTable(tableName, new []
                 {
-                    string.Format(MsSql.ENUMERATION_TABLE_CREATE_PATERN,tableName)
+                    string.Format(MsSql.ENUMERATION_TABLE_CREATE_PATTERN,tableName)
                 }, true);
 
                 bool inserted = true;

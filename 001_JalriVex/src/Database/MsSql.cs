@@ -38,7 +38,7 @@ namespace JalriVex.Database
         /// {0} is the table name and {1} the column definitions. Every table gets a ROWID identity
         /// primary key.
         /// </summary>
-        internal static readonly string CREATE_TABLE_PATERN = @"CREATE TABLE {0} ([ROWID] BIGINT IDENTITY (1,1) PRIMARY KEY, {1})";
+        internal static readonly string CREATE_TABLE_PATTERN = @"CREATE TABLE {0} ([ROWID] BIGINT IDENTITY (1,1) PRIMARY KEY, {1})";
 
         /// <summary>
         /// This pattern is preformatted with "{0}" put back in place, so it still takes a table
@@ -46,13 +46,13 @@ namespace JalriVex.Database
         /// FOLDERID before NAME. FOLDERS must exist first, and deleting a folder row deletes its
         /// rows here.
         /// </summary>
-        internal static readonly string CREATE_TABLE_REFERENCE_FOLDER_PATERN = String.Format(CREATE_TABLE_PATERN, "{0}", @"[FOLDERID] BIGINT FOREIGN KEY REFERENCES FOLDERS(ROWID) ON DELETE CASCADE, {1}");
+        internal static readonly string CREATE_TABLE_REFERENCE_FOLDER_PATTERN = String.Format(CREATE_TABLE_PATTERN, "{0}", @"[FOLDERID] BIGINT FOREIGN KEY REFERENCES FOLDERS(ROWID) ON DELETE CASCADE, {1}");
 
         /// <summary>
         /// {0} is used both as the table name and as the prefix of the unique constraint name on
         /// VALUE.
         /// </summary>
-        internal static readonly string ENUMERATION_TABLE_CREATE_PATERN = @"CREATE TABLE {0} ([ROWID] BIGINT IDENTITY (1,1) PRIMARY KEY, [VALUE] INTEGER NOT NULL, [NAME] VARCHAR(50) NOT NULL, [DESCRIPTION_CZ] VARCHAR(500), [DESCRIPTION_DE] VARCHAR(500), [DESCRIPTION_EN] VARCHAR(500), CONSTRAINT {0}_UQ UNIQUE (VALUE))";
+        internal static readonly string ENUMERATION_TABLE_CREATE_PATTERN = @"CREATE TABLE {0} ([ROWID] BIGINT IDENTITY (1,1) PRIMARY KEY, [VALUE] INTEGER NOT NULL, [NAME] VARCHAR(50) NOT NULL, [DESCRIPTION_CZ] VARCHAR(500), [DESCRIPTION_DE] VARCHAR(500), [DESCRIPTION_EN] VARCHAR(500), CONSTRAINT {0}_UQ UNIQUE (VALUE))";
         /// <summary>
         /// There is one database per product and computer stamp. The name is concatenated straight
         /// into CREATE, ALTER and DROP statements, so it must be a valid unquoted identifier.

@@ -89,7 +89,7 @@ namespace JalriVex.Database
                     select $"[{c.ColumnName}] {MsSql.getMsSqlType(c.DataType)}");
 
                 MsSql.execNonQuery(
-                    string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, tableName, columns));
+                    string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, tableName, columns));
             }
         }
 

@@ -19,7 +19,7 @@ namespace JalriVex.Database.TablesViews
         /// </summary>
         internal TblFaze() : base("FAZE")
         {
-            check(string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
+            check(string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName,
                 $"[RECIPEID] BIGINT FOREIGN KEY REFERENCES RECIPE(ROWID), [FAZEIDX] INT NOT NULL, [FAZE] INT, " +
                 $"[VLHK] DECIMAL({Settings.NumericInternalPrecision},{Settings.NumericInternalScale}), " +
                 $"[TS] DECIMAL({Settings.NumericInternalPrecision},{Settings.NumericInternalScale})," +

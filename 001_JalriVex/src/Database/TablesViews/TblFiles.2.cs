@@ -27,7 +27,7 @@ namespace JalriVex.Database.TablesViews
         {
             // The unique (FOLDERID, FILENAME) pair lets getRowId find an already imported file
             // instead of adding it a second time.
-            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TABLENAME,
+            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TABLENAME,
                  $"[FILENAME] VARCHAR (500), [FILEDATE] DATETIME, [FILESIZE] BIGINT, [STATUS] INT, [CHECKRESULT] INT, CONSTRAINT {TABLENAME}_UQ UNIQUE (FOLDERID, FILENAME)");
             string[] inx = { myCreateCmd,
                 $"CREATE INDEX {TABLENAME}_STATUS ON {TABLENAME} (STATUS)",

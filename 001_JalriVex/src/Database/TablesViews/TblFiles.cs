@@ -21,7 +21,7 @@ namespace JalriVex.Database.TablesViews
 			// lets getRowId read back a single ROWID by that pair. The STATUS index serves lookups
 			// and joins on status.
 			check(new string[] {
-				string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TABLENAME,
+				string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TABLENAME,
 					"[FILENAME] VARCHAR (500), " +
 					"[FILEDATE] DATETIME, " +
 					"[FILESIZE] BIGINT, " +

@@ -29,7 +29,7 @@ namespace JalriVex.Database.TablesViews
         #region Constructor
         internal TblFolders() : base("FOLDERS")
         {
-            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_PATERN, TableName,
+            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_PATTERN, TableName,
                  $"[REPOSITORY] VARCHAR (500) NOT NULL, [SUBFOLDER] VARCHAR (500), [PLC] INT, CONSTRAINT {TableName}_UQ2 UNIQUE (REPOSITORY, SUBFOLDER)");
 
             check(myCreateCmd);

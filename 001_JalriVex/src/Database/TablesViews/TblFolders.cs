@@ -16,7 +16,7 @@ namespace JalriVex.Database.TablesViews {
         List<RowFolders> problematicFolders;
 
         internal TblFolders() : base("FOLDERS") {
-            check(string.Format(MsSql.CREATE_TABLE_PATERN, TableName,
+            check(string.Format(MsSql.CREATE_TABLE_PATTERN, TableName,
                 "[REPOSITORY] VARCHAR (500) NOT NULL, " +
                 "[SUBFOLDER] VARCHAR (500), " +
                 "[PLC] INT, " +

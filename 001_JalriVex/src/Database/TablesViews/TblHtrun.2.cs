@@ -21,7 +21,7 @@ namespace JalriVex.Database.TablesViews
         internal TblHtrun() : base("HTRUN")
         {
             check(new string[] {
-                String.Format( MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN,TableName,
+                String.Format( MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN,TableName,
                     "[LASTPROCESSROW] INT, " +
                     string.Format("[WOODTEMPERATURE] DECIMAL({0},{1}), ", Settings.NumericInternalPrecision, Settings.NumericInternalScale )+
                     "[ELAPSEDMINUTES] INT, " +

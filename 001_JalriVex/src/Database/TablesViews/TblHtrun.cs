@@ -19,7 +19,7 @@ namespace JalriVex.Database.TablesViews
 
         internal TblHtrun() : base("HTRUN")
         {
-            string createCommand = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
+            string createCommand = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName,
                 $"[LASTPROCESSROW] INT, {string.Format("[WOODTEMPERATURE] DECIMAL({0},{1}), ", Settings.NumericInternalPrecision, Settings.NumericInternalScale)}[ELAPSEDMINUTES] INT, [HTRUNID] INT, [HTBEGIN] DATETIME, [HTEND] DATETIME CONSTRAINT {TableName}_UQ UNIQUE (FOLDERID)");
             check(new[]{createCommand});
         }

@@ -13,7 +13,7 @@ namespace JalriVex.Database.TablesViews
         /// values are stored as decimals.
         /// </summary>
         internal static string CreateCommand =>
-            string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, "INTERVENC",
+            string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, "INTERVENC",
                 @"[DATE] VARCHAR(50), [TIME] VARCHAR(10), [NUM_EVENT] INT, [TXT_EVENT] VARCHAR(50), [NAME_VALUE] VARCHAR(50), " +
                 String.Format(@"[OLD_VALUE] NUMERIC({0},{1}), ", Settings.NumericInternalPrecision, Settings.NumericInternalScale) +
                 String.Format(@"[NEW_VALUE] NUMERIC({0},{1}), ", Settings.NumericInternalPrecision, Settings.NumericInternalScale) +

@@ -19,7 +19,7 @@ namespace JalriVex.Database.TablesViews
         #region Constructor
         internal TblPlcChamber() : base("PLCCHAMBER")
         {
-            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_PATERN, TableName,
+            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_PATTERN, TableName,
                 "[PLC] INTEGER NOT NULL, [CHAMBER] INTEGER NOT NULL, [NAME] VARCHAR(500)" +
                 $", CONSTRAINT {TableName}_UQ1 UNIQUE (PLC), CONSTRAINT {TableName}_UQ2 UNIQUE (CHAMBER)");
 

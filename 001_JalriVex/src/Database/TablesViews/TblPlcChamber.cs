@@ -9,7 +9,7 @@ namespace JalriVex.Database.TablesViews {
 	/// </summary>
 	internal class TblPlcChamber : TbBase<RowPlcChamber> {
 		internal TblPlcChamber() : base("PLCCHAMBER") {
-			check(string.Format(MsSql.CREATE_TABLE_PATERN, TableName,
+			check(string.Format(MsSql.CREATE_TABLE_PATTERN, TableName,
 				"[PLC] INTEGER NOT NULL, [CHAMBER] INTEGER NOT NULL, [NAME] VARCHAR(500), " +
 				"CONSTRAINT " + TableName + "_UQ1 UNIQUE (PLC), " +
 				"CONSTRAINT " + TableName + "_UQ2 UNIQUE (CHAMBER)"));

@@ -24,7 +24,7 @@ namespace JalriVex.Database.TablesViews
         {
             // PRICE keeps twice the internal scale. For example, with NumericInternalScale 4 a
             // price has 8 decimal places.
-            check(string.Format(MsSql.CREATE_TABLE_PATERN, TableName, 
+            check(string.Format(MsSql.CREATE_TABLE_PATTERN, TableName, 
                 "[COMMODITYID] INTEGER, [VALIDFROM] DATETIME, " +
                 $"[PRICE] DECIMAL({Settings.NumericInternalPrecision},{2 * Settings.NumericInternalScale}), " +
                 $"[ENABLED] BIT, CONSTRAINT {TableName}_UQ UNIQUE (COMMODITYID,VALIDFROM)"));

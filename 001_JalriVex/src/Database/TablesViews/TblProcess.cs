@@ -13,7 +13,7 @@ namespace JalriVex.Database.TablesViews {
 
         internal TblProcess(): base(TABLE_NAME) {
             // These indexes serve the per-folder and time-ordered queries below.
-            string[] createCommands= { string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName, "[PHASE] BIGINT, [DATETIMECONVERTED] DATETIME"),
+            string[] createCommands= { string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName, "[PHASE] BIGINT, [DATETIMECONVERTED] DATETIME"),
                 "CREATE INDEX " + TableName + "_PHASE ON " + TableName + " (PHASE)",
                 "CREATE INDEX " + TableName + "_FOLDER ON " + TableName + " (FOLDERID)",
                 "CREATE INDEX " + TableName + "_DATET ON " + TableName + " (DATETIMECONVERTED)" };

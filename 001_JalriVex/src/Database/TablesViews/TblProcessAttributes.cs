@@ -21,7 +21,7 @@ namespace JalriVex.Database.TablesViews
         internal TblProcessAttributes() : base("PROCESSATTRIBUTES")
         {
             // The second statement adds an index on CATEGORY next to the table.
-            check(new[] { string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName, 
+            check(new[] { string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName, 
                                     "[PHASESBITS] BIGINT, [SUMMARYEXCLUDE] BIT, " +
                                     $"[VOLUME] DECIMAL({Settings.NumericInternalPrecision},{Settings.NumericInternalScale}), " +
                                     $"[NOTE] VARCHAR(2000), [CATEGORY] INT CONSTRAINT {TableName}_UQ UNIQUE (FOLDERID)"

@@ -23,7 +23,7 @@ namespace JalriVex.Database.TablesViews
 
         internal TblProcessStatistics() : base("PROCESSSTATISTICS")
         {
-            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
+            string myCreateCmd = string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName,
             $"[COLUMNNAME] VARCHAR(50), [COUNTROWS] BIGINT, [MINVALUE] BIGINT, [MAXVALUE] BIGINT, CONSTRAINT {TableName}_UQ UNIQUE (FOLDERID,COLUMNNAME)");
             check(myCreateCmd);
         }

@@ -12,7 +12,7 @@ namespace JalriVex.Database.TablesViews {
     /// </summary>
     internal class TblProcessStatistics : TbBase<RowProcessStatistics> {
         internal TblProcessStatistics() : base("PROCESSSTATISTICS") {
-            check(string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
+            check(string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName,
                 "[COLUMNNAME] VARCHAR(50), " +
                 "[COUNTROWS] BIGINT, " +
                 "[MINVALUE] BIGINT, " +

@@ -20,7 +20,7 @@ namespace JalriVex.Database.TablesViews
 
         internal TblProcessdat() : base("PROCESSDAT")
         {
-            check(string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName, 
+            check(string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName, 
                 "[PROCESSID] INT, " +
                 $"[KUBATURA] DECIMAL({Settings.NumericInternalPrecision},{Settings.NumericInternalScale}), " +
                 $"CONSTRAINT {TableName}_UQ UNIQUE (FOLDERID)")

@@ -25,7 +25,7 @@ namespace JalriVex.Database.TablesViews
             // in updateRowWithFazes name these columns one by one, so a column added or renamed
             // here must be changed in both places too.
             check(new string[] {
-                string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, TableName,
+                string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, TableName,
                 "[DREVINA] INT, [TLOUSTKA] INT, " +
                 "[POCVLHKOST] TINYINT, " +
                 "[KONVLHKOST] TINYINT, " +

@@ -18,7 +18,7 @@ namespace JalriVex.Database.TablesViews
                     $"[S] NUMERIC({Cfg.Settings.NumericInternalPrecision},{Cfg.Settings.NumericInternalScale}), " +
                     "[NOTES] VARCHAR(500)";
 
-                return string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, tableName, tablecolumns);
+                return string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, tableName, tablecolumns);
             }
         }
     }

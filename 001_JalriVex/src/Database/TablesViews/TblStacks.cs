@@ -12,7 +12,7 @@ namespace JalriVex.Database.TablesViews
 		/// </summary>
 		internal static string CreateCommand { get {
 
-				return string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATERN, "STACKS",
+				return string.Format(MsSql.CREATE_TABLE_REFERENCE_FOLDER_PATTERN, "STACKS",
 	            "[DATE_IN] VARCHAR(50), " +
 	            "[TIME_IN] VARCHAR(50), " +
 	            "[DATE_OUT] VARCHAR(50), " +
