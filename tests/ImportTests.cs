@@ -87,12 +87,12 @@ namespace JalriVex.Tests
             dbf[32 + 2 * 32 + 3] = (byte)'-';
             File.WriteAllBytes(file, dbf);
 
-            Assert.False(DB.Instance.redasImportDBFfactory.importDBF("ALERT", file, 1));
+            Assert.False(DB.Instance.redasDbfImport.importDBF("ALERT", file, 1));
 
             // A PROCESS.DBF cut to 100 bytes, whose header still counts all its records.
             byte[] process = File.ReadAllBytes(Path.Combine(ProgramStart.SampleRepository, "CHAM1", "P0042", "PROCESS.DBF"));
             File.WriteAllBytes(file, process.Take(100).ToArray());
-            Assert.False(DB.Instance.redasImportDBFfactory.importDBF("PROCESS", file, 1));
+            Assert.False(DB.Instance.redasDbfImport.importDBF("PROCESS", file, 1));
         }
 
         [Fact]

@@ -63,7 +63,7 @@ namespace JalriVex.Database
             ProcessStatistics = new TblProcessStatistics();
             PlcChamber = new TblPlcChamber();
             PriceList = new TblPriceList();
-            redasImportDBFfactory = new RedasDbfImport();
+            redasDbfImport = new RedasDbfImport();
             fnGetPrice = new Procedures.FnGetPrice();
             // Table messages go through the static eMessage, so subscribers to
             // DB.eStatusBarMessage see them even after the instance is replaced.
@@ -78,7 +78,7 @@ namespace JalriVex.Database
             ProcessAttributes.eStatusBarMessage += eMessage;
             ProcessStatistics.eStatusBarMessage += eMessage;
             PlcChamber.eStatusBarMessage += eMessage;
-            redasImportDBFfactory.eStatusBarMessage += eMessage;
+            redasDbfImport.eStatusBarMessage += eMessage;
         }
         /// <summary>
         /// The &amp;&amp; stops early when the server does not answer, so Instance and its table
@@ -270,6 +270,6 @@ namespace JalriVex.Database
         internal TblPlcChamber PlcChamber;
         internal TblPriceList PriceList;
         internal Procedures.FnGetPrice fnGetPrice;
-        internal RedasDbfImport redasImportDBFfactory;
+        internal RedasDbfImport redasDbfImport;
     }
 }

@@ -33,7 +33,7 @@ namespace JalriVex.Database
         internal TblProcessStatistics ProcessStatistics;
         internal TblPlcChamber PlcChamber;
         internal TblPriceList PriceList;
-        internal RedasDbfImport redasImportDBFfactory;
+        internal RedasDbfImport redasDbfImport;
         internal Procedures.FnGetPrice fnGetPrice;
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace JalriVex.Database
             ProcessStatistics = new TblProcessStatistics();
             PlcChamber = new TblPlcChamber();
             PriceList = new TblPriceList();
-            redasImportDBFfactory = new RedasDbfImport();
+            redasDbfImport = new RedasDbfImport();
             fnGetPrice = new Procedures.FnGetPrice();
 
             Folders.eStatusBarMessage += eMessage;
@@ -92,7 +92,7 @@ namespace JalriVex.Database
             ProcessStatistics.eStatusBarMessage += eMessage;
             PlcChamber.eStatusBarMessage += eMessage;
             PriceList.eStatusBarMessage += eMessage;
-            redasImportDBFfactory.eStatusBarMessage += eMessage;
+            redasDbfImport.eStatusBarMessage += eMessage;
         }
 
         /// <summary>

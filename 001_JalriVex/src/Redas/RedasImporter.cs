@@ -324,7 +324,7 @@ namespace JalriVex.Redas
                         {
                             // True maps to ImportedOK and false to ImportingError. The upper-cased
                             // base name picks the DBF import.
-                            status = DB.Instance.redasImportDBFfactory.importDBF(row.OnlyName.ToUpper(), row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
+                            status = DB.Instance.redasDbfImport.importDBF(row.OnlyName.ToUpper(), row.FullName, row.FolderId) ? FileStatus.ImportedOK : FileStatus.ImportingError;
                         }
                         break;
                     case "DAT":
