@@ -550,13 +550,13 @@ namespace JalriVex.Common
         }
 
         /// <summary>
-        /// Keeps visible columns whose Name is not in ExExportColumns. They are ordered as the user
+        /// Keeps visible columns whose Name is not in ExcludedExportColumns. They are ordered as the user
         /// sees them on screen (DisplayIndex), not by Index.
         /// </summary>
         private static List<DataGridViewColumn> getExportingColumns(BrowseTable dataTable)
         {
             return dataTable.Columns.Cast<DataGridViewColumn>()
-                       .Where(col => col.Visible && !dataTable.ExExportColumns.Contains(col.Name))
+                       .Where(col => col.Visible && !dataTable.ExcludedExportColumns.Contains(col.Name))
                        .OrderBy(col => col.DisplayIndex)
                        .ToList();
         }

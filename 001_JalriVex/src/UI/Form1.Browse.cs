@@ -38,7 +38,7 @@ namespace JalriVex.UI
 
             ReloadRequested += (s, e) =>
             {
-                browseTableSummary.WasFormated = false;
+                browseTableSummary.WasFormatted = false;
                 browseTableSummary.fill(new ViewProcessesOverview().getDataTable());
                 filteringControl.reload();
             };

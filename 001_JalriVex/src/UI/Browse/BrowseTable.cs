@@ -18,7 +18,7 @@ namespace JalriVex.UI.Browse
 {
     /// <summary>
     /// Read-only grid bound to a DataTable, with header-click sorting, hidden columns and an export
-    /// menu. Derived tables set WasFormated after their first fill, so later fills only rebind and
+    /// menu. Derived tables set WasFormatted after their first fill, so later fills only rebind and
     /// keep the column layout.
     /// </summary>
     public class BrowseTable : DataGridView
@@ -90,7 +90,7 @@ namespace JalriVex.UI.Browse
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         [System.ComponentModel.Browsable(false)]
-        public string[] ExExportColumns
+        public string[] ExcludedExportColumns
         {
             get { return excludedExportColumns; }
             set { excludedExportColumns = value; }
@@ -115,7 +115,7 @@ namespace JalriVex.UI.Browse
         /// While false, fill rebuilds the columns, headers and formats. Once true, fill only swaps
         /// the data source.
         /// </summary>
-        public bool WasFormated { get; set; }
+        public bool WasFormatted { get; set; }
 
         public EventHandler<string> ActionColumnClick;
         public EventHandler<string> CheckHeaderClick;
@@ -296,7 +296,7 @@ namespace JalriVex.UI.Browse
             // Runs on the UI thread whichever thread calls fill, such as the sort task.
             Utilities.InvokeIfRequired(this, new MethodInvoker(delegate
             {
-                if (!WasFormated)
+                if (!WasFormatted)
                 {
                     // A grid that gets its handle later (on a tab not shown yet) makes its columns
                     // again then, without the formats set here, so the handle comes first.

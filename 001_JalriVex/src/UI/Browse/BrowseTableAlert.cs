@@ -60,11 +60,11 @@ namespace JalriVex.UI.Browse
         public override void fill(DataTable dataTable)
         {
             base.fill(dataTable);
-            // Runs once. base.fill has already done the generic layout while WasFormated was
+            // Runs once. base.fill has already done the generic layout while WasFormatted was
             // false.
-            if (!this.WasFormated)
+            if (!this.WasFormatted)
             {
-                this.WasFormated = true;
+                this.WasFormatted = true;
                 if (this.Columns.Count > 0)
                 {
                     Utilities.InvokeIfRequired(this, new MethodInvoker(delegate

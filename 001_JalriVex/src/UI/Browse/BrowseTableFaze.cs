@@ -32,9 +32,9 @@ namespace JalriVex.UI.Browse
         public override void fill(DataTable dataTable)
         {
             base.fill(dataTable);
-            if (!this.WasFormated)
+            if (!this.WasFormatted)
             {
-                this.WasFormated = true;
+                this.WasFormatted = true;
                 if (this.Columns.Count > 0)
                 {
                     for (int i = 0; i < Columns.Count; i++)

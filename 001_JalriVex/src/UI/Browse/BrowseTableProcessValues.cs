@@ -54,9 +54,9 @@ namespace JalriVex.UI.Browse
         {
             base.fill(dataTable);
             // Later fills skip this and only rebind.
-            if (!this.WasFormated)
+            if (!this.WasFormatted)
             {
-                this.WasFormated = true;
+                this.WasFormatted = true;
                 if (this.Columns.Count > 0)
                 {
                     fixHeaderRow();

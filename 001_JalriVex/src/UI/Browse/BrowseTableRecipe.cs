@@ -50,7 +50,7 @@ namespace JalriVex.UI.Browse
         }
 
         /// <summary>
-        /// WasFormated is never set here, so every fill rebuilds the columns before this layout is
+        /// WasFormatted is never set here, so every fill rebuilds the columns before this layout is
         /// applied.
         /// </summary>
         public override void fill(DataTable dataTable)

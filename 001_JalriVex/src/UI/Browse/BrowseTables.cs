@@ -38,9 +38,9 @@ namespace JalriVex.UI.Browse
         {
             base.fill(dataTable);
 
-            if (!WasFormated)
+            if (!WasFormatted)
             {
-                WasFormated = true;
+                WasFormatted = true;
             }
         }
     }
@@ -59,7 +59,7 @@ namespace JalriVex.UI.Browse
         {
             this.CellClick += onCellClickFiltering;
             this.Exportable = true;
-            this.ExExportColumns = new string[] { "ROWID", "FOLDERID", "INSUMMARYCHECKBOXES", "ACTIONCOLUMN" };
+            this.ExcludedExportColumns = new string[] { "ROWID", "FOLDERID", "INSUMMARYCHECKBOXES", "ACTIONCOLUMN" };
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace JalriVex.UI.Browse
         {
             // Money display hides the absolute-value columns, and absolute display hides the
             // money columns. Chosen before the first fill, which hides them.
-            if (!WasFormated)
+            if (!WasFormatted)
             {
                 if(CfgCache.CommodityValuesAsMoney)
                 {
@@ -161,11 +161,11 @@ namespace JalriVex.UI.Browse
             };
 
             // Formatting runs only on the first fill; later fills refresh the data only.
-            if (!WasFormated)
+            if (!WasFormatted)
             {
-                WasFormated = true;
+                WasFormatted = true;
 
-                // WasFormated is already true at this point, so a first fill with no columns means
+                // WasFormatted is already true at this point, so a first fill with no columns means
                 // formatting is never applied on later fills.
                 if (Columns.Count > 0)
                 {
@@ -293,7 +293,7 @@ namespace JalriVex.UI.Browse
         public BrowseTableSummary() : base()
         {
             this.Exportable = true;
-            this.ExExportColumns = new string[] { "ROWID", "ACTIONCOLUMN" };
+            this.ExcludedExportColumns = new string[] { "ROWID", "ACTIONCOLUMN" };
             this.HideColumns = ViewProcessesOverview.HideColumns;
         }
 
@@ -301,9 +301,9 @@ namespace JalriVex.UI.Browse
         {
             base.fill(dataTable);
 
-            if (!WasFormated)
+            if (!WasFormatted)
             {
-                WasFormated = true;
+                WasFormatted = true;
 
                 if (Columns.Count > 0)
                 {

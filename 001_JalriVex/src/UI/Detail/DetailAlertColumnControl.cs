@@ -17,7 +17,7 @@ namespace JalriVex.UI.Detail
 
         internal override void translations()
         {
-            browseTableAlert.WasFormated = false;
+            browseTableAlert.WasFormatted = false;
         }
 
         internal void fill(DataTable dataTable)

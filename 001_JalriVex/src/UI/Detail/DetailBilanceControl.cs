@@ -24,7 +24,7 @@ namespace JalriVex.UI.Detail
 
         internal override void translations()
         {
-            browseTableProcessValues.WasFormated = false;
+            browseTableProcessValues.WasFormatted = false;
         }
 
         internal void fillData(int folderId)

@@ -19,7 +19,7 @@ namespace JalriVex.UI.Detail
 
         internal override void translations()
         {
-            browseTableFaze.WasFormated = false;
+            browseTableFaze.WasFormatted = false;
         }
 
         internal void fillData(int folderId)

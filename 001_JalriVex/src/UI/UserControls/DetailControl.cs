@@ -55,7 +55,7 @@ namespace JalriVex.UI.UserControls
             detailHeaderControl1.translations();
             detailProcessControl1.translations();
             // The grids take the headers in the current language at their next fill.
-            browseTableIntervenc.WasFormated = false;
+            browseTableIntervenc.WasFormatted = false;
         }
 
         private void GraphControl1_eStatusBarMessage(string message, int incrementProgressBar = 0,

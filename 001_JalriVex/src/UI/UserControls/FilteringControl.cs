@@ -192,7 +192,7 @@ namespace JalriVex.UI.UserControls
                 dateTimePickerTo.Value = inRange(dateTimePickerTo, FilteringFactory.getMaxDate());
                 splitContainer.AdjustSplitterDistance(new ListBox[] { listChambers, listSpecies, listDimensions, listPhases, listCategories });
                 translations();
-                browseTableFiltering.WasFormated = false;
+                browseTableFiltering.WasFormatted = false;
                 ready = true;
             });
         }
