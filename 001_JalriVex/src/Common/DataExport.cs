@@ -164,9 +164,9 @@ namespace JalriVex.Common
                 }
             }
 
-            string repoText = LangExtentions.getTranslation("repository") + "  : " + CfgCache.GetParameter(Settings.keyRepositoryFolder);
+            string repoText = LangExtensions.getTranslation("repository") + "  : " + CfgCache.GetParameter(Settings.keyRepositoryFolder);
             // This count comes from a fresh ViewProcesses query, not from the rows being exported.
-            string repoCount = LangExtentions.getTranslation("repositoryProcessesCount") + "  : " + new ViewProcesses().getRowsCount("");
+            string repoCount = LangExtensions.getTranslation("repositoryProcessesCount") + "  : " + new ViewProcesses().getRowsCount("");
             string footerText = @"JalriVex " + DateTime.Now.ToShortDateString();
 
             // The resolver is process-wide, so one that is already registered is kept and not

@@ -17,7 +17,7 @@ namespace JalriVex.UI.Prompt
             // Released when the selection ends, whichever way it ends.
             using (FolderBrowserDialog fd = new FolderBrowserDialog
             {
-                Description = LangExtentions.getTranslation("selectPathToRedasArchives"),
+                Description = LangExtensions.getTranslation("selectPathToRedasArchives"),
                 SelectedPath = repoFolder
             })
             {
@@ -43,7 +43,7 @@ namespace JalriVex.UI.Prompt
         private static bool areYouSure()
         {
             // Cancel is the default button, so pressing Enter keeps the old path.
-            return MessageBox.Show(LangExtentions.getTranslation("newRepositoryPathSetting") + " " + LangExtentions.getTranslation("continue") + " ?", LangExtentions.getTranslation("warning"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) == DialogResult.OK;
+            return MessageBox.Show(LangExtensions.getTranslation("newRepositoryPathSetting") + " " + LangExtensions.getTranslation("continue") + " ?", LangExtensions.getTranslation("warning"), MessageBoxButtons.OKCancel, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) == DialogResult.OK;
         }
     }
 }

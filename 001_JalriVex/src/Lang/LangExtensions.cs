@@ -5,7 +5,7 @@ using log4net;
 
 namespace JalriVex.Lang
 {
-    public static class LangExtentions
+    public static class LangExtensions
     {
 
         public static string getTranslation(this object key, string subFolder = "UI", string name = "UI" )
