@@ -161,8 +161,7 @@ namespace JalriVex.Analyse
         }
 
         internal static object[] getPhases() {
-            //  nahradam faze z PROCESS_ATTRIBUTES, ktore su definovane v cs kniznici a nie v db (takze mozu byt odissonovane, 
-            //  alebo ista faza ma viax definicii s rozdielnymi cestami)
+            // The phase types found in the imported PROCESS rows, with their ENUM_PHASE descriptions.
             return Database.TablesViews.TblProcessAttributes.getAvailablePhaseTypes().ToArray();
         }
 
@@ -190,7 +189,7 @@ namespace JalriVex.Analyse
             refreshPending = true;
             if (enabled && !IsBusy) {
                 refreshPending = false;
-                //  podmienka pre výber záznamov s prázdnym dátumom
+                // condition that selects the records with no date
                 string dateEmptyCondition = dateEmpty ? "DATETIMESTART is null" : "1=0";
                 string drevinyList = string.Join(",", dreviny.Select(t => $"'{t?.Replace("'", "''")}'"));
                 string tloustkyList = string.Join(",", tloustky.Select(t => $"'{t?.Replace("'", "''")}'"));
@@ -232,7 +231,7 @@ namespace JalriVex.Analyse
         }
 
         /// <summary>
-        /// Vratim sa po skonceni výberu z databazy
+        /// Returns once the running select from the database has finished.
         /// </summary>
         internal void waitToFinishPreviousSelect()
         {

@@ -324,10 +324,10 @@ namespace JalriVex.Cfg
         /// </summary>
         internal static string Language {
             get {
-                string v = Settings.DefaultLanguage;  //  defaultna hodnota pre podporu spustenia bez db
+                string v = Settings.DefaultLanguage;  // the default, so the program runs without the database
                 if (configDbReady) 
                     v = GetParameter(Settings.keyLanguage);
-                if (CommonUtilities.IsNullOrEmpty(v)) v = "CZ";  //  default pre istotu
+                if (CommonUtilities.IsNullOrEmpty(v)) v = "CZ";  // a default to be safe
                 return v;
             }
         }
@@ -337,7 +337,7 @@ namespace JalriVex.Cfg
         /// </summary>
         internal static string Culture {
             get {
-                string v = Settings.DefaultCultureInfo; // default pre spustenie bez db
+                string v = Settings.DefaultCultureInfo; // the default for running without the database
                 if (configDbReady) 
                     v = GetParameter(Settings.keyCulture);
                 if (CommonUtilities.IsNullOrEmpty(v)) v = "cs-CZ";

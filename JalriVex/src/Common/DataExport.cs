@@ -127,15 +127,15 @@ namespace JalriVex.Common
                 return;
             }
 
-            // Izmēri ~ kā mazā PDF lapā. Mērogo pēc vajadzības.
-            float smallFontSize = 8.0f * 1.2f;             // ieteicams 7–9
+            // Sizes as on a small PDF page; scale as needed.
+            float smallFontSize = 8.0f * 1.2f;             // 7 to 9 is advisable
             // Table fonts are 5 × 1.2 = 6 pt. The header line font is 9.6 pt and the footer font
             // is 7.2 pt.
             float tableHeaderFontSize = 5.0f * 1.2f;
             float tableFontSize = 5.0f * 1.2f;
             float footerFontSize = 6.0f * 1.2f;
-            double margin = 30;                            // mazāk lielajām ierāmējumā
-            double cellPadding = 3;                        // mazāk baltas atstarpes
+            double margin = 30;                            // smaller for the large frame
+            double cellPadding = 3;                        // less white space
 
             byte[] logoBytes = null;
             try
@@ -223,11 +223,11 @@ namespace JalriVex.Common
 
                     XSolidBrush blueBrush = new XSolidBrush(XColors.MediumBlue);
 
-                    // izmēri abām tekstu rindām
+                    // sizes of the two text lines
                     double h1 = gfx.MeasureString("Ag", smallFont).Height;
-                    double leftHeight = h1 * 2;                  // divas rindas
+                    double leftHeight = h1 * 2;                  // two lines
 
-                    // labais bloks pēc logotipa
+                    // the right block follows the logo
                     float logoDrawWidth = logoWidth;
                     float logoDrawHeight = logoHeight;
                     double rightHeight = gfx.MeasureString(rightTitle, tableHeaderFont).Height;
@@ -242,10 +242,10 @@ namespace JalriVex.Common
                             // that the division below stays finite.
                             double ar = (img.PointWidth > 0 && img.PointHeight > 0)
                                         ? img.PointWidth / img.PointHeight
-                                        : 3.0; // droši vien gara sloksne
-                                               // Mērogojam pēc platuma ērtumam, maz atkarībā no sloksnes
+                                        : 3.0; // probably a long strip
+                                               // Scaled by width for convenience, little depending on the strip
 
-                            // sāc ar platumu un noteic augstumu pēc AR, ar augšādu ierobežojumu
+                            // start with the width and set the height by the aspect ratio, capped at the top
                             float wCandidate = logoWidth;
                             // The logo fits inside a 72 × 24 box with its aspect ratio kept. For
                             // ar = 4 it is drawn at 72 × 18. For ar = 2 the height would be 36, so
@@ -266,13 +266,13 @@ namespace JalriVex.Common
                     // overlap the logo.
                     if (rw < 0) rw = usableWidth * 0.6;
 
-                    // Kreisā puse: divas rindas
+                    // Left side: two lines
                     gfx.DrawString(repoText, smallFont, blueBrush,
                                    new XRect(margin, startY, rw, h1), XStringFormats.TopLeft);
                     gfx.DrawString(repoCount, smallFont, blueBrush,
                                    new XRect(margin, startY + h1, rw, h1), XStringFormats.TopLeft);
 
-                    // Labā puse
+                    // Right side
                     double rightBlockHeight = 0;
                     if (hasLogo)
                     {
@@ -285,7 +285,7 @@ namespace JalriVex.Common
                             gfx.DrawImage(logo, lx, startY, logoDrawWidth, logoDrawHeight);
                             rightBlockHeight = logoDrawHeight;
 
-                            // Virsraksts zem logotipa, centrēts zem attēla
+                            // Title under the logo, centred under the image
                             XRect titleRect = new XRect(lx, startY + logoDrawHeight + 2, logoDrawWidth, rightHeight);
                             gfx.DrawString(rightTitle, tableHeaderFont, XBrushes.Black, titleRect, XStringFormats.TopCenter);
                             rightBlockHeight += 2 + rightHeight;
@@ -308,12 +308,12 @@ namespace JalriVex.Common
                     gfx.DrawString(pageInfo, footerFont, XBrushes.Black, footerRect, XStringFormats.TopRight);
 
                     // Leaves 2 pt between the last row and the footer text.
-                    contentBottom = page.Height - margin - fh - 2; // robežu izmaiņa
+                    contentBottom = page.Height - margin - fh - 2; // moves the limit
                 }
 
                 double MeasureRowHeight(XGraphics graphics, XFont font)
                 {
-                    // sākotnējā augstuma aprēķins – palielināts nedaudz uz augšu/apakšu
+                    // the text height, enlarged a little at the top and bottom
                     return graphics.MeasureString("Ag", font).Height + 6;
                 }
 
@@ -337,11 +337,11 @@ namespace JalriVex.Common
                         double x = margin + columnIndex * columnWidth;
                         XRect cellRect = new XRect(x, y, columnWidth, rowHeight);
 
-                        // fons (ja ir)
+                        // background (if any)
                         if (bgBrush != null)
                             gfx.DrawRectangle(bgBrush, cellRect);
 
-                        // iekšējais padding (vertikāli un horizontāli)
+                        // inner padding (vertical and horizontal)
                         XRect contentRect = new XRect(
                             cellRect.X + cellPadding,
                             cellRect.Y + cellPadding / 2.0,
@@ -349,12 +349,12 @@ namespace JalriVex.Common
                             cellRect.Height - cellPadding
                         );
 
-                        // ja teksts nesatilpinās pa platumu šajā šūnā –
-                        // dinamiski samazini fontu, bet ierobežo ar derīgiem minimumiem
+                        // if the text does not fit the width of this cell,
+                        // shrink the font, down to a valid minimum
                         double maxWidth = contentRect.Width;
                         XFont usedFont = baseFont;
 
-                        // ja nepiciešams, samazināt fontu šūnas iekšienē
+                        // shrink the font inside the cell where needed
                         var measured = gfx.MeasureString(value, usedFont).Width;
                         double newSize = usedFont.Size;
 
@@ -411,14 +411,14 @@ namespace JalriVex.Common
 
                     y = margin;
 
-                    // ===== HEADER bloks (augšā visās lapās) =====
-                    // DrawHeader atgriež bloka augstumu, ko pieskaitām y
+                    // ===== HEADER block (at the top of every page) =====
+                    // DrawHeader returns the block's height, which is added to y
                     double headerH = DrawHeader(y);
                     // y is reset to the top margin on every page, so the header block repeats on
                     // each page.
-                    y += headerH + 8; // 8pt atstarpe starp headeri un tabulas galvu
+                    y += headerH + 8; // 8 pt between the header and the table head
 
-                    // footer zīmējam sākumā, lai rādītu pareizu numuru
+                    // the footer is drawn first, so that it shows the right page number
                     DrawFooter();
                     // The footer must run before this call. Otherwise contentBottom would still be
                     // 0 on the first page, and EnsureSpace would keep starting new pages.
@@ -426,17 +426,17 @@ namespace JalriVex.Common
                 }
 
                 // The same grey brush marks both the separator row and every inactive row.
-                var deleteBrush = new XSolidBrush(XColors.Gainsboro); // gaiši pelēks fons
+                var deleteBrush = new XSolidBrush(XColors.Gainsboro); // light grey background
 
                 var active_rows = getExportingRows(dataTables[0]);
                 // The second table is treated as the inactive set. Any tables after index 1 are
                 // ignored.
                 var inactive_rows = dataTables.Length > 1 ? getExportingRows(dataTables[1]) : new List<DataGridViewRow>();
 
-                // Sāc pirmo lapu
+                // Start the first page
                 StartNewPage();
 
-                // Primārie (aktīvie) dati – pirmajā lapā un tālāk pēc lapām
+                // Primary (active) data, from the first page on
                 foreach (var row in active_rows)
                 {
                     DrawRow(
@@ -449,8 +449,8 @@ namespace JalriVex.Common
 
                 if (dataTables.Length > 1)
                 {
-                    // ===== SEPARATORS IZVEIDOŠANA ===============================
-                    // ielīmē rindu ar "-" starp aktīvo un neaktīvo datu kopu
+                    // ===== SEPARATOR ===========================================
+                    // a row of "-" between the active and the inactive rows
                     DrawRow(
                         exportColumns.Select(col => "-").ToList(),
                         tableFont,
@@ -458,7 +458,7 @@ namespace JalriVex.Common
                         deleteBrush
                     );
 
-                    // Dzēstie dati (otra kopa)
+                    // The second table's rows (the inactive set)
                     foreach (var row in inactive_rows)
                     {
                         DrawRow(
@@ -470,7 +470,7 @@ namespace JalriVex.Common
                     }
                 }
 
-                // Kopsavilkuma rinda
+                // A blank grey row closes the table
                 DrawRow(
                     exportColumns.Select(_ => " ").ToList(),
                     tableHeaderFont,
